@@ -1,0 +1,88 @@
+using UnityEngine;
+using Parse;
+using System.Collections;
+using System.Collections.Generic;
+using App42.CloudAPI;
+
+public class TestParse : MonoBehaviour {
+    bool received;
+    IEnumerable<ParseUser> users;
+    int usersCount;
+
+    /// <summary>
+    /// Requires a logged-in Parse user; CurrentUser is read without a check.
+    /// </summary>
+    void Awake()
+    {
+        Debug.Log("self id = " + ParseUser.CurrentUser.ObjectId);
+        CountWithZeroScore();
+    }
+
+    // Update is called once per frame
+    void Update ()
+    {
+        // The Parse callback only sets a flag; the coroutine starts here on the main thread.
+        if (received)
+        {
+            received = false;
+            
+            StartCoroutine(ShowValues());
+        }
+    }
+
+    void DeleteUsersWithZeroScore()
+    {
+        ParseUser.Query.WhereEqualTo("score", 0).FindAsync().ContinueWith(t =>
+        {
+            Debug.Log("Done: " + t.IsCompleted + t.IsFaulted + t.IsCanceled);
+
+            // IsCompleted is also true for faulted tasks, so t.Result can throw here.
+            if (t.IsCompleted)
+            {
+                users = t.Result;
+                received = true;
+            }
+
+        });
+    }
+
+    IEnumerator ShowValues()
+    {
+        foreach (ParseUser user in users)
+        {
+            Debug.Log("delete = ");
+            // Queries each user by username, pacing requests 0.1 s apart.
+            ParseUser.Query.WhereEqualTo("username", user.Username).FirstAsync().ContinueWith(t =>
+            {
+                Debug.Log("Delete done: " + user.Username);
+                usersCount--;
+                // usersCount is never set from the results, so this reaches zero on the first
+                // callback and recounts then.
+                if (usersCount <= 0)
+                {
+                    Debug.Log("All done");
+                    CountWithZeroScore();
+                }
+            });
+            yield return new WaitForSeconds(0.1f);
+        }
+    }
+
+    void CountWithZeroScore()
+    {
+        ParseUser.Query.WhereEqualTo("score", 0).CountAsync().ContinueWith(t =>
+        {
+            Debug.Log("Result = " + t.IsCanceled + t.IsCompleted + t.IsFaulted + t.Exception);
+
+            if (t.IsCompleted)
+            {
+                Debug.Log("Count = " + t.Result);
+                // Repeats the find-and-process cycle while any zero-score users remain.
+                if (t.Result > 0)
+                {
+                    DeleteUsersWithZeroScore();
+                }
+            }
+        });
+    }
+}
