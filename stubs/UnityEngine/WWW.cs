@@ -1,0 +1,130 @@
+// Headless stand-in for the Unity engine (4.6 API shape): WWW as a real GET in the background (file:// reads a file), AssetBundle and Caching records.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable
+    {
+        static HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
+        readonly string address;
+        volatile bool done;
+        byte[] data;
+        string err;
+        readonly int cacheVersion;
+        AssetBundle bundle;
+
+        public WWW(string url) : this(url, -1) { }
+
+        WWW(string url, int version)
+        {
+            address = url;
+            cacheVersion = version;
+            HttpClient client = http;
+            Task.Run(() => Fetch(client));
+        }
+
+        void Fetch(HttpClient client)
+        {
+            try
+            {
+                if (address.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                {
+                    data = File.ReadAllBytes(new Uri(address).LocalPath);
+                }
+                else
+                {
+                    HttpResponseMessage response = client.GetAsync(address).GetAwaiter().GetResult();
+                    if (!response.IsSuccessStatusCode)
+                    {
+                        err = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                    else
+                    {
+                        data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+                    }
+                }
+                if (err == null && cacheVersion >= 0)
+                {
+                    Caching.Add(address, cacheVersion);
+                }
+            }
+            catch (Exception e)
+            {
+                err = (e.InnerException ?? e).Message;
+            }
+            finally
+            {
+                done = true;
+            }
+        }
+
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, version); }
+        public string url { get { return address; } }
+        public bool isDone { get { return done; } }
+        public float progress { get { return done ? 1f : 0f; } }
+        public string error { get { return done ? err : null; } }
+        public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
+        public string text { get { return Encoding.UTF8.GetString(bytes); } }
+
+        // A blank texture when bytes came.
+        public Texture2D texture { get { return bytes.Length == 0 ? null : new Texture2D(8, 8); } }
+        public Texture2D textureNonReadable { get { return texture; } }
+
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (done && err == null && bundle == null)
+                {
+                    bundle = new AssetBundle { url = address };
+                }
+                return bundle;
+            }
+        }
+
+        public void Dispose() { }
+    }
+
+    public class AssetBundle : Object
+    {
+        public string url;
+
+        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
+    }
+
+    // Url + version pairs that LoadFromCacheOrDownload fetched without error.
+    public static class Caching
+    {
+        static HashSet<string> cached = new HashSet<string>();
+
+        internal static void Add(string url, int version)
+        {
+            lock (cached)
+            {
+                cached.Add(url + "\n" + version);
+            }
+        }
+
+        public static bool IsVersionCached(string url, int version)
+        {
+            lock (cached)
+            {
+                return cached.Contains(url + "\n" + version);
+            }
+        }
+
+        public static bool CleanCache()
+        {
+            lock (cached)
+            {
+                cached.Clear();
+            }
+            return true;
+        }
+    }
+}
