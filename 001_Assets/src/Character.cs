@@ -131,7 +131,7 @@ public class Character : MonoBehaviour
         // This sets global 2D gravity, so it affects every 2D rigidbody in the scene.
         Physics2D.gravity = new Vector2(0, -Logic.GRAVITY);
 
-        if(((int)Game.instance.position) == (int)E_Position.Top)
+        if(Game.instance.position == Game.CharacterPosition.UP)
             GetComponent<Rigidbody2D>().velocity = new Vector2(0, 500);
 
         while(transform.position.y > -300)

@@ -1,8 +1,6 @@
 using com.shephertz.app42.paas.sdk.csharp;
 using System;
 using UnityEngine;
-using com.shephertz.app42.paas.sdk.csharp.storage;
-using com.shephertz.app42.paas.sdk.csharp.game;
 using UnityEngine.UI;
 
 

@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using App42;
-using App42.Exceptions;
-using App42.Service.Game;
 using Assets.ZenraNo.UI;
-using MyIAP;
 using Parse;
 using UnityEngine;
 using UnityEngine.UI;

@@ -25,7 +25,7 @@ public class Teleport : MonoBehaviour
 
     void Update()
     {
-        if (Game.instance.position == Character.CharacterPosition.TOP)
+        if (Game.instance.position == Game.CharacterPosition.UP)
             transform.localPosition = new Vector3(transform.localPosition.x, 430.0f, transform.localPosition.z);
         else
             transform.localPosition = new Vector3(transform.localPosition.x, 130.0f, transform.localPosition.z);

@@ -2,7 +2,6 @@ using UnityEngine;
 using Parse;
 using System.Collections;
 using System.Collections.Generic;
-using App42.CloudAPI;
 
 public class TestParse : MonoBehaviour {
     bool received;

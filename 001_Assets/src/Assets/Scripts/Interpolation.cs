@@ -4,6 +4,14 @@ using System;
 namespace Assets.Scripts
 {
     /// <summary>
+    /// An easing curve: maps progress a (0 to 1) to the eased value.
+    /// </summary>
+    public interface Interpolation
+    {
+        float apply(float a);
+    }
+
+    /// <summary>
     /// Eases out with an overshoot: apply(0) is 0 and apply(1) is 1. With scale 2 and a = 0.5: f =
     /// -0.5, and f*f*(3*f + 2) + 1 gives 1.125, which is past the end value.
     /// </summary>
