@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The game's wrapper over the Facebook SDK (FB): the player's sign-in, profile, app friends and
+/// invites. LoginStateChanged is raised when the player logs in or out.
+/// </summary>
+public class FacebookManager : MonoBehaviour
+{
+    public static FacebookManager Instance;
+
+    public bool IsLoggedIn { get; private set; }
+    public bool InLoginProgress { get; private set; }
+    public string UserId { get; private set; }
+    public string AccessToken { get; private set; }
+
+    public event EventHandler LoginStateChanged;
+
+    void Awake()
+    {
+        Instance = this;
+        IsLoggedIn = false;
+        InLoginProgress = false;
+    }
+
+    /// <summary>
+    /// Succeeds only when FB has a user signed in on the device; otherwise the login is refused
+    /// and the state stays as it was.
+    /// </summary>
+    public void Login(Action onSuccess = null, Action onFail = null)
+    {
+        InLoginProgress = true;
+        if (FB.IsLoggedIn)
+        {
+            UserId = FB.UserId;
+            AccessToken = FB.AccessToken;
+            IsLoggedIn = true;
+            InLoginProgress = false;
+            OnLoginStateChanged();
+            if (onSuccess != null)
+                onSuccess();
+        }
+        else
+        {
+            Debug.Log("Facebook login refused");
+            InLoginProgress = false;
+            if (onFail != null)
+                onFail();
+        }
+    }
+
+    public void Logout()
+    {
+        IsLoggedIn = false;
+        UserId = null;
+        AccessToken = null;
+        OnLoginStateChanged();
+    }
+
+    void OnLoginStateChanged()
+    {
+        if (LoginStateChanged != null)
+            LoginStateChanged(this, EventArgs.Empty);
+    }
+
+    /// <summary>
+    /// The signed-in player; FB gives only the id, so name and picture are empty.
+    /// </summary>
+    public void GetMe(Action<FacebookUser> callback)
+    {
+        if (!IsLoggedIn)
+            return;
+
+        FacebookUser user = new FacebookUser();
+        user.FacebookId = long.Parse(UserId);
+        user.Name = string.Empty;
+        user.Picture = string.Empty;
+        callback(user);
+    }
+
+    /// <summary>
+    /// Ids of the player's friends who play the game; FB knows of none, so the list is empty.
+    /// </summary>
+    public void GetAppFriends(Action<List<long>> onResult, Action onFail)
+    {
+        if (!IsLoggedIn)
+        {
+            if (onFail != null)
+                onFail();
+            return;
+        }
+        onResult(new List<long>());
+    }
+
+    /// <summary>
+    /// FB offers no invite dialog, so no request goes out; FriendsInvited is where a sent request
+    /// is counted.
+    /// </summary>
+    public void InviteFriends(Action onDone = null, string message = "")
+    {
+        if (!IsLoggedIn)
+            return;
+
+        Debug.Log("Facebook invite: no request dialog available");
+    }
+
+    /// <summary>
+    /// Counts invited friends towards the skin that 3 invites unlock.
+    /// </summary>
+    void FriendsInvited(int count, Action onDone)
+    {
+        SPlayerPrefs.SetInt("invited_friends_count", SPlayerPrefs.GetInt("invited_friends_count", 0) + count);
+        SPlayerPrefs.Save();
+        ShopManager.main.UpdateFriendsCount();
+        if (onDone != null)
+            onDone();
+    }
+}
