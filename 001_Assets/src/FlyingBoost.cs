@@ -83,7 +83,7 @@ public class FlyingBoost : MonoBehaviour
                 }
 				else if(gameObject.name.Contains("Shield"))
 				{
-					Logic.hasDefence = true;
+					Logic.sigmundDefence = true;
 				}
 
                 Destroy(gameObject);

@@ -134,6 +134,7 @@ public class LeaderBoardManager : MonoBehaviour {
 		{
 			queue.Dequeue()();
 		}
+		ProcessGetResults();
 		if (downloadPic)
 		{
 			timePicProgress.text = "0";
@@ -306,13 +307,13 @@ public class LeaderBoardManager : MonoBehaviour {
 				if (page == -1)
 				{
 					int newStart = Math.Max(0, firstFriendsRank - 4);
-					InternalGetFriendsUsers(start, showMe, friendsID, action);
+					InternalGetFriendsUsers(newStart, showMe, friendsID, action);
 				}
 				if (page >= _friendsUsersCache.Count / 4f)
 				{
 					int newStart = Math.Min(friendsID.Count, lastFriendsRank + 1);
 					Debug.Log("new start: " + newStart + "  count: " + friendsID.Count);
-					InternalGetFriendsUsers(start, showMe, friendsID, action);
+					InternalGetFriendsUsers(newStart, showMe, friendsID, action);
 				}
 			}
 		}
@@ -332,7 +333,7 @@ public class LeaderBoardManager : MonoBehaviour {
 		    }
 		    
 			users
-				.Skip(Math.Max(0, start - 40)).Limit(80)
+				.Skip(Math.Max(0, start - 41)).Limit(80)
 				.FindAsync()
 				.ContinueWith(t =>
 				{
@@ -414,7 +415,7 @@ public class LeaderBoardManager : MonoBehaviour {
 						Debug.Log("next page: " + nextPage + " index1: " + index1);
 						ranks.Last().isLast = true;
 						_friendsUsersCache = ranks;
-						tabState = TabState.GLOBAL;
+						tabState = TabState.FRIENDS;
 						lastAction = () => { GetFriendsUsers(start, friendsID, nextPage, showMe, action); };
 						downloadPic = true;
 					}
@@ -443,7 +444,7 @@ public class LeaderBoardManager : MonoBehaviour {
 			myRank.isMe = true;
 			myRank.isLast = true;
 			_friendsUsersCache.Add(myRank);
-			tabState = TabState.GLOBAL;
+			tabState = TabState.FRIENDS;
 			lastAction = () => { GetFriendsUsers(start, friendsID, 0, showMe, action); };
 
 			downloadPic = true;
@@ -639,9 +640,9 @@ public class LeaderBoardManager : MonoBehaviour {
 			Debug.Log("username: " +  username + "  score: " + SaveManager.Instance.Score);
 
 			var users = ParseUser.Query;
-			var task = users.OrderByDescending("score").WhereNotEqualTo("fbLogged", true).Skip(Math.Max(0, start - 40)).Limit(limit).FindAsync();
+			var task = users.OrderByDescending("score").WhereNotEqualTo("fbLogged", true).Skip(Math.Max(0, start - 41)).Limit(limit).FindAsync();
 			if (!FB.IsLoggedIn)
-				task = users.OrderByDescending("score").Skip(Math.Max(0, start - 40)).Limit(limit).FindAsync();
+				task = users.OrderByDescending("score").Skip(Math.Max(0, start - 41)).Limit(limit).FindAsync();
 			loadingProgress.text = "0";
 			time = DateTime.Now;
 			task.ContinueWith(t =>
@@ -730,9 +731,9 @@ public class LeaderBoardManager : MonoBehaviour {
 			Debug.Log("username: " +  SaveManager.Instance.TempUsername + "  score: " + SaveManager.Instance.Score);
 
 			var users = ParseUser.Query;
-			var task = users.OrderByDescending("score").WhereNotEqualTo("fbLogged", true).WhereEqualTo("country", SaveManager.Instance.Country).Skip(Math.Max(0, start - 40)).Limit(limit).FindAsync();
+			var task = users.OrderByDescending("score").WhereNotEqualTo("fbLogged", true).WhereEqualTo("country", SaveManager.Instance.Country).Skip(Math.Max(0, start - 41)).Limit(limit).FindAsync();
 			if (!FB.IsLoggedIn)
-				task = users.OrderByDescending("score").WhereEqualTo("country", SaveManager.Instance.Country).Skip(Math.Max(0, start - 40)).Limit(limit).FindAsync();
+				task = users.OrderByDescending("score").WhereEqualTo("country", SaveManager.Instance.Country).Skip(Math.Max(0, start - 41)).Limit(limit).FindAsync();
 			task.ContinueWith(t =>
 			{
 				if (t.IsCanceled || t.IsFaulted)
@@ -984,7 +985,7 @@ public class LeaderBoardManager : MonoBehaviour {
 			}
 			avatarsCache[avatarUrl] = avatarTexture;
 		}
-		if (imgDone == (maxPics - 1))
+		if (imgDone == maxPics)
 		{
 			timePicProgress.text = "1";
 			timePicInterval.text = (DateTime.Now - timePic).Milliseconds.ToString();
@@ -1360,7 +1361,7 @@ public class LeaderBoardManager : MonoBehaviour {
 			parseUser["facebookId"] = user.FacebookId;
 		}
 		
-		if (!parseUser.ContainsKey("country") || (parseUser["country"] as string) != user.Name)
+		if (!parseUser.ContainsKey("country") || (parseUser["country"] as string) != SaveManager.Instance.Country)
 		{
 			parseUser["country"] = SaveManager.Instance.Country;
 		}

@@ -24,8 +24,8 @@ public class Logic : MonoBehaviour
             {
                 specialEventFlagInited = true;
                 DateTime now = DateTime.Now;
-                DateTime startDate = new DateTime(now.Year, 12, 09);
-                DateTime endDate = new DateTime(now.Year + 1, 01, 26);
+                DateTime startDate = new DateTime(now.Month == 1 ? now.Year - 1 : now.Year, 12, 09);
+                DateTime endDate = new DateTime(startDate.Year + 1, 01, 26);
                 specialEventFlag = startDate < now && now < endDate;
             }
             return specialEventFlag;
@@ -278,7 +278,7 @@ Debug.Log("FirstLogin DONE");
                 {
                     snowParticlesEmitterMainMenu.gameObject.SetActive(false);
                 }
-                if (LocationsController.instance.currentLocation != Locations.Center || !IsCanShowChristmasSpecials)
+                if (LocationsController.instance.currentLocation != LocationsController.LocationType.CITY || !IsCanShowChristmasSpecials)
                  {
                      if (snowParticlesEmitter.gameObject.activeSelf)
                      {

@@ -99,6 +99,8 @@ public class ObstaclesController:MonoBehaviour {
 
     private void Update()
     {
+        ChangeObstaclesCountOnDistance();
+        CoinsCountController();
     }
 
     public void InitStartObstacles()

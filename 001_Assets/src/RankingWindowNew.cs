@@ -98,6 +98,15 @@ public class RankingWindowNew : MonoBehaviour
 					_update = true;
 				});
 			}
+			else if (tabState == TabState.FRIENDS)
+			{
+				_leaderBoardManager.GetFriendsUsers(0, friendsIdList, 0, false, (ranks, page) =>
+				                                    {
+					_ranks = ranks;
+					_page = page;
+					_update = true;
+				});
+			}
 		}
 	}
 	
@@ -142,6 +151,17 @@ public class RankingWindowNew : MonoBehaviour
 					_update = true;
 				});
 			}				
+			else if (tabState == TabState.FRIENDS)
+			{
+				isLoad = true;
+				HideUsers();
+				_leaderBoardManager.GetFriendsUsers(_myPos, friendsIdList, _page + 1, false, (ranks, page) =>
+				                            {
+					_ranks = ranks;
+					_page = page;
+					_update = true;
+				});
+			}
 		}
 	}
 	
@@ -172,6 +192,17 @@ public class RankingWindowNew : MonoBehaviour
 					_update = true;
 				});
 			}				
+			else if (tabState == TabState.FRIENDS)
+			{
+				isLoad = true;
+				HideUsers();
+				_leaderBoardManager.GetFriendsUsers(_myPos, friendsIdList, _page - 1, false, (ranks, page) =>
+				                            {
+					_ranks = ranks;
+					_page = page;
+					_update = true;
+				});
+			}
 		}
 	}
 	
@@ -374,9 +405,9 @@ public class RankingWindowNew : MonoBehaviour
 					if(_ranks[i].isMe){
 						showSelfItem = true;
 					}
-					// Set for every row, so the last row decides. With _count 10, a last rank of 8
-					// shows the arrow and 9 hides it.
-					arrowRight.gameObject.SetActive(_ranks[i].Rank < _count - 1);
+					// Set for every row, so the last row decides. With _count 10, a last rank of 9
+					// shows the arrow and 10 hides it.
+					arrowRight.gameObject.SetActive(_ranks[i].Rank < _count);
 
 					// Ranks beyond the row count fail here, and the inner catch logs them per row.
 					ShowUserRankInItem(_ranks[i], _items[i]);
@@ -387,13 +418,13 @@ public class RankingWindowNew : MonoBehaviour
 				}
 			}
 			// The own row is shown only when the player is not on the current page. Its rank is
-			// _myPos, the number of other players scoring at least as much; 3 such players gives
-			// 3.
+			// 1 + _myPos, the number of other players scoring at least as much; 3 such players
+			// gives 4.
 			if (ParseUser.CurrentUser != null && !showSelfItem)
 			{
 				selfUserItem.gameObject.SetActive(true);
 				UserRank ur = _leaderBoardManager.RetrieveUserRankData(ParseUser.CurrentUser);
-				ur.Rank = _myPos;
+				ur.Rank = _myPos + 1;
 				StartCoroutine(_leaderBoardManager.DownloadPicture(ur));
 				ShowUserRankInItem(ur, selfUserItem);
 			}

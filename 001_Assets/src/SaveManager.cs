@@ -248,7 +248,7 @@ public class SaveManager : MonoBehaviour
 
     public static int GetMoneyCount()
     {
-        return 536870912;
+        return SPlayerPrefs.GetInt("MoneyCount", 0);
     }
 
     public static void SaveLivesCount(int count)

@@ -1,13 +1,15 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using com.quatedor.drunkenLamp;
-
-using Sigletons.com.quatedor.analytics;
 
 public class ShopManager : MonoBehaviour {
     
     public const int STARTER_PACK_COINS_COST = 500;
+
+    public enum Skins
+    {
+        Default = 0, Ammon = 1, Furer = 2, Groovy = 3, Speedy = 4, Sigmund = 5, Space = 6, Funny = 7
+    }
 
 	private const string PREFS_PAID_APP_FIRST_RUN = "pdappfirstrun";
 
@@ -669,8 +671,7 @@ public class ShopManager : MonoBehaviour {
         {
             AnalyticsTracker.Instance.ShopItemClicked(AnalyticsTracker.ShopItemTypes.Skin, "space_coins");
 
-            // The check is against 300 coins but STARTER_PACK_COINS_COST (500) is taken below.
-            // Example: with 350 coins the skin unlocks and the balance becomes -150.
+            // The space skin costs 300 coins, checked here and taken below.
             if (300 <= Logic.main._money)
             {
                 SoundManager.main.PlayFlip(2);
@@ -687,7 +688,7 @@ public class ShopManager : MonoBehaviour {
 
                 SoundManager.main.PlayBuySkin();
 
-                Logic.main._money -= STARTER_PACK_COINS_COST;
+                Logic.main._money -= 300;
                 SaveManager.SaveCurrentMoneyCount(Logic.main._money);
             }
             else

@@ -135,6 +135,7 @@ public class SoundManager : MonoBehaviour
 
     public void PlayLighter()
     {
+        CreateSoundObject(lighter, true, true);
     }
 
     public void PlayClon()

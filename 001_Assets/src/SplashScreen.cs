@@ -143,14 +143,14 @@ public class SplashScreen : MonoBehaviour
     }
 
     /// <summary>
-    /// Disables daily rewards, then unblocks FadeUp; appStartTime is not used.
+    /// Gives DailyRewards today's date and marks it checked, then unblocks FadeUp.
     /// </summary>
     private IEnumerator GetTime()
     {
       
-      System.DateTime appStartTime = System.DateTime.MinValue;
+      DailyRewards.currentDate = System.DateTime.Today;
       
-      DailyRewards.instance.DisableDailyRewards();
+      DailyRewards.dateChecked = true;
       canContinue = true;
       yield break;
     }
