@@ -65,7 +65,7 @@ public class FacebookManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The signed-in player; FB gives only the id, so name and picture are empty.
+    /// The signed-in player; FB gives no picture, so it is empty.
     /// </summary>
     public void GetMe(Action<FacebookUser> callback)
     {
@@ -74,13 +74,13 @@ public class FacebookManager : MonoBehaviour
 
         FacebookUser user = new FacebookUser();
         user.FacebookId = long.Parse(UserId);
-        user.Name = string.Empty;
+        user.Name = FB.UserName;
         user.Picture = string.Empty;
         callback(user);
     }
 
     /// <summary>
-    /// Ids of the player's friends who play the game; FB knows of none, so the list is empty.
+    /// Ids of the player's friends who play the game.
     /// </summary>
     public void GetAppFriends(Action<List<long>> onResult, Action onFail)
     {
@@ -90,19 +90,18 @@ public class FacebookManager : MonoBehaviour
                 onFail();
             return;
         }
-        onResult(new List<long>());
+        onResult(FB.Friends.ConvertAll(long.Parse));
     }
 
     /// <summary>
-    /// FB offers no invite dialog, so no request goes out; FriendsInvited is where a sent request
-    /// is counted.
+    /// Sends an app request; the friends it went to count towards the invites.
     /// </summary>
     public void InviteFriends(Action onDone = null, string message = "")
     {
         if (!IsLoggedIn)
             return;
 
-        Debug.Log("Facebook invite: no request dialog available");
+        FB.AppRequest(message, count => FriendsInvited(count, onDone));
     }
 
     /// <summary>

@@ -4,6 +4,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Collections.Concurrent;
+using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -55,7 +58,43 @@ namespace UnityEngine
             {
                 throw new ArgumentException("Scene '" + name + "' is not registered.");
             }
-            LoadNow(i);
+            OnMain(() => LoadNow(i));
+        }
+
+        // Game code runs under this scheduler, so the task continuations it registers (ContinueWith)
+        // run on the engine's thread once a frame, after Update, as work queued for a main thread would.
+        sealed class FrameScheduler : TaskScheduler
+        {
+            internal readonly ConcurrentQueue<Task> queue = new ConcurrentQueue<Task>();
+            protected override void QueueTask(Task task) { queue.Enqueue(task); }
+            protected override bool TryExecuteTaskInline(Task task, bool wasQueued) { return TryExecuteTask(task); }
+            protected override IEnumerable<Task> GetScheduledTasks() { return queue.ToArray(); }
+            internal void Drain()
+            {
+                Task task;
+                for (int n = 0; n < 10000 && queue.TryDequeue(out task); n++)
+                {
+                    TryExecuteTask(task);
+                }
+            }
+        }
+
+        static readonly FrameScheduler scheduler = new FrameScheduler();
+
+        // Runs the action as game code on the engine's thread (see FrameScheduler).
+        internal static void OnMain(Action action)
+        {
+            if (TaskScheduler.Current == scheduler)
+            {
+                action();
+                return;
+            }
+            var task = new Task(action);
+            task.RunSynchronously(scheduler);
+            if (task.IsFaulted)
+            {
+                ExceptionDispatchInfo.Capture(task.Exception.InnerException).Throw();
+            }
         }
 
         internal static int SceneIndex(string name)
@@ -242,6 +281,35 @@ namespace UnityEngine
             }, false);
         }
 
+        // A renderer whose bounds enter or leave the main camera's view sends OnBecameVisible / OnBecameInvisible.
+        static void Visibility()
+        {
+            Camera cam = Camera.main;
+            if (cam == null)
+            {
+                return;
+            }
+            Vector3 c = cam.transform.position;
+            float h = cam.orthographicSize, w = h * cam.aspect;
+            foreach (Object o in LiveObjects(typeof(Renderer)))
+            {
+                var r = (Renderer)o;
+                Bounds b = r.bounds;
+                bool inView = r.enabled && Math.Abs(b.center.x - c.x) <= w + b.extents.x && Math.Abs(b.center.y - c.y) <= h + b.extents.y;
+                if (inView != r.seen)
+                {
+                    r.seen = inView;
+                    foreach (Component comp in r.go.components.ToArray())
+                    {
+                        if (comp is MonoBehaviour && !comp.destroyed)
+                        {
+                            Messages.CallMessage((MonoBehaviour)comp, inView ? "OnBecameVisible" : "OnBecameInvisible");
+                        }
+                    }
+                }
+            }
+        }
+
         static void RunMessage(string name)
         {
             ForEachBehaviour(mb => Messages.CallMessage(mb, name), true);
@@ -250,6 +318,11 @@ namespace UnityEngine
         // ---- the frame ----
 
         public static void Step()
+        {
+            OnMain(Frame);
+        }
+
+        static void Frame()
         {
             Time.BeginFrame(FrameTime);
             Input.BeginFrame();
@@ -269,9 +342,11 @@ namespace UnityEngine
                 Time.inFixed = false;
             }
             RunMessage("Update");
+            scheduler.Drain();
             Coroutines.RunPhase(Wait.Frame);
             Coroutines.RunInvokes();
             RunMessage("LateUpdate");
+            Visibility();
             Coroutines.RunPhase(Wait.EndOfFrame);
             RunDestroys();
             if (pendingLevel >= 0)
@@ -316,6 +391,11 @@ namespace UnityEngine
 
         // A uGUI click on this object: OnPointerClick of its IPointerClickHandler components.
         public static void Click(GameObject go)
+        {
+            OnMain(() => ClickNow(go));
+        }
+
+        static void ClickNow(GameObject go)
         {
             if (!go.activeInHierarchy)
             {
@@ -503,6 +583,7 @@ namespace UnityEngine
 
         static void Clear()
         {
+            scheduler.queue.Clear();
             foreach (GameObject go in objects)
             {
                 foreach (Component c in go.components)

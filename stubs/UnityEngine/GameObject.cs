@@ -194,12 +194,12 @@ namespace UnityEngine
         }
 
         public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-        public void SendMessage(string methodName) { Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName) { Engine.OnMain(() => Messages.Send(this, methodName, null, false, SendMessageOptions.RequireReceiver)); }
+        public void SendMessage(string methodName, object value) { Engine.OnMain(() => Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver)); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            Messages.Send(this, methodName, value, true, options);
+            Engine.OnMain(() => Messages.Send(this, methodName, value, true, options));
         }
 
         public static GameObject Find(string name)

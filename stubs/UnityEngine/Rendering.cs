@@ -45,6 +45,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
+        internal bool seen;
         public int sortingOrder;
         public string sortingLayerName = "Default";
         Material mat;
