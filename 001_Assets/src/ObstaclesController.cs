@@ -76,7 +76,7 @@ public class ObstaclesController:MonoBehaviour {
             {
                 PlayDirector.W_COIN = 0;
             }
-            else if (PlayDirector.W_COIN == 0)
+            else if (coinsCount == 0 && PlayDirector.W_COIN == 0)
             {
                 PlayDirector.W_COIN = 5;
             }
@@ -90,7 +90,7 @@ public class ObstaclesController:MonoBehaviour {
             {
                 PlayDirector.W_COIN = 0;
             }
-            else if (PlayDirector.W_COIN == 0)
+            else if (coinsCount == 0 && PlayDirector.W_COIN == 0)
             {
                 PlayDirector.W_COIN = W_COIN;
             }
