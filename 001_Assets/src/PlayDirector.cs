@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +24,12 @@ public class PlayDirector : MonoBehaviour
     public GameObject[] spikes;
     public GameObject[] saws;
     public GameObject[] batteries;
+    /// <summary>
+    /// The coins' slots: coins and the other valuables (letters, cherries, lighters, diamonds,
+    /// speed and clone bonuses); only coins count towards ObstaclesController's coin batch.
+    /// </summary>
     public GameObject[] coins;
+    public GameObject[] specials;
     public GameObject[] slow20;
     public GameObject[] slow80;
 
@@ -166,8 +172,23 @@ public class PlayDirector : MonoBehaviour
         }
         if ((r -= W_COIN) < 0)
         {
-            ObstaclesController.main.coinsCount++;
-            return coins[Random.Range(0, coins.Length)];
+            // The Christmas specials join the coins' slots once the event has unlocked them, and no
+            // diamond comes while a portal is out.
+            var pool = new List<GameObject>(coins);
+            if (Logic.IsSpecialEventEnabled && Logic.main.IsCanShowChristmasSpecials)
+            {
+                pool.AddRange(specials);
+            }
+            if (TeleportLabel.instance.teleportSpawned)
+            {
+                pool.RemoveAll(p => p.GetComponent<Bonus>().type == Bonus.BonusType.DIAMOND);
+            }
+            GameObject prefab = pool[Random.Range(0, pool.Count)];
+            if (prefab.GetComponent<Bonus>().type == Bonus.BonusType.COIN)
+            {
+                ObstaclesController.main.coinsCount++;
+            }
+            return prefab;
         }
         ObstaclesController.main.slowCount++;
         if ((r -= W_SLOW20) < 0)
