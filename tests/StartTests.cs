@@ -9,6 +9,7 @@ public class StartTests
     {
         Play.Fresh();
         Assert.True(Play.Shown("MainMenu"));
+        Assert.False(Play.Shown("SplashScreen"));
         Play.Until(() => ParseUser.CurrentUser != null);
         string username = SaveManager.Instance.TempUsername;
         Assert.False(string.IsNullOrEmpty(username));
@@ -23,6 +24,48 @@ public class StartTests
         Assert.Equal(username, SaveManager.Instance.TempUsername);
         Assert.Equal(username, ParseUser.CurrentUser.Username);
         Assert.Equal("42", Play.Label("moneyCopy"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASavedUserTheServerDoesNotKnowIsSignedUpAnew()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetString("tempUsername", "404");
+        MainScene.Start();
+        Play.Until(() => ParseUser.CurrentUser != null);
+        Assert.NotEqual("404", SaveManager.Instance.TempUsername);
+        Assert.Equal(SaveManager.Instance.TempUsername, ParseUser.CurrentUser.Username);
+    }
+
+    [Fact]
+    public void SecondStartShowsTheSavedCoinsBestAndLivesAfterAOneTimeHeartGift()
+    {
+        Play.Fresh();
+        Play.Send("Game", "playGame");
+        Engine.Run(3);
+        Play.Send("CutSceneWindow", "Skip");
+        Engine.Run(1);
+        RunTests.Place(PlayDirector.main.coins[0], 150);
+        RunTests.EndOnSpike();
+        string coins = Play.Label("money");
+        int best = RunTests.Distance();
+        Assert.Equal("8", Play.Label("livesCount"));
+        Assert.Equal(0, SPlayerPrefs.GetInt("lives_gave", 0));
+
+        Play.Again();
+        Assert.Equal(coins, Play.Label("moneyCopy"));
+        Assert.Equal("9", Play.Label("livesCount"));
+        Play.Send("Game", "playGame");
+        Engine.Run(1);
+        Assert.Equal("- " + best + " m", Play.Label("textMesh"));
+        Play.Send("Game", "DropAfterStart");
+        Engine.Run(0.5f);
+        RunTests.EndOnSpike();
+        Assert.Equal("8", Play.Label("livesCount"));
+
+        Play.Again();
+        Assert.Equal("8", Play.Label("livesCount"));
         Assert.Empty(Engine.Errors);
     }
 }

@@ -1,0 +1,66 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class LivesTests
+{
+    /// <summary>
+    /// The time the lives were last counted from moved back, as if that long had passed.
+    /// </summary>
+    static void CountedMinutesAgo(int minutes)
+    {
+        DateTime then = DateTime.Now.AddMinutes(-minutes);
+        SPlayerPrefs.SetInt("lifes_date_day", then.Day);
+        SPlayerPrefs.SetInt("lifes_date_hour", then.Hour);
+        SPlayerPrefs.SetInt("lifes_date_minute", then.Minute);
+        SPlayerPrefs.SetInt("lifes_date_second", then.Second);
+        SPlayerPrefs.Save();
+    }
+
+    [Fact]
+    public void ARunCostsALifeThatComesBackAfterTheWait()
+    {
+        RunTests.StartAfterTutorial();
+        RunTests.LaterRun();
+        RunTests.EndOnSpike();
+        Assert.Equal("8", Play.Label("livesCount"));
+
+        Play.Again();
+        Assert.Equal("8", Play.Label("livesCount"));
+        Assert.StartsWith("9 : 5", Play.Label("bonusLifeTimerInMenu"));
+
+        CountedMinutesAgo(25);
+        Play.Again();
+        Assert.Equal("9", Play.Label("livesCount"));
+        Assert.Equal(9, SPlayerPrefs.GetInt("LivesCount", 0));
+    }
+
+    [Fact]
+    public void EachWholeWaitGivesALife()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetInt("LivesCount", 5);
+        PlayerPrefs.SetInt("lives_gave", 1);
+        CountedMinutesAgo(25);
+        MainScene.Start();
+        Assert.Equal("7", Play.Label("livesCount"));
+    }
+
+    [Fact]
+    public void WithNoLivesTheMoreHeartsWindowOpensInsteadOfARun()
+    {
+        Engine.Reset();
+        PlayerPrefs.SetInt("LivesCount", 0);
+        PlayerPrefs.SetInt("lives_gave", 1);
+        MainScene.Start();
+        Engine.Run(1);
+        Assert.True(Play.Shown("moreHeartWindow"));
+
+        Play.Send("UIManager", "CloseMoreHeart");
+        Play.Send("Game", "playGame");
+        Engine.Run(3);
+        Assert.True(Play.Shown("moreHeartWindow"));
+        Assert.True(Play.Shown("MainMenu"));
+        Assert.False(Play.Shown("CutSceneWindow"));
+    }
+}
