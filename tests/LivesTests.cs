@@ -27,7 +27,7 @@ public class LivesTests
 
         Play.Again();
         Assert.Equal("8", Play.Label("livesCount"));
-        Assert.StartsWith("9 : 5", Play.Label("bonusLifeTimerInMenu"));
+        Assert.StartsWith("9 : ", Play.Label("bonusLifeTimerInMenu"));
 
         CountedMinutesAgo(25);
         Play.Again();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -57,6 +58,16 @@ public class RunTests
     }
 
     /// <summary>
+    /// What the director and the test placed on the ground fields.
+    /// </summary>
+    internal static IEnumerable<GameObject> Placed()
+    {
+        return Game.instance._ground.fields.Select(f => f.GetComponentInChildren<SpawnContainer>())
+            .SelectMany(c => c.top.transform.Cast<Transform>().Concat(c.bottom.transform.Cast<Transform>()))
+            .Select(t => t.gameObject).Where(o => o.activeInHierarchy);
+    }
+
+    /// <summary>
     /// Runs on, tapping to the other line whenever an obstacle comes close on the hero's.
     /// </summary>
     internal static void Dodge(float seconds)
@@ -65,7 +76,7 @@ public class RunTests
         {
             float x = Game.instance.character.transform.position.x;
             float y = Game.instance.character.transform.position.y;
-            if (Engine.SceneObjects.Any(o => o.activeInHierarchy && o.GetComponent<EnemyCollider>() != null
+            if (Placed().Any(o => o.GetComponent<EnemyCollider>() != null
                 && Mathf.Abs(o.transform.position.y - y) < 60 && o.transform.position.x > x - 80 && o.transform.position.x < x + 250))
             {
                 Play.Send("Game", "onTap");
@@ -103,8 +114,7 @@ public class RunTests
         Assert.True(Distance() > distance);
         Dodge(6);
         Assert.True(Light() < 2.9f);
-        var placed = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.transform.parent != null && o.transform.parent.parent != null
-            && o.transform.parent.parent.GetComponent<SpawnContainer>() != null).ToList();
+        var placed = Placed().ToList();
         Assert.Contains(placed, o => o.GetComponent<EnemyCollider>() != null);
         Assert.Contains(placed, o => o.GetComponent<Bonus>() != null);
 

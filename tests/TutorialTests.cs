@@ -44,7 +44,7 @@ public class TutorialTests
         for (float t = 0; t < 60 && Play.Shown("CutSceneWindow"); t += Engine.FrameTime)
         {
             Transform hero = Game.instance.character.transform;
-            GameObject next = Engine.SceneObjects.Where(o => o.activeInHierarchy && o.GetComponent<Bonus>() != null && o.transform.position.x > hero.position.x - 30)
+            GameObject next = RunTests.Placed().Where(o => o.GetComponent<Bonus>() != null && o.transform.position.x > hero.position.x - 30)
                 .OrderBy(o => o.transform.position.x).FirstOrDefault();
             if (next != null && Mathf.Abs(next.transform.position.y - hero.position.y) > 100)
             {
