@@ -24,6 +24,8 @@ public class LivesTests
         RunTests.LaterRun();
         RunTests.EndOnSpike();
         Assert.Equal("8", Play.Label("livesCount"));
+        var counted = new TimeSpan(SPlayerPrefs.GetInt("lifes_date_hour", -1), SPlayerPrefs.GetInt("lifes_date_minute", 0), SPlayerPrefs.GetInt("lifes_date_second", 0));
+        Assert.InRange(((DateTime.Now.TimeOfDay - counted).TotalMinutes + 1440) % 1440, 0, 1);
 
         Play.Again();
         Assert.Equal("8", Play.Label("livesCount"));
