@@ -49,20 +49,24 @@ public class LivesTests
     }
 
     [Fact]
-    public void WithNoLivesTheMoreHeartsWindowOpensInsteadOfARun()
+    public void AfterTheLastLifeTheMoreHeartsWindowOpensInsteadOfARun()
     {
-        Engine.Reset();
-        PlayerPrefs.SetInt("LivesCount", 0);
-        PlayerPrefs.SetInt("lives_gave", 1);
-        MainScene.Start();
-        Engine.Run(1);
-        Assert.True(Play.Shown("moreHeartWindow"));
+        RunTests.StartAfterTutorial(lives: 1);
+        PlayerPrefs.SetInt("free_upgrade_bought", 1);
+        RunTests.LaterRun();
+        RunTests.EndOnSpike();
+        Assert.Equal("0", Play.Label("livesCount"));
+        Assert.True(Play.Shown("loseWindow"));
 
+        Play.Send("Game", "RestartAll");
+        Engine.Run(1);
+        Assert.True(MainScene.MenuShown);
+        Assert.True(Play.Shown("moreHeartWindow"));
         Play.Send("UIManager", "CloseMoreHeart");
         Play.Send("Game", "playGame");
         Engine.Run(3);
         Assert.True(Play.Shown("moreHeartWindow"));
         Assert.True(Play.Shown("MainMenu"));
-        Assert.False(Play.Shown("CutSceneWindow"));
+        Assert.False(Play.Shown("BoostsWindow"));
     }
 }

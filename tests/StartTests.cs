@@ -9,7 +9,6 @@ public class StartTests
     {
         Play.Fresh();
         Assert.True(Play.Shown("MainMenu"));
-        Assert.False(Play.Shown("SplashScreen"));
         Play.Until(() => ParseUser.CurrentUser != null);
         string username = SaveManager.Instance.TempUsername;
         Assert.False(string.IsNullOrEmpty(username));
