@@ -45,11 +45,13 @@ namespace Parse
 			return wheres.All(where => where(row));
 		}
 
-		// Every part of the given queries but their where-clauses is dropped, as with Parse's $or.
+		// Every part of the given queries but their where-clauses is dropped, as with Parse's $or; a query
+		// without where-clauses adds no alternative, so an or built up from a bare Query matches only the given ones.
 		internal ParseQuery<T> OrWith(ParseQuery<T>[] queries)
 		{
 			List<ParseQuery<T>> all = new List<ParseQuery<T>>(queries);
 			all.Add(this);
+			all.RemoveAll(query => query.wheres.Count == 0);
 			return new ParseQuery<T>(ClassName).Where(row => all.Any(query => query.Matches(row)));
 		}
 
@@ -149,7 +151,7 @@ namespace Parse
 
 	public static class ParseExtensions
 	{
-		// The query itself is one of the alternatives, as in the real SDK.
+		// The query itself is one of the alternatives.
 		public static ParseQuery<T> Or<T>(this ParseQuery<T> source, params ParseQuery<T>[] queries) where T : ParseObject
 		{
 			return source.OrWith(queries);
