@@ -9,10 +9,10 @@ using Xunit;
 public class LeaderboardTests
 {
     /// <summary>
-    /// A new machine where these players (name, score, country) signed up before the game first
-    /// starts; this player's best is `best`, in Germany. Up to the main menu, signed in.
+    /// A new machine where these players (name, score, country, Facebook id or 0) signed up before
+    /// the game first starts; this player's best is `best`, in Germany. Up to the main menu, signed in.
     /// </summary>
-    static void StartWith(int best, params (string name, int score, string country)[] players)
+    static void StartWith(int best, params (string name, int score, string country, long facebookId)[] players)
     {
         Engine.Reset();
         foreach (var p in players)
@@ -22,6 +22,10 @@ public class LeaderboardTests
             user["score"] = p.score;
             user["country"] = p.country;
             user["fbLogged"] = false;
+            if (p.facebookId != 0)
+            {
+                user["facebookId"] = p.facebookId;
+            }
             user.SignUpAsync();
         }
         ParseUser.LogOut();
@@ -32,10 +36,10 @@ public class LeaderboardTests
     }
 
     // Eight players around this player's 200: p4 (300) and p5 (250) just above, p6 (100) below.
-    static readonly (string, int, string)[] Eight =
+    static readonly (string, int, string, long)[] Eight =
     {
-        ("p0", 700, "de"), ("p1", 600, "us"), ("p2", 500, "de"), ("p3", 400, "us"),
-        ("p4", 300, "de"), ("p5", 250, "us"), ("p6", 100, "de"), ("p7", 50, "us"),
+        ("p0", 700, "de", 0), ("p1", 600, "us", 0), ("p2", 500, "de", 0), ("p3", 400, "us", 0),
+        ("p4", 300, "de", 0), ("p5", 250, "us", 0), ("p6", 100, "de", 0), ("p7", 50, "us", 0),
     };
 
     static RankingWindowNew Window
@@ -139,9 +143,26 @@ public class LeaderboardTests
     }
 
     [Fact]
+    public void FriendsTabAfterAFacebookLoginRanksTheFriends()
+    {
+        StartWith(250, ("p0", 700, "de", 0), ("p1", 600, "us", 11), ("p2", 500, "de", 0), ("p3", 400, "us", 13));
+        Open();
+        FB.LogInForTest("99", "Me", "11", "13");
+        Play.Send("RankingWindow", "Login");
+        Play.Until(() => ParseUser.CurrentUser.ContainsKey("facebookId"));
+        Engine.Run(0.1f);
+        Play.Until(() => !Window.loading.activeSelf);
+        Assert.True(Window.logoutButton.activeSelf);
+
+        Tap("OnFriendsTabClick");
+        Assert.Equal(new[] { "1 p1 600", "2 p3 400" }, Rows());
+        Assert.Equal("3 Me 250 *", OwnRow());
+    }
+
+    [Fact]
     public void GoToMeFindsThePlayerFarDownAndGoToTopComesBack()
     {
-        var hundred = Enumerable.Range(0, 100).Select(i => ("p" + i, 1000 - i * 10, "de")).ToArray();
+        var hundred = Enumerable.Range(0, 100).Select(i => ("p" + i, 1000 - i * 10, "de", 0L)).ToArray();
         StartWith(105, hundred);
         Open();
         Assert.Equal("91  105 *", OwnRow());
