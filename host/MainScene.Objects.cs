@@ -203,7 +203,12 @@ public static partial class MainScene
 
         boostsWindow.AddComponent<Anchor>();
         missionWindow.AddComponent<UIWindow>();
-        rankingWindow.AddComponent<RankingWindowNew>();
+        // The friends tab's two hints to log in to Facebook (title and line); the tab shows them
+        // without a login.
+        rankingWindow.AddComponent<RankingWindowNew>().whenNotLoggedFriends = new[]
+        {
+            Child<Text>(rankingWindow, "loginHintTitle", false), Child<Text>(rankingWindow, "loginHintLine", false)
+        };
         var saveMe = saveMeWindow.AddComponent<SaveMeWindowController>();
         saveMeWindow.AddComponent<Anchor>();
         saveMe.win = saveMeWindow.AddComponent<UIWindow>();
