@@ -139,7 +139,9 @@ public static partial class MainScene
         Root("PluginsManager").AddComponent<PluginsManager>();
         Root("TestNetworckConnetion").AddComponent<TestNetworckConnetion>();
         Root("GoogleServices").AddComponent<GoogleServices>();
-        Root("PushBehaviour").AddComponent<PushBehaviour>();
+        // The push message's button stays hidden until a push with an alert arrives.
+        var push = Root("PushBehaviour").AddComponent<PushBehaviour>();
+        push.button = Child(push.gameObject, "pushButton", false).transform;
         Root("LeaderBoardManager").AddComponent<LeaderBoardManager>();
         Root("SoundManager").AddComponent<SoundManager>();
         Root("LivesManager").AddComponent<LivesManager>();
