@@ -68,6 +68,15 @@ namespace Parse
 			});
 		}
 
+		public Task DeleteAsync()
+		{
+			return ParseServer.Run<object>(() =>
+			{
+				ParseServer.Delete(this);
+				return null;
+			});
+		}
+
 		public static ParseQuery<ParseObject> GetQuery(string className)
 		{
 			return new ParseQuery<ParseObject>(className);

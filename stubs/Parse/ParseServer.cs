@@ -107,6 +107,17 @@ namespace Parse
 			}
 		}
 
+		internal static void Delete(ParseObject obj)
+		{
+			lock (gate)
+			{
+				if (Rows(obj.ClassName).RemoveAll(r => r.ObjectId == obj.ObjectId) == 0)
+				{
+					throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "Object not found.");
+				}
+			}
+		}
+
 		internal static ParseUser LogIn(string username, string password)
 		{
 			lock (gate)
