@@ -50,8 +50,8 @@ public class TestParse : MonoBehaviour {
         foreach (ParseUser user in users)
         {
             Debug.Log("delete = ");
-            // Queries each user by username, pacing requests 0.1 s apart.
-            ParseUser.Query.WhereEqualTo("username", user.Username).FirstAsync().ContinueWith(t =>
+            // Deletes each user, pacing requests 0.1 s apart.
+            user.DeleteAsync().ContinueWith(t =>
             {
                 Debug.Log("Delete done: " + user.Username);
                 usersCount--;
