@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Parse;
@@ -221,11 +220,11 @@ public class LeaderboardTests
         Engine.Run(0.5f);
         Assert.Empty(window.createdUsers);
 
-        window.SetActiveGlobal();
+        Play.Send("OldRankingWindow", "SetActiveGlobal");
         Play.Until(() => window.createdUsers.Count > 0);
         Assert.Equal(new[] { "1 p0 700 m", "2 p1 600 m", "3 p2 500 m", "4 p3 400 m", "5 p4 300 m",
             "6 p5 250 m", "7 Me 200 m *", "8 p6 100 m", "9 p7 50 m" }, OldRows(window));
-        window.SetActiveLocal();
+        Play.Send("OldRankingWindow", "SetActiveLocal");
         Play.Until(() => window.createdUsers.Count > 0);
         Assert.Equal(new[] { "1 p0 700 m", "2 p2 500 m", "3 p4 300 m", "4  200 m", "5 p6 100 m" }, OldRows(window));
         Assert.Empty(Engine.Errors);
