@@ -139,7 +139,9 @@ public static partial class MainScene
         Root("PluginsManager").AddComponent<PluginsManager>();
         Root("TestNetworckConnetion").AddComponent<TestNetworckConnetion>();
         Root("GoogleServices").AddComponent<GoogleServices>();
-        Root("PushBehaviour").AddComponent<PushBehaviour>();
+        // The push message's button stays hidden until a push with an alert arrives.
+        var push = Root("PushBehaviour").AddComponent<PushBehaviour>();
+        push.button = Child(push.gameObject, "pushButton", false).transform;
         Root("LeaderBoardManager").AddComponent<LeaderBoardManager>();
         Root("SoundManager").AddComponent<SoundManager>();
         Root("LivesManager").AddComponent<LivesManager>();
@@ -203,7 +205,12 @@ public static partial class MainScene
 
         boostsWindow.AddComponent<Anchor>();
         missionWindow.AddComponent<UIWindow>();
-        rankingWindow.AddComponent<RankingWindowNew>();
+        // The friends tab's two hints to log in to Facebook (title and line); the tab shows them
+        // without a login.
+        rankingWindow.AddComponent<RankingWindowNew>().whenNotLoggedFriends = new[]
+        {
+            Child<Text>(rankingWindow, "loginHintTitle", false), Child<Text>(rankingWindow, "loginHintLine", false)
+        };
         var saveMe = saveMeWindow.AddComponent<SaveMeWindowController>();
         saveMeWindow.AddComponent<Anchor>();
         saveMe.win = saveMeWindow.AddComponent<UIWindow>();
