@@ -124,7 +124,7 @@ public class Logic : MonoBehaviour
 		_money = SaveManager.GetMoneyCount();
 		game.guiController.setMoney (_money);
         country = SaveManager.Instance.Country;
-        StartCoroutine("FirstParseLogin");
+        GlobalCoroutiner.Instance.StartCoroutine(FirstParseLogin());
     }
 
     private int x = 0;
