@@ -44,15 +44,18 @@ public class BonusesUI : MonoBehaviour
 		}
 		
 		int index = 0;
+		// showBonuse is kept per kind (0 red boots, 1 blue boots, 2 shield); kinds[i] is the kind in slot i.
+		int[] kinds = new int[3];
 
 		// The shield stays two seconds after defence ends, pulsing in size; it is still visible
-		// only if showBonuse is set for its slot.
+		// only if showBonuse is set for it.
 		if (Logic.sigmundDefence || Time.time - shieldLastTime < 2)
 		{
 			bonusesSprites[index].sprite = shield;
             if (Logic.sigmundDefence) shieldLastTime = Time.time;
             else
             bonusesObjects[index].transform.localScale = new Vector3(80 + Mathf.Sin(timer) * 8, 80 + Mathf.Sin(timer) * 8, 1);
+			kinds[index] = 2;
 			index++;
 
 		}
@@ -60,6 +63,7 @@ public class BonusesUI : MonoBehaviour
 		{
 			bonusesSprites[index].sprite = redBoots;
             bonusesObjects[index].transform.localScale = new Vector3(80 + Mathf.Sin(timer) * 8, 80 + Mathf.Sin(timer) * 8, 1);
+            kinds[index] = 0;
             index++;
 
 		}
@@ -67,12 +71,13 @@ public class BonusesUI : MonoBehaviour
 		{
 			bonusesSprites[index].sprite = blueBoots;
             if (Game.instance.finalBootsUsing) bonusesObjects[index].transform.localScale = new Vector3(80 + Mathf.Sin(timer) * 10, 80 + Mathf.Sin(timer) * 10, 1);
+            kinds[index] = 1;
             index++;
 		}
 
 		for (int i = 0; i < index; i++)
 		{
-			if (showBonuse[i])
+			if (showBonuse[kinds[i]])
 			{
 				bonusesSprites[i].color = new Color(1, 1, 1, 1);
 			}

@@ -84,6 +84,7 @@ public class FlyingBoost : MonoBehaviour
 				else if(gameObject.name.Contains("Shield"))
 				{
 					Logic.sigmundDefence = true;
+					BonusesUI.instance.showBonuse[2] = true;
 				}
 
                 Destroy(gameObject);
