@@ -170,7 +170,9 @@ public static partial class MainScene
         GameObject dailyObject = Root("DailyRewards");
         GameObject labelObject = Root("TeleportLabel");
         Root("OutrunFriend").AddComponent<OutrunFriend>();
-        Root("word").AddComponent<Word>();
+        // The word's letter slots, as many as its longest word has letters.
+        var word = Root("word").AddComponent<Word>();
+        word.letters = Children<TextMesh>(word.gameObject, "wordLetter", 5);
         GameObject bonusesObject = Root("BonusesUI");
         GameObject settingsObject = Root("Settings");
 
