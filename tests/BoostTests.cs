@@ -1,0 +1,75 @@
+using UnityEngine;
+using Xunit;
+
+public class BoostTests
+{
+    static void Buy(string boost, int money = 20)
+    {
+        HeroRun.Menu(money, ("BestDistance", 1000));
+        Play.Send("Game", "playGame");
+        Engine.Run(1);
+        Play.Send("BoostsController", "BuyItem", boost);
+    }
+
+    [Fact]
+    public void RedBootsBoughtBeforeTheRunRushItsStartPastObstacles()
+    {
+        Buy("red_boots");
+        Assert.Equal(15, HeroRun.Money);
+        HeroRun.Go();
+        Assert.True(int.Parse(Play.Label("speed")) > 200);
+        HeroRun.Hit();
+        Assert.False(Play.Shown("SaveMeWindow"));
+        Assert.Equal(15, PlayerPrefs.GetInt("MoneyCount", 0));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void ASecondPairBoughtForTheSameRunIsKeptInStock()
+    {
+        Buy("red_boots");
+        Assert.Equal("0", Play.Label("boostCount0"));
+        Play.Send("BoostsController", "BuyItem", "red_boots");
+        Assert.Equal("1", Play.Label("boostCount0"));
+        Assert.Equal(10, HeroRun.Money);
+    }
+
+    [Fact]
+    public void TooFewCoinsForABoostOfferACoinPackThatStaysUnpaid()
+    {
+        Buy("shield", 3);
+        Assert.Contains("You need 2 coins", AndroidDialog.Open[0].message);
+        AndroidDialog.Answer(AndroidDialogResult.YES);
+        Engine.Run(1);
+        Assert.Equal(3, HeroRun.Money);
+        HeroRun.Go();
+        HeroRun.Hit();
+        Assert.True(Play.Shown("SaveMeWindow"));
+    }
+
+    [Fact]
+    public void AShieldBoughtBeforeTheRunTakesOneHit()
+    {
+        Buy("shield");
+        HeroRun.Go();
+        HeroRun.Drive(() => Logic.sigmundDefence);
+        Engine.Step();
+        Assert.Equal(1, GameObject.Find("bonus0").GetComponent<SpriteRenderer>().color.a);
+        HeroRun.Hit();
+        Assert.False(Play.Shown("SaveMeWindow"));
+        HeroRun.Drive(3);
+        HeroRun.Hit();
+        Assert.True(Play.Shown("SaveMeWindow"));
+    }
+
+    [Fact]
+    public void BlueBootsCarryTheHeroOnFromTheFirstHitThenTheRunEnds()
+    {
+        Buy("blue_boots");
+        HeroRun.Go();
+        HeroRun.Hit();
+        Assert.False(Play.Shown("SaveMeWindow"));
+        Play.Until(() => int.Parse(Play.Label("speed")) >= 250);
+        Play.Until(() => Play.Shown("SaveMeWindow"));
+    }
+}

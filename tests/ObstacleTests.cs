@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class ObstacleTests
+{
+    [Fact]
+    public void ObstaclesThickenAfter500Metres()
+    {
+        HeroRun.Start(0, ("BestDistance", 5000));
+        var before = new List<int>();
+        var after = new List<int>();
+        GameObject last = null;
+        HeroRun.Drive(() =>
+        {
+            GameObject field = Game.instance._ground.fields[2];
+            if (field != last)
+            {
+                SpawnContainer container = field.GetComponentInChildren<SpawnContainer>();
+                (Logic.main._distance < 500 ? before : after).Add(container.top.transform.childCount + container.bottom.transform.childCount);
+                last = field;
+            }
+            return after.Count == 6;
+        });
+        Assert.True(after.Average() > before.Average() + 1);
+    }
+}

@@ -1,0 +1,85 @@
+using Parse;
+using UnityEngine;
+using Xunit;
+
+public class SaveMeTests
+{
+    [Fact]
+    public void ARevivePaidInCoinsDoublesThePriceOfTheNext()
+    {
+        HeroRun.Start(20);
+        HeroRun.Hit();
+        Assert.Equal("1", Play.Label("coinPrice"));
+        int money = HeroRun.Money;
+        Play.Send("SaveMeWindow", "onBtnPay", "0");
+        Engine.Run(3.5f);
+        Assert.False(Play.Shown("SaveMeWindow"));
+        Assert.Equal(money - 1, HeroRun.Money);
+        Assert.Equal(money - 1, PlayerPrefs.GetInt("MoneyCount", 0));
+        HeroRun.Hit();
+        Assert.Equal("2", Play.Label("coinPrice"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void TooFewCoinsOfferACoinPackThatStaysUnpaidAndNoVideoAdIsOffered()
+    {
+        HeroRun.Start(0, ("BestDistance", 1000), ("restart_count", 1));
+        HeroRun.Hit();
+        Assert.False(Play.Shown("clickOnAdsLabel"));
+        Play.Send("SaveMeWindow", "onBtnPay", "4");
+        Play.Send("SaveMeWindow", "onBtnPay", "0");
+        Assert.Contains("You need 1 coins", AndroidDialog.Open[0].message);
+        Engine.Run(3);
+        Assert.True(Play.Shown("SaveMeWindow"));
+        AndroidDialog.Answer(AndroidDialogResult.YES);
+        Engine.Run(3);
+        Assert.False(Play.Shown("SaveMeWindow"));
+        Assert.Equal(0, HeroRun.Money);
+        Assert.Equal(0, PlayerPrefs.GetInt("MoneyCount", 0));
+        Assert.Equal(8, PlayerPrefs.GetInt("LivesCount", 9));
+    }
+
+    [Fact]
+    public void ASkipCostsALifeKeepsTheBestAndEndsOnTheShopOffer()
+    {
+        HeroRun.Start();
+        HeroRun.Hit();
+        Play.Send("SaveMeWindow", "SkipSavaMe");
+        Engine.Run(0.5f);
+        Assert.Equal("8", Play.Label("livesCount"));
+        Assert.Equal(8, PlayerPrefs.GetInt("LivesCount", 9));
+        int best = PlayerPrefs.GetInt("BestDistance", 0);
+        Assert.Equal((int)Logic.main._distance, best);
+        Play.Until(() => ParseUser.Query.WhereEqualTo("score", (long)best).FirstAsync().Status == System.Threading.Tasks.TaskStatus.RanToCompletion);
+        Assert.True(Play.Shown("ShopWindow"));
+        Play.Send("UIManager", "HideShopWindow");
+        Assert.True(Play.Shown("loseWindow"));
+    }
+
+    [Fact]
+    public void WithTheFreeUpgradeTakenARunEndRestartsTheRun()
+    {
+        HeroRun.Start(0, ("free_upgrade_bought", 1));
+        HeroRun.Hit();
+        Play.Send("SaveMeWindow", "SkipSavaMe");
+        Engine.Run(1);
+        HeroRun.Go();
+        Assert.True(Logic.main.isGameStarted);
+        Assert.True(Logic.main._distance < 50);
+    }
+
+    [Fact]
+    public void TheLastLifeLostShowsTheLoseWindowAndARestartGoesBackToTheMenu()
+    {
+        HeroRun.Start(0, ("LivesCount", 1), ("lives_gave", 1));
+        HeroRun.Hit();
+        Play.Send("SaveMeWindow", "SkipSavaMe");
+        Engine.Run(0.5f);
+        Assert.True(Play.Shown("loseWindow"));
+        Play.Send("Game", "RestartAll");
+        Engine.Run(1);
+        Assert.True(Play.Shown("MainMenu"));
+        Assert.True(Play.Shown("moreHeartWindow"));
+    }
+}
