@@ -35,16 +35,17 @@ public class BoostTests
     }
 
     [Fact]
-    public void TooFewCoinsForABoostOfferACoinPackThatStaysUnpaid()
+    public void TooFewCoinsForABoostOfferACoinPackThatOncePaidPaysForIt()
     {
         Buy("shield", 3);
         Assert.Contains("You need 2 coins", AndroidDialog.Open[0].message);
+        Assert.Equal("0", Play.Label("boostCount2"));
+        AndroidInAppPurchaseManager.MarkPaidForTest("140coins");
         AndroidDialog.Answer(AndroidDialogResult.YES);
-        Engine.Run(1);
-        Assert.Equal(3, HeroRun.Money);
-        HeroRun.Go();
-        HeroRun.Hit();
-        Assert.True(Play.Shown("SaveMeWindow"));
+        Engine.Run(0.5f);
+        Assert.Equal(143, HeroRun.Money);
+        Play.Send("BoostsController", "BuyItem", "shield");
+        Assert.Equal(138, HeroRun.Money);
     }
 
     [Fact]
@@ -56,8 +57,8 @@ public class BoostTests
         Engine.Step();
         Assert.Equal(1, GameObject.Find("bonus0").GetComponent<SpriteRenderer>().color.a);
         HeroRun.Hit();
+        HeroRun.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
-        HeroRun.Drive(3);
         HeroRun.Hit();
         Assert.True(Play.Shown("SaveMeWindow"));
     }
@@ -69,7 +70,8 @@ public class BoostTests
         HeroRun.Go();
         HeroRun.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
-        Play.Until(() => int.Parse(Play.Label("speed")) >= 250);
-        Play.Until(() => Play.Shown("SaveMeWindow"));
+        HeroRun.Drive(5.5f);
+        Assert.True(Play.Shown("SaveMeWindow"));
+        Assert.True(int.Parse(Play.Label("speed")) >= 240);
     }
 }

@@ -203,10 +203,10 @@ public class PickupTests
     {
         HeroRun.Start();
         HeroRun.Meet(HeroRun.Valuable("Speed"));
-        Engine.Run(1);
-        Assert.True(int.Parse(Play.Label("speed")) > 200);
+        HeroRun.Hit();
         HeroRun.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
+        Assert.True(int.Parse(Play.Label("speed")) > 200);
     }
 
     [Fact]
