@@ -53,9 +53,8 @@ public class BoostTests
     {
         Buy("shield");
         HeroRun.Go();
-        HeroRun.Drive(() => Logic.sigmundDefence);
-        Engine.Step();
-        Assert.Equal(1, GameObject.Find("bonus0").GetComponent<SpriteRenderer>().color.a);
+        SpriteRenderer icon = GameObject.Find("bonus0").GetComponent<SpriteRenderer>();
+        HeroRun.Drive(() => icon.color.a == 1);
         HeroRun.Hit();
         HeroRun.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
