@@ -310,7 +310,45 @@ public static partial class MainScene
             bonuses.bonusesObjects[i] = Child<SpriteRenderer>(bonusesObject, "bonus" + i).gameObject;
         }
 
-        settingsObject.AddComponent<Settings>();
+        BuildSettings(settingsObject);
+    }
+
+    /// <summary>
+    /// The tuning panel: one page per group, each group named as Settings.onClick matches it and
+    /// holding the rows the code names. The parallax pages stay empty: their rows read
+    /// backgrounds this scene does not have.
+    /// </summary>
+    static void BuildSettings(GameObject parent)
+    {
+        var settings = parent.AddComponent<Settings>();
+        string[][] groups =
+        {
+            new[] { "Speed", "start", "max", "delta" }, new[] { "Battery", "delta" }, new[] { "Gravity", "value" },
+            new[] { "Bonus", "battery", "coin", "slow20", "slow80" }, new[] { "Weights", "battery", "coin", "slow20", "slow80", "spike", "saw" },
+            new[] { "LObjects", "min", "max" }, new[] { "Parallax1" }, new[] { "Parallax2" },
+            new[] { "LightMask", "scaleXmax", "scaleXmin", "scaleYmax", "scaleYmin", "minLevel", "maxLevel" },
+            new[] { "Misc", "maxAnimSpeed", "invulnerTime", "saveTime" },
+        };
+        settings.windows = new List<GameObject>();
+        foreach (string[] group in groups)
+        {
+            GameObject page = Child(parent, group[0]);
+            for (int i = 1; i < group.Length; i++)
+            {
+                Child<SettingsElement>(page, group[i]);
+            }
+            settings.windows.Add(page);
+        }
+        settings.charSpeed = settings.windows[0];
+        settings.battery = settings.windows[1];
+        settings.gravity = settings.windows[2];
+        settings.bonuses = settings.windows[3];
+        settings.levelWeights = settings.windows[4];
+        settings.levelObjects = settings.windows[5];
+        settings.parallax1 = settings.windows[6];
+        settings.parallax2 = settings.windows[7];
+        settings.lightMask = settings.windows[8];
+        settings.misc = settings.windows[9];
     }
 
     static SoundOffEffect SoundSwitch(GameObject parent, string name)
