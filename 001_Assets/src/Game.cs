@@ -751,7 +751,7 @@ public class Game : MonoBehaviour
     {
         if (isPaused)
         {
-            onTap();
+            UnPause();
         }
         else
         {
