@@ -1,0 +1,128 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 6: pause, resume, settings; the tuning panel's plus, minus and pages.
+/// </summary>
+public class PauseTests
+{
+    [Fact]
+    public void PauseWindowStopsTheRunAndClosingItGoesOn()
+    {
+        Play.Fresh();
+        StartRun();
+        Play.Send("UIManager", "ShowPauseWindow");
+        string distance = Play.Label("distance");
+        Engine.Run(2);
+        Assert.True(Play.Shown("PauseWindow"));
+        Assert.Equal(distance, Play.Label("distance"));
+
+        Play.Send("UIManager", "HidePauseWindow");
+        Engine.Run(1);
+        Assert.False(Play.Shown("PauseWindow"));
+        Assert.NotEqual(distance, Play.Label("distance"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void SettingsInARunPauseItAndThePauseButtonResumesAndPausesAgain()
+    {
+        Play.Fresh();
+        StartRun();
+        Play.Send("Game", "onSettingsTap");
+        Assert.True(Play.Shown("Settings"));
+        string distance = Play.Label("distance");
+        Engine.Run(1);
+        Assert.Equal(distance, Play.Label("distance"));
+        Play.Send("Settings", "onApply");
+        Assert.False(Play.Shown("Settings"));
+
+        Play.Send("Game", "onPauseTap");
+        Engine.Run(1);
+        Assert.NotEqual(distance, Play.Label("distance"));
+
+        Play.Send("Game", "onPauseTap");
+        distance = Play.Label("distance");
+        Engine.Run(1);
+        Assert.Equal(distance, Play.Label("distance"));
+    }
+
+    [Fact]
+    public void TuningPanelStepsEachValueByItsOwnStepAndItsPagesWrap()
+    {
+        Play.Fresh();
+        Play.Send("Game", "onSettingsTap");
+        Engine.Step();
+        Assert.Equal("100", Value("Speed", "start"));
+        Play.Send("start", "onPlus");
+        Assert.Equal("101", Value("Speed", "start"));
+        Play.Send("start", "onMinus");
+        Play.Send("start", "onMinus");
+        Assert.Equal("99", Value("Speed", "start"));
+
+        Play.Send("Settings", "onRight");
+        Play.Send("Settings", "onRight");
+        Assert.False(Play.Shown("Speed"));
+        Play.Send("value", "onMinus");
+        Assert.Equal("1900", Value("Gravity", "value"));
+
+        Play.Send("Settings", "onLeft");
+        Play.Send("Settings", "onLeft");
+        Play.Send("Settings", "onLeft");
+        Assert.True(Play.Shown("Misc"));
+        Play.Send("Settings", "onRight");
+        Assert.True(Play.Shown("Speed"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void SoundSwitchesSurviveARestartAndMutedEffectsPlayNothing()
+    {
+        Play.Fresh();
+        StartRun();
+        Play.Send("UIManager", "ShowPauseWindow");
+        Play.Send("UIManager", "SwitchMusic");
+        Play.Send("UIManager", "SwitchSfx");
+        Assert.True(Off("musicSwitch") && Off("sfxSwitch"));
+
+        Play.Again();
+        StartRun();
+        Play.Send("UIManager", "ShowPauseWindow");
+        Engine.Step();
+        Assert.True(Off("musicSwitch") && Off("sfxSwitch"));
+        Play.Send("UIManager", "HidePauseWindow");
+        Engine.PlayedClips.Clear();
+        Play.Send("Game", "onTap");
+        Engine.Step();
+        Assert.Empty(Engine.PlayedClips);
+
+        Play.Send("UIManager", "ShowPauseWindow");
+        Play.Send("UIManager", "SwitchSfx");
+        Assert.False(Off("sfxSwitch"));
+        Play.Send("UIManager", "HidePauseWindow");
+        Play.Send("Game", "onTap");
+        Engine.Step();
+        Assert.Contains(Engine.PlayedClips, clip => clip.name == "flip_2");
+    }
+
+    /// <summary>
+    /// From the main menu, a first run (the tutorial) going on.
+    /// </summary>
+    static void StartRun()
+    {
+        Play.Send("Game", "playGame");
+        Engine.Run(3);
+    }
+
+    static string Value(string page, string row)
+    {
+        GameObject element = Engine.SceneObjects.First(go => go.name == row && go.transform.parent != null && go.transform.parent.name == page);
+        return element.transform.Find("valueField").GetComponent<TextMesh>().text;
+    }
+
+    static bool Off(string soundSwitch)
+    {
+        return GameObject.Find(soundSwitch).transform.Find("offEffect").GetComponent<SpriteRenderer>().color.a == 1;
+    }
+}
