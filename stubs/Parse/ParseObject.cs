@@ -72,5 +72,11 @@ namespace Parse
 		{
 			return new ParseQuery<ParseObject>(className);
 		}
+
+		// For tests: a row the back end already holds under this id, as its dashboard would have it.
+		public static void StoreForTest(string className, string objectId, IDictionary<string, object> fields)
+		{
+			ParseServer.Store(className, objectId, fields);
+		}
 	}
 }

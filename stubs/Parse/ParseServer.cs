@@ -107,6 +107,19 @@ namespace Parse
 			}
 		}
 
+		internal static void Store(string className, string objectId, IDictionary<string, object> fields)
+		{
+			lock (gate)
+			{
+				Row row = NewRow(className);
+				row.ObjectId = objectId;
+				foreach (KeyValuePair<string, object> field in fields)
+				{
+					row.Data[field.Key] = Stored(field.Value);
+				}
+			}
+		}
+
 		internal static ParseUser LogIn(string username, string password)
 		{
 			lock (gate)
