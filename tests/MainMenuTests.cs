@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using Parse;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Job 22: the main menu's windows: the version check's update window, the back button, exit,
+/// the rate-us and coming-soon counts, the reset window.
+/// </summary>
+public class MainMenuTests
+{
+    [Fact]
+    public void BackOpensTheExitWindowAndExitQuits()
+    {
+        Play.Fresh();
+        Play.Send("MainMenu", "BackButton");
+        Assert.True(Play.Shown("_MainMenuExitWindow"));
+        Play.Send("MainMenu", "ExitApplication");
+        Assert.True(Engine.QuitRequested);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BackClosesTheOpenWindowFirstAndIgnoresAPressWithinASecond()
+    {
+        Play.Fresh();
+        Play.Send("MainMenu", "MainMenuResetWindow");
+        Play.Send("MainMenu", "BackButton");
+        Assert.False(Play.Shown("_MainMenuResetWindow"));
+        Play.Send("MainMenu", "BackButton");
+        Assert.False(Play.Shown("_MainMenuExitWindow"));
+
+        Play.Send("UIManager", "ShowShopWindow");
+        Engine.Run(1.1f);
+        Play.Send("MainMenu", "BackButton");
+        Assert.False(Play.Shown("ShopWindow"));
+        Assert.False(Play.Shown("_MainMenuExitWindow"));
+        Engine.Run(1.1f);
+        Play.Send("MainMenu", "BackButton");
+        Assert.True(Play.Shown("_MainMenuExitWindow"));
+        Engine.Run(1.1f);
+        Play.Send("MainMenu", "BackButton");
+        Assert.False(Play.Shown("_MainMenuExitWindow"));
+    }
+
+    [Theory]
+    [InlineData("1.7.0", true)]
+    [InlineData("1.6.0", false)]
+    [InlineData("1.5.9", false)]
+    public void ANewerVersionInTheStoreForcesTheUpdateWindow(string storeVersion, bool forced)
+    {
+        Engine.Reset();
+        ParseObject.StoreForTest("AppInfo", "ni4sBGHsAy", new Dictionary<string, object> { { "VersionAndroid", storeVersion } });
+        MainScene.Register();
+        Engine.LoadScene(MainScene.Name);
+        Engine.Step();
+        // The device is online: the connection test's lookup cannot succeed here, so its answer is
+        // given before the menu asks for it.
+        typeof(TestNetworckConnetion).GetProperty("isConnected").SetValue(null, true);
+        Play.Until(() => MainScene.MenuShown);
+        Engine.Run(1);
+        Assert.Equal(forced, Play.Shown("_MainMenuUpdateWindow"));
+
+        Play.Send("MainMenu", "BackButton");
+        Assert.Equal(forced, Play.Shown("_MainMenuUpdateWindow"));
+        Assert.Equal(!forced, Play.Shown("_MainMenuExitWindow"));
+    }
+
+    [Fact]
+    public void ComingSoonShowsOnTheSecondLaunchNotOnAReloadedMenu()
+    {
+        Play.Fresh();
+        Assert.False(Play.Shown("_MainMenuComingSoonWindow"));
+        Play.Send("UIManager", "LoadMainMenu");
+        Engine.Run(1);
+        Assert.True(Play.Shown("MainMenu"));
+        Assert.False(Play.Shown("_MainMenuComingSoonWindow"));
+
+        Play.Again();
+        Assert.True(Play.Shown("_MainMenuComingSoonWindow"));
+        Play.Send("MainMenu", "BackButton");
+        Assert.False(Play.Shown("_MainMenuComingSoonWindow"));
+        Play.Again();
+        Assert.False(Play.Shown("_MainMenuComingSoonWindow"));
+    }
+
+    [Fact]
+    public void RateUsShowsOnTheSeventhMenuAndItsStoreButtonEndsTheCount()
+    {
+        Play.Fresh();
+        for (int i = 2; i <= 6; i++)
+        {
+            Play.Again();
+            Assert.False(Play.Shown("RateUsWindow"));
+        }
+        Play.Again();
+        Assert.True(Play.Shown("RateUsWindow"));
+        Play.Send("MainMenu", "GoToStoreFromRateUs");
+        Assert.False(Play.Shown("RateUsWindow"));
+        Assert.Contains("market://details?id=com.quatedor.lamphead&reviewId=0", Engine.OpenedUrls);
+        Assert.Equal(100, SPlayerPrefs.GetInt("loaded_main_menu_count", 0));
+        Assert.Equal(100, SPlayerPrefs.GetInt("restart_count", 0));
+    }
+
+    [Fact]
+    public void RateUsWaitsForComingSoonAndNeverAsksWithoutLives()
+    {
+        Start("launch_count_coming_soon_multiplayer", 1, "loaded_main_menu_count", 6);
+        Assert.True(Play.Shown("_MainMenuComingSoonWindow"));
+        Assert.False(Play.Shown("RateUsWindow"));
+        Play.Send("MainMenu", "CloseComingSoon");
+        Engine.Step();
+        Assert.True(Play.Shown("RateUsWindow"));
+
+        Start("launch_count_coming_soon_multiplayer", 5, "loaded_main_menu_count", 6, "LivesCount", 0);
+        Assert.False(Play.Shown("RateUsWindow"));
+    }
+
+    [Fact]
+    public void ResetWindowWipesTheProgressForGood()
+    {
+        Start("MoneyCount", 50, "Achivments_level", 2, "upgrade_red_boots", 1);
+        Assert.Equal("50", Play.Label("moneyCopy"));
+        Play.Send("MainMenu", "MainMenuResetWindow");
+        Assert.True(Play.Shown("_MainMenuResetWindow"));
+        Play.Send("MainMenu", "HideResetWindow");
+        Assert.False(Play.Shown("_MainMenuResetWindow"));
+        Play.Send("MainMenu", "MainMenuResetWindow");
+        Play.Send("SaveManager", "DeleteSaves");
+        Engine.Run(1);
+        Assert.Equal("0", Play.Label("moneyCopy"));
+
+        Play.Again();
+        Assert.Equal("0", Play.Label("moneyCopy"));
+        Play.Send("MainMenu", "MainMenuMissionWindow");
+        Engine.Step();
+        Assert.Equal("Level 1", Play.Label("levelText"));
+        Play.Send("UIManager", "ShowShopWindow");
+        Assert.False(Play.Shown("redBootsBar0"));
+    }
+
+    /// <summary>
+    /// A player with these saved values starts the game again.
+    /// </summary>
+    static void Start(params object[] saved)
+    {
+        Play.Fresh();
+        for (int i = 0; i < saved.Length; i += 2)
+        {
+            SPlayerPrefs.SetInt((string)saved[i], (int)saved[i + 1]);
+        }
+        SPlayerPrefs.Save();
+        Play.Again();
+    }
+}
