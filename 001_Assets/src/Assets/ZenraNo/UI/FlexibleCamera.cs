@@ -26,14 +26,31 @@ namespace Assets.ZenraNo.UI
         public event Action OnChangeSize;
 
         /// <summary>
-        /// Virtual width in app units.
+        /// Virtual width in app units, for the screen as it is now: components that poll the
+        /// screen in FixedUpdate read it before this camera's Update has seen the change.
         /// </summary>
-        public int width { get; private set; }
+        public int width
+        {
+            get
+            {
+                int w, h;
+                Measure(out w, out h);
+                return w;
+            }
+        }
 
         /// <summary>
         /// Virtual height in app units; the camera's orthographic size is half of it.
         /// </summary>
-        public int height { get; private set; }
+        public int height
+        {
+            get
+            {
+                int w, h;
+                Measure(out w, out h);
+                return h;
+            }
+        }
 
         private Camera cam;
         private int lastScreenWidth;
@@ -77,22 +94,25 @@ namespace Assets.ZenraNo.UI
             lastFixedWidth = fixedWidth;
             lastFixedHeight = fixedHeight;
 
+            cam.orthographicSize = height / 2f;
+        }
+
+        private void Measure(out int w, out int h)
+        {
             float aspect = (float)Screen.width / Screen.height;
             bool byWidth = fixedBy == FixedBy.Width
                 || (fixedBy == FixedBy.Auto && aspect < (float)fixedWidth / fixedHeight);
 
             if (byWidth)
             {
-                width = fixedWidth;
-                height = Mathf.RoundToInt(fixedWidth / aspect);
+                w = fixedWidth;
+                h = Mathf.RoundToInt(fixedWidth / aspect);
             }
             else
             {
-                height = fixedHeight;
-                width = Mathf.RoundToInt(fixedHeight * aspect);
+                h = fixedHeight;
+                w = Mathf.RoundToInt(fixedHeight * aspect);
             }
-
-            cam.orthographicSize = height / 2f;
         }
 
         /// <summary>
