@@ -228,4 +228,160 @@ public class InputTests
         swipe.SendMessage("OnDrag", new Vector2(-48, 0));
         Assert.Equal("skinPanel1", ShownSkinPanel().name);
     }
+
+    // ---- per-frame handlers ----
+
+    static MonoBehaviour Owner(string name)
+    {
+        return new GameObject(name).AddComponent<Assets.ZenraNo.Lang>();
+    }
+
+    [Fact]
+    public void FrameHandlersRunLastAddedFirstUntilOneTakesTheFrame()
+    {
+        Engine.Reset();
+        var calls = new List<string>();
+        BEvents.AddHandler(Owner("game"), () => { calls.Add("game"); return false; });
+        BEvents.AddHandler(Owner("window"), () => { calls.Add("window"); return Input.GetKeyDown(KeyCode.Escape); });
+        Engine.Step();
+        Assert.Equal(new[] { "window", "game" }, calls);
+        calls.Clear();
+        Engine.PressKey(KeyCode.Escape);
+        Engine.Step();
+        Assert.Equal(new[] { "window" }, calls);
+    }
+
+    [Fact]
+    public void HandlersOfGoneOwnersDropOutAndChangesWaitForTheNextFrame()
+    {
+        Engine.Reset();
+        Engine.RegisterScene("a", () => { });
+        Engine.LoadScene("a");
+        var calls = new List<string>();
+        MonoBehaviour kept = Owner("kept");
+        Object.DontDestroyOnLoad(kept.gameObject);
+        BEvents.AddHandler(kept, () => { calls.Add("kept"); return false; });
+        BEvents.AddHandler(Owner("scene"), () => { calls.Add("scene"); return false; });
+        BEvents.AddHandler(kept, () => { calls.Add("first"); return false; }, append: false);
+        BEvents.UpdateHandler once = null;
+        once = () =>
+        {
+            calls.Add("once");
+            BEvents.RemoveHandler(kept, once);
+            BEvents.AddHandler(kept, () => { calls.Add("new"); return false; });
+            return false;
+        };
+        BEvents.AddHandler(kept, once);
+        Engine.Step();
+        Assert.Equal(new[] { "once", "scene", "kept", "first" }, calls);
+        calls.Clear();
+        Engine.LoadScene("a");
+        Engine.Step();
+        Assert.Equal(new[] { "new", "kept", "first" }, calls);
+    }
+
+    // ---- the hidden overlay's gesture ----
+
+    static readonly Vector2[] Square =
+    {
+        new Vector2(600, 400), new Vector2(600, 200), new Vector2(400, 200), new Vector2(400, 400)
+    };
+
+    static HiddenMessage Overlay()
+    {
+        Engine.Reset();
+        Engine.RegisterScene("any", () => new GameObject("overlay").AddComponent<HiddenMessage>());
+        Engine.LoadScene("any");
+        Engine.Step();
+        return Object.FindObjectOfType<HiddenMessage>();
+    }
+
+    // A stroke with the mouse held, one frame a point, from (400, 400).
+    static void Stroke(IEnumerable<Vector2> points)
+    {
+        Vector2 last = new Vector2(400, 400);
+        Engine.SetMouse(last, true);
+        Engine.Step();
+        foreach (Vector2 p in points)
+        {
+            Engine.SetMouse(last = p, true);
+            Engine.Step();
+        }
+        Engine.SetMouse(last, false);
+        Engine.Step();
+    }
+
+    // The overlay is drawn in OnGUI, which nothing calls here; whether it would draw is its show flag.
+    static bool Showing(HiddenMessage overlay)
+    {
+        return (bool)typeof(HiddenMessage).GetField("show", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(overlay);
+    }
+
+    [Fact]
+    public void ThreeSquaresDrawnRightDownLeftUpToggleTheHiddenOverlay()
+    {
+        HiddenMessage overlay = Overlay();
+        Stroke(Square.Concat(Square).Concat(Square));
+        Assert.True(Showing(overlay));
+        Stroke(Square.Concat(Square).Concat(Square));
+        Assert.False(Showing(overlay));
+    }
+
+    [Fact]
+    public void TheGestureCountsStraightRunsAndIgnoresJitterButNotAMissingSide()
+    {
+        HiddenMessage overlay = Overlay();
+        var split = new List<Vector2> { new Vector2(500, 400), new Vector2(510, 410) };
+        split.AddRange(Square.Concat(Square).Concat(Square));
+        Stroke(split);
+        Assert.True(Showing(overlay));
+        Stroke(Square.Concat(Square).Concat(Square.Take(3)));
+        Assert.True(Showing(overlay));
+    }
+
+    [Fact]
+    public void TheOverlayOutlivesSceneLoadsAndTheCopyComingWithAScenePerishes()
+    {
+        HiddenMessage overlay = Overlay();
+        Engine.LoadScene("any");
+        Engine.Step();
+        Assert.Equal(new[] { overlay.gameObject }, Engine.SceneObjects.Where(o => o.GetComponent<HiddenMessage>() != null));
+    }
+
+    // ---- frame rate meters ----
+
+    [Fact]
+    public void TheFpsMeterShowsTheAverageRateEachHalfSecond()
+    {
+        Engine.Reset();
+        var meter = new GameObject("fps").AddComponent<FPSMeter>();
+        meter.textMesh = meter.gameObject.AddComponent<TextMesh>();
+        Engine.FrameTime = 1 / 32f;
+        Engine.Run(0.5f);
+        Assert.Equal("FPS: 32", meter.textMesh.text);
+        Engine.FrameTime = 1 / 16f;
+        Engine.Run(0.4375f);
+        Assert.Equal("FPS: 32", meter.textMesh.text);
+        Engine.Step();
+        Assert.Equal("FPS: 16", meter.textMesh.text);
+        Assert.Equal(60, Application.targetFrameRate);
+    }
+
+    [Fact]
+    public void TheHudFpsShowsTheRateInGreenYellowOrRed()
+    {
+        Engine.Reset();
+        var text = new GameObject("fps").AddComponent<HUDFPS>().GetComponent<GUIText>();
+        Engine.FrameTime = 1 / 32f;
+        Engine.Run(0.5f);
+        Assert.Equal("32.0 FPS", text.text);
+        Assert.Equal(Color.green, text.material.color);
+        Engine.FrameTime = 1 / 16f;
+        Engine.Run(0.5f);
+        Assert.Equal(Color.yellow, text.material.color);
+        Engine.FrameTime = 1 / 8f;
+        Engine.Run(0.5f);
+        Assert.Equal("8.0 FPS", text.text);
+        Assert.Equal(Color.red, text.material.color);
+    }
 }
