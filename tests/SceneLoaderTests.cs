@@ -96,6 +96,8 @@ public class SceneLoaderTests
         SceneLoader.Back();
         Engine.Step();
         Assert.True(Play.Shown("menu"));
+        SceneLoader.Back();
+        Assert.True(Engine.QuitRequested);
     }
 
     [Fact]
@@ -120,6 +122,8 @@ public class SceneLoaderTests
     {
         Scenes();
         SceneLoader.LoadSceneFromBundle("bonus", Bundle("empty", true), 1);
+        Engine.Step();
+        Assert.True(Play.Shown("loader"));
         Play.Until(() => Play.Shown("menu"));
         Assert.False(Engine.QuitRequested);
     }
@@ -153,7 +157,7 @@ public class SceneLoaderTests
     }
 
     [Fact]
-    public void TheFirstLoaderOpensTheMainBundleCachedOnTheNextStartUntilANewCacheVersion()
+    public void TheFirstLoaderOpensTheMainBundleCachedOnTheNextStartUntilANewCacheVersionClearsTheCache()
     {
         Engine.Reset();
         Engine.RegisterScene(SceneLoader.SCENE_LOADER_NAME, BuildLoader);
@@ -171,5 +175,6 @@ public class SceneLoaderTests
         Engine.LoadScene(SceneLoader.SCENE_LOADER_NAME);
         Play.Until(() => Play.Shown("level"));
         Assert.Equal("50%", progressLabel.text);
+        Assert.False(Caching.IsVersionCached(Bundle("main", true), 0));
     }
 }
