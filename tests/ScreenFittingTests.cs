@@ -171,19 +171,20 @@ public class ScreenFittingTests
     {
         Fit();
         var world = new GameObject("world camera").AddComponent<Camera>();
+        world.orthographicSize = 384;
         var layout = Put<FlexibleScaler>(s =>
         {
             s.mainCamera = world;
             s.desiredCamera = flexible;
         });
         Engine.Step();
-        AssertScale(10 / 768f, 10 / 768f, layout);
-        world.orthographicSize = 10;
+        AssertScale(1, 1, layout);
+        world.orthographicSize = 768;
         Engine.Step();
-        AssertScale(20 / 768f, 20 / 768f, layout);
-        Screen.SetResolution(720, 1280, true);
+        AssertScale(2, 2, layout);
+        flexible.fixedHeight = 1536;
         Engine.Step();
-        AssertScale(11.25f / 432, 11.25f / 432, layout);
+        AssertScale(1, 1, layout);
     }
 
     [Fact]
@@ -276,8 +277,9 @@ public class ScreenFittingTests
     public void AcceptQualityHalvesTexturesPerHalvingOfTheScreenBelowItsTargetWithinFourLevels()
     {
         Fit();
+        Screen.SetResolution(800, 480, true);
         var quality = Put<AcceptQuality>(q => { });
-        Assert.Equal(1, QualitySettings.masterTextureLimit);
+        Assert.Equal(2, QualitySettings.masterTextureLimit);
         quality.gameObject.SetActive(false);
         Screen.SetResolution(2560, 1600, true);
         quality.gameObject.SetActive(true);
