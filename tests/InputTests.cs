@@ -258,26 +258,28 @@ public class InputTests
         Engine.RegisterScene("a", () => { });
         Engine.LoadScene("a");
         var calls = new List<string>();
-        MonoBehaviour kept = Owner("kept");
-        Object.DontDestroyOnLoad(kept.gameObject);
-        BEvents.AddHandler(kept, () => { calls.Add("kept"); return false; });
-        BEvents.AddHandler(Owner("scene"), () => { calls.Add("scene"); return false; });
-        BEvents.AddHandler(kept, () => { calls.Add("first"); return false; }, append: false);
+        MonoBehaviour owner = Owner("kept");
+        Object.DontDestroyOnLoad(owner.gameObject);
+        BEvents.UpdateHandler kept = () => { calls.Add("kept"); return false; };
         BEvents.UpdateHandler once = null;
         once = () =>
         {
             calls.Add("once");
-            BEvents.RemoveHandler(kept, once);
-            BEvents.AddHandler(kept, () => { calls.Add("new"); return false; });
+            BEvents.RemoveHandler(owner, once);
+            BEvents.RemoveHandler(owner, kept);
+            BEvents.AddHandler(owner, () => { calls.Add("new"); return false; });
             return false;
         };
-        BEvents.AddHandler(kept, once);
+        BEvents.AddHandler(owner, kept);
+        BEvents.AddHandler(Owner("scene"), () => { calls.Add("scene"); return false; });
+        BEvents.AddHandler(owner, () => { calls.Add("first"); return false; }, append: false);
+        BEvents.AddHandler(owner, once);
         Engine.Step();
         Assert.Equal(new[] { "once", "scene", "kept", "first" }, calls);
         calls.Clear();
         Engine.LoadScene("a");
         Engine.Step();
-        Assert.Equal(new[] { "new", "kept", "first" }, calls);
+        Assert.Equal(new[] { "new", "first" }, calls);
     }
 
     // ---- the hidden overlay's gesture ----
@@ -328,14 +330,16 @@ public class InputTests
     }
 
     [Fact]
-    public void TheGestureCountsStraightRunsAndIgnoresJitterButNotAMissingSide()
+    public void TheGestureCountsStraightRunsAndIgnoresJitterButNotAMissingSideOrAnotherWay()
     {
         HiddenMessage overlay = Overlay();
-        var split = new List<Vector2> { new Vector2(500, 400), new Vector2(510, 410) };
+        var split = new List<Vector2> { new Vector2(500, 400), new Vector2(500, 420) };
         split.AddRange(Square.Concat(Square).Concat(Square));
         Stroke(split);
         Assert.True(Showing(overlay));
         Stroke(Square.Concat(Square).Concat(Square.Take(3)));
+        Vector2[] backwards = { new Vector2(400, 600), new Vector2(200, 600), new Vector2(200, 400), new Vector2(400, 400) };
+        Stroke(backwards.Concat(backwards).Concat(backwards));
         Assert.True(Showing(overlay));
     }
 
