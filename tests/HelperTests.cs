@@ -34,16 +34,16 @@ public class HelperTests
         Vector2 a = new Vector2(0, 0), b = new Vector2(4, 4);
         Assert.True(BGeom.Intersect(a, b, new Vector2(0, 4), new Vector2(4, 0)));
         Assert.False(BGeom.Intersect(a, b, new Vector2(0, 4), new Vector2(1, 3)));
-        Assert.False(BGeom.Intersect(a, b, new Vector2(1, 0), new Vector2(5, 4)));
+        Assert.False(BGeom.Intersect(a, b, new Vector2(5, 0), new Vector2(5, 10)));
     }
 
     [Fact]
     public void SideAndDistanceAreMeasuredFromTheWholeLine()
     {
-        Vector2 a = new Vector2(0, 0), b = new Vector2(2, 0);
-        Assert.Equal(1, BGeom.Side(a, b, new Vector2(5, 1)));
-        Assert.Equal(-1, BGeom.Side(a, b, new Vector2(-5, -1)));
-        Assert.Equal(3f, BGeom.DistanceToPoint(a, b, new Vector2(7, -3)), 4);
+        Vector2 a = new Vector2(0, 0), b = new Vector2(2, 1);
+        Assert.Equal(1, BGeom.Side(a, b, new Vector2(0, 5)));
+        Assert.Equal(-1, BGeom.Side(a, b, new Vector2(12, 1)));
+        Assert.Equal(Mathf.Sqrt(20), BGeom.DistanceToPoint(a, b, new Vector2(12, 1)), 4);
     }
 
     [Fact]
@@ -56,7 +56,7 @@ public class HelperTests
             Assert.Equal(1f, curve.apply(1), 5);
         }
         Assert.Equal(0.25f, Interpolations.linear.apply(0.25f), 5);
-        Assert.Equal(0.5f, Interpolations.sine.apply(0.5f), 5);
+        Assert.Equal((1 - Mathf.Sqrt(0.5f)) / 2, Interpolations.sine.apply(0.25f), 5);
         Assert.Equal(1 - Mathf.Sqrt(0.5f), Interpolations.sineIn.apply(0.5f), 5);
         Assert.Equal(Mathf.Sqrt(0.5f), Interpolations.sineOut.apply(0.5f), 5);
         Assert.Equal(1.125f, swing.apply(0.5f), 5);
