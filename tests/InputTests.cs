@@ -128,7 +128,7 @@ public class InputTests
     }
 
     [Fact]
-    public void APressedButtonShrinksAndSwapsItsObjectsAndARelease()
+    public void APressedButtonShrinksAndSwapsItsObjectsAndAReleaseRestoresOnlyTheSize()
     {
         Engine.Reset();
         var button = new GameObject("button").AddComponent<ButtonScale>();
