@@ -109,14 +109,7 @@ public class Achivments : MonoBehaviour
     public void FullReset()
     {
         currentLevel = 0;
-        coins = 0;
-        obstacles = 0;
-        taps = 0;
-        battary = 0;
-        for (int i = 0; i < TASKS_COUNT; i++)
-        {
-            done[i] = false;
-        }
+        ClearLevel();
         SaveProgress();
         SPlayerPrefs.SetInt(PREFS_METERS_TASK_5000, 0);
         SPlayerPrefs.Save();
@@ -194,14 +187,7 @@ public class Achivments : MonoBehaviour
         if (allDone)
         {
             currentLevel++;
-            coins = 0;
-            obstacles = 0;
-            taps = 0;
-            battary = 0;
-            for (int i = 0; i < TASKS_COUNT; i++)
-            {
-                done[i] = false;
-            }
+            ClearLevel();
             LevelWindow.LevelUpCount++;
             SoundManager.main.PlayNewLevel();
             AnalyticsTracker.Instance.LevelCompleted(currentLevel);
@@ -210,6 +196,21 @@ public class Achivments : MonoBehaviour
 
         SaveProgress();
         SPlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// The counters and tasks of a level not begun.
+    /// </summary>
+    void ClearLevel()
+    {
+        coins = 0;
+        obstacles = 0;
+        taps = 0;
+        battary = 0;
+        for (int i = 0; i < TASKS_COUNT; i++)
+        {
+            done[i] = false;
+        }
     }
 
     void SaveProgress()
