@@ -26,13 +26,8 @@ public class AnalyticsTests
     [Fact]
     public void ShopOpenedFromThePauseWindowIsTrackedThere()
     {
-        Engine.Reset();
-        SPlayerPrefs.SetInt("Tutorial_Completed", 1);
-        MainScene.Start();
-        Play.Send("Game", "playGame");
-        Engine.Run(2f);
-        Play.Send("Game", "DropAfterStart");
-        Engine.Run(1f);
+        Play.AfterTutorial();
+        Play.LaterRun();
         Play.Send("UIManager", "ShowPauseWindow");
         Play.Send("UIManager", "ShowShopWindow");
         Assert.Equal("Pause", Assert.Single(Tracked("shop_clicked")).Value["place"]);
@@ -41,9 +36,7 @@ public class AnalyticsTests
     [Fact]
     public void EventWithoutPropertiesReachesInfinarioByItsName()
     {
-        Play.Fresh();
-        Play.Send("Game", "playGame");
-        Engine.Run(5f);
+        Play.FirstRun();
         Play.Send("CutSceneWindow", "Skip");
         Engine.Run(1f);
         Assert.Null(Assert.Single(Tracked("tutorial_completed")).Value);

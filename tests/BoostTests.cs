@@ -5,7 +5,7 @@ public class BoostTests
 {
     static void Buy(string boost, int money = 20)
     {
-        HeroRun.Menu(money, ("BestDistance", 1000));
+        Play.AfterTutorial(("MoneyCount", money), ("BestDistance", 1000));
         Play.Send("Game", "playGame");
         Engine.Run(1);
         Play.Send("BoostsController", "BuyItem", boost);
@@ -15,10 +15,10 @@ public class BoostTests
     public void RedBootsBoughtBeforeTheRunRushItsStartPastObstacles()
     {
         Buy("red_boots");
-        Assert.Equal(15, HeroRun.Money);
-        HeroRun.Go();
+        Assert.Equal(15, Play.Money);
+        Play.StartFromBoosts();
         Assert.True(int.Parse(Play.Label("speed")) > 200);
-        HeroRun.Hit();
+        Play.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
         Assert.Equal(15, PlayerPrefs.GetInt("MoneyCount", 0));
         Assert.Empty(Engine.Errors);
@@ -31,7 +31,7 @@ public class BoostTests
         Assert.Equal("0", Play.Label("boostCount0"));
         Play.Send("BoostsController", "BuyItem", "red_boots");
         Assert.Equal("1", Play.Label("boostCount0"));
-        Assert.Equal(10, HeroRun.Money);
+        Assert.Equal(10, Play.Money);
     }
 
     [Fact]
@@ -43,22 +43,22 @@ public class BoostTests
         AndroidInAppPurchaseManager.MarkPaidForTest("140coins");
         AndroidDialog.Answer(AndroidDialogResult.YES);
         Engine.Run(0.5f);
-        Assert.Equal(143, HeroRun.Money);
+        Assert.Equal(143, Play.Money);
         Play.Send("BoostsController", "BuyItem", "shield");
-        Assert.Equal(138, HeroRun.Money);
+        Assert.Equal(138, Play.Money);
     }
 
     [Fact]
     public void AShieldBoughtBeforeTheRunTakesOneHit()
     {
         Buy("shield");
-        HeroRun.Go();
+        Play.StartFromBoosts();
         SpriteRenderer icon = GameObject.Find("bonus0").GetComponent<SpriteRenderer>();
-        HeroRun.Drive(() => icon.color.a == 1);
-        HeroRun.Hit();
-        HeroRun.Hit();
+        Play.Drive(() => icon.color.a == 1);
+        Play.Hit();
+        Play.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
-        HeroRun.Hit();
+        Play.Hit();
         Assert.True(Play.Shown("SaveMeWindow"));
     }
 
@@ -66,10 +66,10 @@ public class BoostTests
     public void BlueBootsCarryTheHeroOnFromTheFirstHitThenTheRunEnds()
     {
         Buy("blue_boots");
-        HeroRun.Go();
-        HeroRun.Hit();
+        Play.StartFromBoosts();
+        Play.Hit();
         Assert.False(Play.Shown("SaveMeWindow"));
-        HeroRun.Drive(5.5f);
+        Play.Drive(5.5f);
         Assert.True(Play.Shown("SaveMeWindow"));
         Assert.True(int.Parse(Play.Label("speed")) >= 240);
     }

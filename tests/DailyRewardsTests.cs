@@ -61,18 +61,12 @@ public class DailyRewardsTests
     }
 
     /// <summary>
-    /// A player past the tutorial who last claimed that many days ago starts the game again.
+    /// A player past the tutorial who last claimed that many days ago starts the game.
     /// </summary>
     static void LastClaim(int daysAgo, int stage)
     {
-        Play.Fresh();
         System.DateTime last = System.DateTime.Today.AddDays(-daysAgo);
-        SPlayerPrefs.SetInt("Tutorial_Completed", 1);
-        SPlayerPrefs.SetInt("last_reward_day", last.Day);
-        SPlayerPrefs.SetInt("last_reward_month", last.Month);
-        SPlayerPrefs.SetInt("last_reward_year", last.Year);
-        SPlayerPrefs.SetInt("last_reward_stage", stage);
-        SPlayerPrefs.Save();
-        Play.Again();
+        Play.AfterTutorial(("last_reward_day", last.Day), ("last_reward_month", last.Month), ("last_reward_year", last.Year),
+            ("last_reward_stage", stage));
     }
 }

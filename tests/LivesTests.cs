@@ -20,9 +20,9 @@ public class LivesTests
     [Fact]
     public void ARunCostsALifeThatComesBackAfterTheWait()
     {
-        RunTests.StartAfterTutorial();
-        RunTests.LaterRun();
-        RunTests.EndOnSpike();
+        Play.AfterTutorial();
+        Play.LaterRun();
+        Play.EndOnSpike();
         Assert.Equal("8", Play.Label("livesCount"));
         var counted = new TimeSpan(SPlayerPrefs.GetInt("lifes_date_hour", -1), SPlayerPrefs.GetInt("lifes_date_minute", 0), SPlayerPrefs.GetInt("lifes_date_second", 0));
         Assert.InRange(((DateTime.Now.TimeOfDay - counted).TotalMinutes + 1440) % 1440, 0, 1);
@@ -51,10 +51,9 @@ public class LivesTests
     [Fact]
     public void AfterTheLastLifeTheMoreHeartsWindowOpensInsteadOfARun()
     {
-        RunTests.StartAfterTutorial(lives: 1);
-        PlayerPrefs.SetInt("free_upgrade_bought", 1);
-        RunTests.LaterRun();
-        RunTests.EndOnSpike();
+        Play.AfterTutorial(("LivesCount", 1), ("free_upgrade_bought", 1));
+        Play.LaterRun();
+        Play.EndOnSpike();
         Assert.Equal("0", Play.Label("livesCount"));
         Assert.True(Play.Shown("loseWindow"));
 

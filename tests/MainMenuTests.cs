@@ -105,21 +105,21 @@ public class MainMenuTests
     [Fact]
     public void RateUsWaitsForComingSoonAndNeverAsksWithoutLives()
     {
-        Start("launch_count_coming_soon_multiplayer", 1, "loaded_main_menu_count", 6);
+        Play.Saved(("launch_count_coming_soon_multiplayer", 1), ("loaded_main_menu_count", 6));
         Assert.True(Play.Shown("_MainMenuComingSoonWindow"));
         Assert.False(Play.Shown("RateUsWindow"));
         Play.Send("MainMenu", "CloseComingSoon");
         Engine.Step();
         Assert.True(Play.Shown("RateUsWindow"));
 
-        Start("launch_count_coming_soon_multiplayer", 5, "loaded_main_menu_count", 6, "LivesCount", 0);
+        Play.Saved(("launch_count_coming_soon_multiplayer", 5), ("loaded_main_menu_count", 6), ("LivesCount", 0));
         Assert.False(Play.Shown("RateUsWindow"));
     }
 
     [Fact]
     public void ResetWindowWipesTheProgressForGood()
     {
-        Start("MoneyCount", 50, "Achivments_level", 2, "upgrade_red_boots", 1);
+        Play.Saved(("MoneyCount", 50), ("Achivments_level", 2), ("upgrade_red_boots", 1));
         Assert.Equal("50", Play.Label("moneyCopy"));
         Play.Send("MainMenu", "MainMenuResetWindow");
         Assert.True(Play.Shown("_MainMenuResetWindow"));
@@ -137,19 +137,5 @@ public class MainMenuTests
         Assert.Equal("Level 1", Play.Label("levelText"));
         Play.Send("UIManager", "ShowShopWindow");
         Assert.False(Play.Shown("redBootsBar0"));
-    }
-
-    /// <summary>
-    /// A player with these saved values starts the game again.
-    /// </summary>
-    static void Start(params object[] saved)
-    {
-        Play.Fresh();
-        for (int i = 0; i < saved.Length; i += 2)
-        {
-            SPlayerPrefs.SetInt((string)saved[i], (int)saved[i + 1]);
-        }
-        SPlayerPrefs.Save();
-        Play.Again();
     }
 }

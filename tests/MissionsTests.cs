@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -11,17 +10,14 @@ public class MissionsTests
     [Fact]
     public void FlipsCompleteTheirTaskAndTheRunEndShowsIt()
     {
-        AfterTutorial(0);
-        Play.Send("Game", "playGame");
-        Engine.Run(2);
-        Play.Send("Game", "DropAfterStart");
-        Engine.Run(0.5f);
+        Play.AfterTutorial();
+        Play.LaterRun();
         for (int i = 0; i < 50; i++)
         {
             Play.Send("Game", "onTap");
             Engine.Step();
         }
-        PlaceAhead(PlayDirector.main.coins[0]);
+        Play.Put(Play.Valuable("Coin"), 150);
         for (int i = 0; i < 120 && !Play.Shown("MissionWindow"); i++)
         {
             Engine.Run(0.5f);
@@ -36,7 +32,7 @@ public class MissionsTests
     [Fact]
     public void SkippedTasksAreDoneAndTheThirdRaisesTheLevelWithNewTasks()
     {
-        AfterTutorial(300, "Achivments_taps", 20);
+        Play.AfterTutorial(("MoneyCount", 300), ("Achivments_taps", 20));
         Play.Send("MainMenu", "MainMenuMissionWindow");
         Engine.Step();
         Assert.Equal("Flip 50 times  20/50", Play.Label("task2"));
@@ -63,9 +59,7 @@ public class MissionsTests
     [Fact]
     public void FiveThousandMetersGiveFiftyCoinsOnce()
     {
-        Play.Fresh();
-        Play.Send("Game", "playGame");
-        Engine.Run(3);
+        Play.FirstRun();
         int coins = int.Parse(Play.Label("money"));
         // A run takes over ten minutes of game time to get there: it is put 10 m short.
         Logic.main._distance = 4990;
@@ -76,48 +70,6 @@ public class MissionsTests
         Logic.main._distance = 4990;
         Engine.Run(4);
         Assert.Equal((coins + 50).ToString(), Play.Label("money"));
-    }
-
-    /// <summary>
-    /// A player past the tutorial, with today's daily reward taken and these coins and saved
-    /// values, starts the game again.
-    /// </summary>
-    static void AfterTutorial(int coins, params object[] saved)
-    {
-        Play.Fresh();
-        for (int i = 0; i < saved.Length; i += 2)
-        {
-            SPlayerPrefs.SetInt((string)saved[i], (int)saved[i + 1]);
-        }
-        SPlayerPrefs.SetInt("Tutorial_Completed", 1);
-        SPlayerPrefs.SetInt("MoneyCount", coins);
-        SPlayerPrefs.SetInt("last_reward_day", System.DateTime.Today.Day);
-        SPlayerPrefs.SetInt("last_reward_month", System.DateTime.Today.Month);
-        SPlayerPrefs.SetInt("last_reward_year", System.DateTime.Today.Year);
-        SPlayerPrefs.Save();
-        Play.Again();
-    }
-
-    /// <summary>
-    /// The scene's own prefab on the spawn line level with the hero, a little ahead of him.
-    /// </summary>
-    static void PlaceAhead(GameObject prefab)
-    {
-        Vector3 hero = Game.instance.character.transform.position;
-        foreach (SpawnContainer container in Engine.SceneObjects.Select(go => go.GetComponent<SpawnContainer>()).Where(c => c != null).ToList())
-        {
-            foreach (GameObject line in new[] { container.top, container.bottom })
-            {
-                Vector3 at = line.transform.position;
-                float x = hero.x + 150 - at.x;
-                if (at.y == hero.y && x > -1024 && x < 1024)
-                {
-                    GameObject placed = (GameObject)Object.Instantiate(prefab);
-                    placed.transform.parent = line.transform;
-                    placed.transform.position = new Vector3(hero.x + 150, at.y, at.z);
-                }
-            }
-        }
     }
 
     /// <summary>

@@ -8,11 +8,12 @@ public class ObstacleTests
     [Fact]
     public void ObstaclesThickenAfter500Metres()
     {
-        HeroRun.Start(0, ("BestDistance", 5000));
+        Play.AfterTutorial(("BestDistance", 5000));
+        Play.LaterRun();
         var before = new List<int>();
         var after = new List<int>();
         GameObject last = null;
-        HeroRun.Drive(() =>
+        Play.Drive(() =>
         {
             GameObject field = Game.instance._ground.fields[2];
             if (field != last)

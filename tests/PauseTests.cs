@@ -10,8 +10,7 @@ public class PauseTests
     [Fact]
     public void PauseWindowStopsTheRunAndClosingItGoesOn()
     {
-        Play.Fresh();
-        StartRun();
+        Play.FirstRun();
         Play.Send("UIManager", "ShowPauseWindow");
         string distance = Play.Label("distance");
         Engine.Run(2);
@@ -28,8 +27,7 @@ public class PauseTests
     [Fact]
     public void SettingsInARunPauseItAndThePauseButtonResumesAndPausesAgain()
     {
-        Play.Fresh();
-        StartRun();
+        Play.FirstRun();
         Play.Send("Game", "onSettingsTap");
         Assert.True(Play.Shown("Settings"));
         string distance = Play.Label("distance");
@@ -79,15 +77,15 @@ public class PauseTests
     [Fact]
     public void SoundSwitchesSurviveARestartAndMutedEffectsPlayNothing()
     {
-        Play.Fresh();
-        StartRun();
+        Play.FirstRun();
         Play.Send("UIManager", "ShowPauseWindow");
         Play.Send("UIManager", "SwitchMusic");
         Play.Send("UIManager", "SwitchSfx");
         Assert.True(Off("musicSwitch") && Off("sfxSwitch"));
 
         Play.Again();
-        StartRun();
+        Play.Send("Game", "playGame");
+        Engine.Run(3);
         Play.Send("UIManager", "ShowPauseWindow");
         Engine.Step();
         Assert.True(Off("musicSwitch") && Off("sfxSwitch"));
@@ -104,15 +102,6 @@ public class PauseTests
         Play.Send("Game", "onTap");
         Engine.Step();
         Assert.Contains(Engine.PlayedClips, clip => clip.name == "flip_2");
-    }
-
-    /// <summary>
-    /// From the main menu, a first run (the tutorial) going on.
-    /// </summary>
-    static void StartRun()
-    {
-        Play.Send("Game", "playGame");
-        Engine.Run(3);
     }
 
     static string Value(string page, string row)

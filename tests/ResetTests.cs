@@ -6,7 +6,7 @@ public class ResetTests
     [Fact]
     public void ResetProgressWipesTheSavesAndStartsOverWithTheTutorial()
     {
-        RunTests.StartAfterTutorial(lives: 4, coins: 50, best: 100);
+        Play.AfterTutorial(("LivesCount", 4), ("MoneyCount", 50), ("BestDistance", 100));
         Assert.Equal("50", Play.Label("moneyCopy"));
         Play.Send("MainMenu", "MainMenuResetWindow");
         Assert.True(Play.Shown("_MainMenuResetWindow"));

@@ -7,16 +7,17 @@ public class SaveMeTests
     [Fact]
     public void ARevivePaidInCoinsDoublesThePriceOfTheNext()
     {
-        HeroRun.Start(20);
-        HeroRun.Hit();
+        Play.AfterTutorial(("MoneyCount", 20));
+        Play.LaterRun();
+        Play.Hit();
         Assert.Equal("1", Play.Label("coinPrice"));
-        int money = HeroRun.Money;
+        int money = Play.Money;
         Play.Send("SaveMeWindow", "onBtnPay", "0");
         Engine.Run(3.5f);
         Assert.False(Play.Shown("SaveMeWindow"));
-        Assert.Equal(money - 1, HeroRun.Money);
+        Assert.Equal(money - 1, Play.Money);
         Assert.Equal(money - 1, PlayerPrefs.GetInt("MoneyCount", 0));
-        HeroRun.Hit();
+        Play.Hit();
         Assert.Equal("2", Play.Label("coinPrice"));
         Assert.Empty(Engine.Errors);
     }
@@ -24,8 +25,9 @@ public class SaveMeTests
     [Fact]
     public void TooFewCoinsOfferACoinPackThatStaysUnpaidAndNoVideoAdIsOffered()
     {
-        HeroRun.Start(0, ("BestDistance", 1000), ("restart_count", 1));
-        HeroRun.Hit();
+        Play.AfterTutorial(("BestDistance", 1000), ("restart_count", 1));
+        Play.LaterRun();
+        Play.Hit();
         Assert.False(Play.Shown("clickOnAdsLabel"));
         Play.Send("SaveMeWindow", "onBtnPay", "4");
         Play.Send("SaveMeWindow", "onBtnPay", "0");
@@ -35,7 +37,7 @@ public class SaveMeTests
         AndroidDialog.Answer(AndroidDialogResult.YES);
         Engine.Run(3);
         Assert.False(Play.Shown("SaveMeWindow"));
-        Assert.Equal(0, HeroRun.Money);
+        Assert.Equal(0, Play.Money);
         Assert.Equal(0, PlayerPrefs.GetInt("MoneyCount", 0));
         Assert.Equal(8, PlayerPrefs.GetInt("LivesCount", 9));
     }
@@ -43,8 +45,9 @@ public class SaveMeTests
     [Fact]
     public void ASkipCostsALifeKeepsTheBestAndEndsOnTheShopOffer()
     {
-        HeroRun.Start();
-        HeroRun.Hit();
+        Play.AfterTutorial();
+        Play.LaterRun();
+        Play.Hit();
         Play.Send("SaveMeWindow", "SkipSavaMe");
         Engine.Run(0.5f);
         Assert.Equal("8", Play.Label("livesCount"));
@@ -60,11 +63,12 @@ public class SaveMeTests
     [Fact]
     public void WithTheFreeUpgradeTakenARunEndRestartsTheRun()
     {
-        HeroRun.Start(0, ("free_upgrade_bought", 1));
-        HeroRun.Hit();
+        Play.AfterTutorial(("free_upgrade_bought", 1));
+        Play.LaterRun();
+        Play.Hit();
         Play.Send("SaveMeWindow", "SkipSavaMe");
         Engine.Run(1);
-        HeroRun.Go();
+        Play.StartFromBoosts();
         Assert.True(Logic.main.isGameStarted);
         Assert.True(Logic.main._distance < 50);
     }
@@ -72,8 +76,9 @@ public class SaveMeTests
     [Fact]
     public void TheLastLifeLostShowsTheLoseWindowAndARestartGoesBackToTheMenu()
     {
-        HeroRun.Start(0, ("LivesCount", 1), ("lives_gave", 1));
-        HeroRun.Hit();
+        Play.AfterTutorial(("LivesCount", 1));
+        Play.LaterRun();
+        Play.Hit();
         Play.Send("SaveMeWindow", "SkipSavaMe");
         Engine.Run(0.5f);
         Assert.True(Play.Shown("loseWindow"));

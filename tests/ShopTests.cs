@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -123,19 +124,19 @@ public class ShopTests
     [Fact]
     public void LevelSkinNeedsTheLevelAndTwentyItems()
     {
-        OpenShop(0, "Achivments_level", 3, "cherries_number", 20);
+        OpenShop(0, ("Achivments_level", 3), ("cherries_number", 20));
         Assert.Equal("20/20", Play.Label("cherriesText"));
         Send("BuySkin", 1);
         Engine.Step();
         Assert.NotEqual(Vector3.one, GameObject.Find("ammonLevelText").transform.localScale);
         Assert.True(Play.Shown("buySkinButton0"));
 
-        OpenShop(0, "Achivments_level", 4, "cherries_number", 19);
+        OpenShop(0, ("Achivments_level", 4), ("cherries_number", 19));
         Assert.False(Play.Shown("ammonLevelText"));
         Send("BuySkin", 1);
         Assert.True(Play.Shown("buySkinButton0"));
 
-        OpenShop(0, "Achivments_level", 4, "cherries_number", 20);
+        OpenShop(0, ("Achivments_level", 4), ("cherries_number", 20));
         Send("BuySkin", 1);
         Assert.False(Play.Shown("buySkinButton0"));
         Assert.True(Play.Shown("usedButton1"));
@@ -185,18 +186,11 @@ public class ShopTests
     }
 
     /// <summary>
-    /// A player with these coins and saved values starts the game again and opens the shop.
+    /// A player with these coins and saved values starts the game and opens the shop.
     /// </summary>
-    static void OpenShop(int coins, params object[] saved)
+    static void OpenShop(int coins, params (string key, int value)[] saved)
     {
-        Play.Fresh();
-        SPlayerPrefs.SetInt("MoneyCount", coins);
-        for (int i = 0; i < saved.Length; i += 2)
-        {
-            SPlayerPrefs.SetInt((string)saved[i], (int)saved[i + 1]);
-        }
-        SPlayerPrefs.Save();
-        Play.Again();
+        Play.Saved(saved.Prepend(("MoneyCount", coins)).ToArray());
         Play.Send("UIManager", "ShowShopWindow");
         Engine.Step();
     }

@@ -5,48 +5,13 @@ using Xunit;
 public class SoundTests
 {
     /// <summary>
-    /// A new machine past the tutorial, at the main menu.
+    /// A portal's sound controller as a level's portal prefab would hold it.
     /// </summary>
-    static void Menu()
+    static GameObject Portal()
     {
-        Engine.Reset();
-        SPlayerPrefs.SetInt("Tutorial_Completed", 1);
-        MainScene.Start();
-    }
-
-    /// <summary>
-    /// The play button, then the boosts window's start button.
-    /// </summary>
-    static void Run()
-    {
-        Play.Send("Game", "playGame");
-        Engine.Run(2f);
-        Play.Send("Game", "DropAfterStart");
-        Engine.Run(1f);
-    }
-
-    /// <summary>
-    /// Puts the object in the run on the hero's line, this far ahead of him, where nothing else
-    /// is placed; it comes toward him with the ground.
-    /// </summary>
-    static GameObject Ahead(GameObject obj, float distance)
-    {
-        Transform hero = Game.instance.character.transform;
-        GameObject field = Game.instance._ground.fields.OrderBy(f => f.transform.position.x).First(f => f.transform.position.x > hero.position.x);
-        SpawnContainer container = field.GetComponentInChildren<SpawnContainer>();
-        Transform line = (Game.instance.position == Game.CharacterPosition.UP ? container.top : container.bottom).transform;
-        foreach (Transform placed in line)
-        {
-            Object.Destroy(placed.gameObject);
-        }
-        obj.transform.parent = line;
-        obj.transform.position = new Vector3(hero.position.x + distance, line.position.y, 0);
-        return obj;
-    }
-
-    static GameObject Pickup(Bonus.BonusType type)
-    {
-        return (GameObject)Object.Instantiate(PlayDirector.main.coins.First(c => c.GetComponent<Bonus>().type == type));
+        var portal = new GameObject("portal");
+        portal.AddComponent<GameplaySoundVolumeController>();
+        return Engine.Prefab(portal);
     }
 
     static string[] Played()
@@ -109,11 +74,11 @@ public class SoundTests
     [Fact]
     public void PickupsPlayTheirSounds()
     {
-        Menu();
-        Run();
-        Ahead(Pickup(Bonus.BonusType.COIN), 300);
+        Play.AfterTutorial();
+        Play.LaterRun();
+        Play.Put(Play.Valuable("Coin"));
         Engine.Run(1f);
-        Ahead(Pickup(Bonus.BonusType.LIGHTER), 300);
+        Play.Put(Play.Valuable("Lighter"));
         Engine.Run(1f);
         Assert.Contains("coin", Played());
         Assert.Contains("lighter", Played());
@@ -123,11 +88,11 @@ public class SoundTests
     [Fact]
     public void PickupsAreSilentWithTheEffectsSwitchedOff()
     {
-        Menu();
+        Play.AfterTutorial();
         Play.Send("UIManager", "SwitchSfx");
-        Run();
+        Play.LaterRun();
         Engine.PlayedClips.Clear();
-        GameObject coin = Ahead(Pickup(Bonus.BonusType.COIN), 300);
+        GameObject coin = Play.Put(Play.Valuable("Coin"));
         Engine.Run(1f);
         Assert.True(coin == null);
         Assert.DoesNotContain("coin", Played());
@@ -136,13 +101,11 @@ public class SoundTests
     [Fact]
     public void NearingPortalFadesTheCaveWindUntilItIsPassed()
     {
-        Menu();
-        Run();
+        Play.AfterTutorial();
+        Play.LaterRun();
         Engine.PressKey(KeyCode.Alpha2);
         Engine.Step();
-        var portal = new GameObject("portal");
-        portal.AddComponent<GameplaySoundVolumeController>();
-        Ahead(portal, 1750);
+        GameObject portal = Play.Put(Portal(), 1750);
         AudioSource wind = UIManager.instant.GameplaySound.GetComponent<AudioSource>();
         Engine.Step();
         Assert.InRange(wind.volume, 0.45f, 0.5f);
@@ -161,11 +124,9 @@ public class SoundTests
     [Fact]
     public void NearingPortalLeavesTheForestWindAlone()
     {
-        Menu();
-        Run();
-        var portal = new GameObject("portal");
-        portal.AddComponent<GameplaySoundVolumeController>();
-        Ahead(portal, 1750);
+        Play.AfterTutorial();
+        Play.LaterRun();
+        Play.Put(Portal(), 1750);
         Engine.Run(1f);
         Assert.Equal(1f, UIManager.instant.GameplaySound.GetComponent<AudioSource>().volume);
     }

@@ -40,15 +40,13 @@ public class StartTests
     [Fact]
     public void SecondStartShowsTheSavedCoinsBestAndLivesAfterAOneTimeHeartGift()
     {
-        Play.Fresh();
-        Play.Send("Game", "playGame");
-        Engine.Run(3);
+        Play.FirstRun();
         Play.Send("CutSceneWindow", "Skip");
         Engine.Run(1);
-        RunTests.Place(PlayDirector.main.coins[0], 150);
-        RunTests.EndOnSpike();
+        Play.Put(PlayDirector.main.coins[0], 150);
+        Play.EndOnSpike();
         string coins = Play.Label("money");
-        int best = RunTests.Distance();
+        int best = Play.Distance();
         Assert.Equal("8", Play.Label("livesCount"));
         Assert.Equal(0, SPlayerPrefs.GetInt("lives_gave", 0));
 
@@ -58,9 +56,8 @@ public class StartTests
         Play.Send("Game", "playGame");
         Engine.Run(1);
         Assert.Equal("- " + best + " m", Play.Label("textMesh"));
-        Play.Send("Game", "DropAfterStart");
-        Engine.Run(0.5f);
-        RunTests.EndOnSpike();
+        Play.StartFromBoosts();
+        Play.EndOnSpike();
         Assert.Equal("8", Play.Label("livesCount"));
 
         Play.Again();

@@ -16,19 +16,20 @@ public class TeleportTests
 
     static void Diamond()
     {
-        HeroRun.Meet(HeroRun.Valuable("Diamond"));
-        HeroRun.Drive(1.5f);
+        Play.PickUp(Play.Valuable("Diamond"));
+        Play.Drive(1.5f);
     }
 
     [Fact]
     public void ADiamondFillsTheLabelAndThePortalTakesTheHeroToTheCave()
     {
-        HeroRun.Start(0, ("BestDistance", 1000));
+        Play.AfterTutorial(("BestDistance", 1000));
+        Play.LaterRun();
         Diamond();
         Assert.Equal(2.5f, Segments("coloredLine")[0].transform.localScale.x);
         Assert.Equal(1, Segments("coloredDiamond")[0].GetComponent<SpriteRenderer>().color.a);
         Assert.True(Portal);
-        HeroRun.Drive(() => Play.Shown("CAVE"));
+        Play.Drive(() => Play.Shown("CAVE"));
         Assert.False(Play.Shown("FOREST"));
         Assert.Equal(2, Segments("coloredLine").Length);
         Diamond();
@@ -41,25 +42,25 @@ public class TeleportTests
     [Fact]
     public void TheCavesPortalOffersAFreePlayerTheFullVersionBeforeTheCity()
     {
-        HeroRun.Menu(0, ("BestDistance", 1000));
+        Play.AfterTutorial(("BestDistance", 1000));
         Play.Send("Game", "playGame", "1");
         Engine.Run(1);
-        HeroRun.Go();
+        Play.StartFromBoosts();
         Assert.True(Play.Shown("CAVE"));
         Diamond();
-        HeroRun.Drive(() => Play.Shown("buyFullVersion"));
+        Play.Drive(() => Play.Shown("buyFullVersion"));
         float distance = Logic.main._distance;
         Engine.Run(1);
         Assert.Equal(distance, Logic.main._distance);
         Play.Send("UIManager", "CloseBuyFulleVersion");
-        HeroRun.Drive(() => Play.Shown("CITY"));
+        Play.Drive(() => Play.Shown("CITY"));
         Assert.True(Logic.main._distance > distance);
     }
 
     [Fact]
     public void NumberKeysJumpToTheLocations()
     {
-        HeroRun.Menu(0);
+        Play.AfterTutorial();
         Engine.PressKey(KeyCode.Alpha4);
         Engine.Step();
         Assert.True(Play.Shown("CEMETERY"));

@@ -8,22 +8,20 @@ public class TutorialTests
     [Fact]
     public void FirstRunIsTheTutorialWhereHitsCountOnlyOnceItIsSkipped()
     {
-        Play.Fresh();
-        Play.Send("Game", "playGame");
-        Engine.Run(3);
+        Play.FirstRun();
         Assert.False(Play.Shown("BoostsWindow"));
         Assert.Equal("Tap to flip", Play.Label("text"));
-        RunTests.Place(PlayDirector.main.spikes[0], 300);
+        Play.Put(PlayDirector.main.spikes[0]);
         Engine.Run(6);
         Assert.False(Play.Shown("SaveMeWindow"));
         Assert.Equal("80", Play.Label("speed"));
-        Assert.Equal(3f, RunTests.Light());
+        Assert.Equal(3f, Play.Light());
 
         Play.Send("CutSceneWindow", "Skip");
         Engine.Run(1);
         Assert.False(Play.Shown("CutSceneWindow"));
         Assert.Equal(1, SPlayerPrefs.GetInt("Tutorial_Completed", 0));
-        RunTests.EndOnSpike();
+        Play.EndOnSpike();
         Assert.Equal("8", Play.Label("livesCount"));
         Assert.Empty(Engine.Errors);
     }
@@ -31,9 +29,7 @@ public class TutorialTests
     [Fact]
     public void FlippingAndCollectingTheBatteryCoinAndSlowBonusCompletesTheTutorial()
     {
-        Play.Fresh();
-        Play.Send("Game", "playGame");
-        Engine.Run(3);
+        Play.FirstRun();
         var captions = new List<string> { Play.Label("text") };
         for (int i = 0; i < 3; i++)
         {
@@ -44,7 +40,7 @@ public class TutorialTests
         for (float t = 0; t < 60 && Play.Shown("CutSceneWindow"); t += Engine.FrameTime)
         {
             Transform hero = Game.instance.character.transform;
-            GameObject next = RunTests.Placed().Where(o => o.GetComponent<Bonus>() != null && o.transform.position.x > hero.position.x - 30)
+            GameObject next = Play.Placed().Where(o => o.GetComponent<Bonus>() != null && o.transform.position.x > hero.position.x - 30)
                 .OrderBy(o => o.transform.position.x).FirstOrDefault();
             if (next != null && Mathf.Abs(next.transform.position.y - hero.position.y) > 100)
             {
