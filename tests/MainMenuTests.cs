@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Job 22: the main menu's windows: the version check's update window, the back button, exit,
-/// the rate-us and coming-soon counts, the reset window.
+/// the rate-us and coming-soon counts (the reset window: ResetTests).
 /// </summary>
 public class MainMenuTests
 {
@@ -114,28 +114,5 @@ public class MainMenuTests
 
         Play.Saved(("launch_count_coming_soon_multiplayer", 5), ("loaded_main_menu_count", 6), ("LivesCount", 0));
         Assert.False(Play.Shown("RateUsWindow"));
-    }
-
-    [Fact]
-    public void ResetWindowWipesTheProgressForGood()
-    {
-        Play.Saved(("MoneyCount", 50), ("Achivments_level", 2), ("upgrade_red_boots", 1));
-        Assert.Equal("50", Play.Label("moneyCopy"));
-        Play.Send("MainMenu", "MainMenuResetWindow");
-        Assert.True(Play.Shown("_MainMenuResetWindow"));
-        Play.Send("MainMenu", "HideResetWindow");
-        Assert.False(Play.Shown("_MainMenuResetWindow"));
-        Play.Send("MainMenu", "MainMenuResetWindow");
-        Play.Send("SaveManager", "DeleteSaves");
-        Engine.Run(1);
-        Assert.Equal("0", Play.Label("moneyCopy"));
-
-        Play.Again();
-        Assert.Equal("0", Play.Label("moneyCopy"));
-        Play.Send("MainMenu", "MainMenuMissionWindow");
-        Engine.Step();
-        Assert.Equal("Level 1", Play.Label("levelText"));
-        Play.Send("UIManager", "ShowShopWindow");
-        Assert.False(Play.Shown("redBootsBar0"));
     }
 }

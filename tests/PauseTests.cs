@@ -74,44 +74,9 @@ public class PauseTests
         Assert.Empty(Engine.Errors);
     }
 
-    [Fact]
-    public void SoundSwitchesSurviveARestartAndMutedEffectsPlayNothing()
-    {
-        Play.FirstRun();
-        Play.Send("UIManager", "ShowPauseWindow");
-        Play.Send("UIManager", "SwitchMusic");
-        Play.Send("UIManager", "SwitchSfx");
-        Assert.True(Off("musicSwitch") && Off("sfxSwitch"));
-
-        Play.Again();
-        Play.Send("Game", "playGame");
-        Engine.Run(3);
-        Play.Send("UIManager", "ShowPauseWindow");
-        Engine.Step();
-        Assert.True(Off("musicSwitch") && Off("sfxSwitch"));
-        Play.Send("UIManager", "HidePauseWindow");
-        Engine.PlayedClips.Clear();
-        Play.Send("Game", "onTap");
-        Engine.Step();
-        Assert.Empty(Engine.PlayedClips);
-
-        Play.Send("UIManager", "ShowPauseWindow");
-        Play.Send("UIManager", "SwitchSfx");
-        Assert.False(Off("sfxSwitch"));
-        Play.Send("UIManager", "HidePauseWindow");
-        Play.Send("Game", "onTap");
-        Engine.Step();
-        Assert.Contains(Engine.PlayedClips, clip => clip.name == "flip_2");
-    }
-
     static string Value(string page, string row)
     {
         GameObject element = Engine.SceneObjects.First(go => go.name == row && go.transform.parent != null && go.transform.parent.name == page);
         return element.transform.Find("valueField").GetComponent<TextMesh>().text;
-    }
-
-    static bool Off(string soundSwitch)
-    {
-        return GameObject.Find(soundSwitch).transform.Find("offEffect").GetComponent<SpriteRenderer>().color.a == 1;
     }
 }

@@ -27,10 +27,11 @@ public class PickupTests
         Transform light = Game.instance.character.GetComponent<CharacterLightController>().lightMask;
         Assert.Equal("battery4", battery.sprite.name);
         float scale = light.localScale.x;
+        Assert.True(scale < 3);
         Play.PickUp(PlayDirector.main.batteries[1]);
         Engine.Run(0.5f);
         Assert.Equal("battery5", battery.sprite.name);
-        Assert.True(light.localScale.x > scale);
+        Assert.Equal(3f, light.localScale.x);
     }
 
     [Fact]
@@ -53,6 +54,8 @@ public class PickupTests
         Assert.False(Play.Shown("SaveMeWindow"));
         Play.Hit();
         Assert.True(Play.Shown("SaveMeWindow"));
+        Play.Until(() => !Play.Shown("SaveMeWindow"));
+        Assert.Equal("8", Play.Label("livesCount"));
     }
 
     [Fact]

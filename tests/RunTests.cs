@@ -39,18 +39,6 @@ public class RunTests
     }
 
     [Fact]
-    public void BatteryPickupRaisesTheLight()
-    {
-        Play.AfterTutorial();
-        Play.LaterRun();
-        Engine.Run(4.5f);
-        Assert.True(Play.Light() < 3);
-        Play.Put(PlayDirector.main.batteries[1], 200);
-        Engine.Run(1);
-        Assert.Equal(3f, Play.Light());
-    }
-
-    [Fact]
     public void UpgradedRedBootsCarryTheStartBoostFurther()
     {
         Play.AfterTutorial(("MoneyCount", 5));
@@ -66,18 +54,5 @@ public class RunTests
         Assert.Equal("500", Play.Label("speed"));
         Play.Until(() => Play.Distance() >= 340);
         Assert.NotEqual("500", Play.Label("speed"));
-    }
-
-    [Fact]
-    public void ACloneTakesOneHitForTheHero()
-    {
-        Play.AfterTutorial();
-        Play.LaterRun();
-        Play.Put(Play.Valuable("Clone"), 150);
-        Play.Put(PlayDirector.main.spikes[0], 400);
-        Engine.Run(1.5f);
-        Assert.False(Play.Shown("SaveMeWindow"));
-        Play.EndOnSpike();
-        Assert.Equal("8", Play.Label("livesCount"));
     }
 }

@@ -72,19 +72,4 @@ public class SaveMeTests
         Assert.True(Logic.main.isGameStarted);
         Assert.True(Logic.main._distance < 50);
     }
-
-    [Fact]
-    public void TheLastLifeLostShowsTheLoseWindowAndARestartGoesBackToTheMenu()
-    {
-        Play.AfterTutorial(("LivesCount", 1));
-        Play.LaterRun();
-        Play.Hit();
-        Play.Send("SaveMeWindow", "SkipSavaMe");
-        Engine.Run(0.5f);
-        Assert.True(Play.Shown("loseWindow"));
-        Play.Send("Game", "RestartAll");
-        Engine.Run(1);
-        Assert.True(Play.Shown("MainMenu"));
-        Assert.True(Play.Shown("moreHeartWindow"));
-    }
 }

@@ -86,7 +86,7 @@ public class SoundTests
     }
 
     [Fact]
-    public void PickupsAreSilentWithTheEffectsSwitchedOff()
+    public void PickupsAreSilentWhileTheEffectsAreSwitchedOff()
     {
         Play.AfterTutorial();
         Play.Send("UIManager", "SwitchSfx");
@@ -96,6 +96,12 @@ public class SoundTests
         Engine.Run(1f);
         Assert.True(coin == null);
         Assert.DoesNotContain("coin", Played());
+
+        Play.Send("UIManager", "SwitchSfx");
+        Assert.Equal(0f, OffAlpha(1));
+        Play.Put(Play.Valuable("Coin"));
+        Engine.Run(1f);
+        Assert.Contains("coin", Played());
     }
 
     [Fact]
