@@ -5,8 +5,22 @@ using Assets.ZenraNo;
 using UnityEngine;
 using Xunit;
 
-public class SceneLoaderTests
+public class SceneLoaderTests : System.IDisposable
 {
+    // The bundle files go in a temp folder of this test process, deleted after each test.
+    static string Folder
+    {
+        get { return Path.Combine(Path.GetTempPath(), "scene-loader-test-" + System.Environment.ProcessId); }
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(Folder))
+        {
+            Directory.Delete(Folder, true);
+        }
+    }
+
     static TextMesh progressLabel;
     static TextMesh errorLabel;
     static int cacheVersion;
@@ -46,7 +60,7 @@ public class SceneLoaderTests
     // The url of a bundle file, which is there or not.
     static string Bundle(string name, bool there)
     {
-        string path = Path.Combine(Path.GetTempPath(), "scene-loader-test-" + name + ".unity3d");
+        string path = Path.Combine(Directory.CreateDirectory(Folder).FullName, name + ".unity3d");
         if (there)
         {
             File.WriteAllText(path, "bundle");
