@@ -119,10 +119,7 @@ public class SoundTests
         Assert.InRange(wind.volume, 0.1f, 0.35f);
 
         Transform hero = Game.instance.character.transform;
-        while (portal.transform.position.x > hero.position.x)
-        {
-            Engine.Step();
-        }
+        Play.Until(() => portal == null || portal.transform.position.x <= hero.position.x);
         Engine.Step();
         Assert.Equal(1f, wind.volume);
     }
