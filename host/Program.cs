@@ -1,6 +1,7 @@
 // The start: loads the main scene, runs it until the main menu shows, prints the screen, then
-// plays the commands typed on standard input (README: wait, send, key, show).
+// plays the commands typed on standard input (README: wait, send, key, answer, show).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -41,6 +42,14 @@ static class Program
             {
                 Console.WriteLine("no key " + (words.Length > 1 ? words[1] : ""));
             }
+            else if (words[0] == "answer" && words.Length == 2 && (words[1] == "yes" || words[1] == "no") && AndroidDialog.Open.Count > 0)
+            {
+                AndroidDialog.Answer(words[1] == "yes" ? AndroidDialogResult.YES : AndroidDialogResult.NO);
+            }
+            else if (words[0] == "answer")
+            {
+                Console.WriteLine("no dialog open");
+            }
             else if (words[0] == "show")
             {
                 Show();
@@ -54,19 +63,38 @@ static class Program
         PlayerPrefs.Save();
     }
 
+    // The objects and methods that the scene's buttons target (README); a row of the tuning panel
+    // (a SettingsElement) also takes onPlus and onMinus.
+    static readonly Dictionary<string, string[]> Buttons = new Dictionary<string, string[]>
+    {
+        { "Game", new[] { "playGame", "onTap", "onPauseTap", "onSettingsTap", "DropAfterStart", "RestartAll", "onUnPause", "onRestart" } },
+        { "UIManager", new[] { "ShowPauseWindow", "HidePauseWindow", "ShowShopWindow", "HideShopWindow", "SwitchMusic", "SwitchSfx", "CloseMoreHeart", "OpenSkipTask", "CloseSkipTask", "CloseEnoutMoneyWindow", "CloseBuyFulleVersion", "HideScoreList", "LoadMainMenu" } },
+        { "MainMenu", new[] { "MainMenuMissionWindow", "HideMissionWindow", "MainMenuRankingWindow", "MainMenuExitWindow", "HideExitWindow", "ExitApplication", "MainMenuResetWindow", "HideResetWindow", "CloseComingSoon", "GoToStore", "GoToStoreFromRateUs", "HideRateUsWindow", "BackButton" } },
+        { "ShopManager", new[] { "SetActiveCoins", "SetActiveHearts", "SetActiveFree", "SetActiveSkins", "SetActiveUpgrades", "BuyUpgrade", "BuyHearts", "BuySkipTask", "BuyProduct", "BuyFullVersion", "NextSkin", "PreviousSkin", "BuySkin", "ChooseSkin" } },
+        { "BoostsController", new[] { "BuyItem", "FreeBoost" } },
+        { "SaveMeWindow", new[] { "onBtnPay", "SkipSavaMe", "CloseButton" } },
+        { "CutSceneWindow", new[] { "Skip" } },
+        { "DailyRewards", new[] { "OpenGift", "Claim", "CloseCongWindow", "Share" } },
+        { "RankingWindow", new[] { "OnGlobalTabClick", "OnLocalTabClick", "OnFriendsTabClick", "NextPage", "PreviousPage", "GoToMe", "GoToTop", "Login", "Logout" } },
+        { "Settings", new[] { "onLeft", "onRight", "onApply" } },
+        { "SaveManager", new[] { "DeleteSaves" } },
+    };
+
     /// <summary>
-    /// What a ButtonMessage does: SendMessage to the object of that name, active ones first.
+    /// What a button does: SendMessage to the object of that name, active ones first, with the value
+    /// as the type the method's first parameter takes.
     /// </summary>
     static void Send(string name, string method, string value)
     {
         GameObject target = Engine.SceneObjects.Where(go => go.name == name).OrderBy(go => go.activeInHierarchy ? 0 : 1).FirstOrDefault();
+        string[] methods;
         if (target == null)
         {
             Console.WriteLine("no object " + name);
         }
-        else if (!target.GetComponents<MonoBehaviour>().Any(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(m => m.Name == method)))
+        else if (!(Buttons.TryGetValue(name, out methods) && methods.Contains(method)) && !(target.GetComponent<SettingsElement>() != null && (method == "onPlus" || method == "onMinus")))
         {
-            Console.WriteLine("no method " + method + " on " + name);
+            Console.WriteLine("no button " + method + " on " + name);
         }
         else if (!target.activeInHierarchy)
         {
@@ -74,7 +102,18 @@ static class Program
         }
         else
         {
-            target.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+            MethodInfo picked = target.GetComponents<MonoBehaviour>().SelectMany(mb => mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)).FirstOrDefault(m => m.Name == method && m.GetParameters().Length > 0);
+            object arg = value;
+            try
+            {
+                arg = picked != null && value != "" ? Convert.ChangeType(value, picked.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) : value;
+            }
+            catch (FormatException)
+            {
+                Console.WriteLine("not a value for " + method + ": " + value);
+                return;
+            }
+            target.SendMessage(method, arg, SendMessageOptions.DontRequireReceiver);
         }
     }
 
@@ -85,6 +124,10 @@ static class Program
     {
         var active = Engine.SceneObjects.Where(go => go.activeInHierarchy).ToList();
         Console.WriteLine("windows: " + string.Join(", ", active.Where(go => IsWindow(go.name)).Select(go => go.name)));
+        foreach (AndroidDialog dialog in AndroidDialog.Open)
+        {
+            Console.WriteLine("dialog: " + dialog.title + ": " + dialog.message + " (answer yes: " + dialog.yes + ", no: " + dialog.no + ")");
+        }
         foreach (GameObject go in active)
         {
             TextMesh mesh = go.GetComponent<TextMesh>();
@@ -100,6 +143,6 @@ static class Program
 
     static bool IsWindow(string name)
     {
-        return name.ToLower().Contains("window") || name == "MainMenu" || name == "SplashScreen" || name == "DailyRewards" || name == "Settings";
+        return name.ToLower().Contains("window") || name == "MainMenu" || name == "SplashScreen" || name == "DailyRewards" || name == "Settings" || name == "buyFullVersion";
     }
 }
