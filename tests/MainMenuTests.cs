@@ -10,10 +10,11 @@ using Xunit;
 public class MainMenuTests
 {
     [Fact]
-    public void BackOpensTheExitWindowAndExitQuits()
+    public void TheBackKeyOpensTheExitWindowAndExitQuits()
     {
         Play.Fresh();
-        Play.Send("MainMenu", "BackButton");
+        Engine.PressKey(KeyCode.Escape);
+        Engine.Step();
         Assert.True(Play.Shown("_MainMenuExitWindow"));
         Play.Send("MainMenu", "ExitApplication");
         Assert.True(Engine.QuitRequested);

@@ -119,6 +119,10 @@ public class MainMenuController : MonoBehaviour
 
     void Update()
     {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            BackButton();
+        }
         // needUpdate is set from a task continuation; it is acted on here on the main thread,
         // where Unity objects may be touched.
         if (needUpdate)
