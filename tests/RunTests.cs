@@ -5,22 +5,24 @@ using Xunit;
 public class RunTests
 {
     [Fact]
-    public void LaterRunOpensBoostsThenSpeedsUpPlacesThingsAndEndsOnAnObstacle()
+    public void LaterRunWaitsOnBoostsThenSpeedsUpPlacesThingsAndEndsOnAnObstacle()
     {
         Play.AfterTutorial();
         Play.Send("Game", "playGame");
-        Engine.Run(3);
+        Engine.Run(20);
         Assert.True(Play.Shown("BoostsWindow"));
         Assert.Equal(0, Play.Distance());
+        Assert.Equal("9", Play.Label("livesCount"));
         Assert.Equal(3f, Play.Light());
 
         Play.Send("Game", "DropAfterStart");
         Engine.Run(0.5f);
         Assert.False(Play.Shown("BoostsWindow"));
         int speed = int.Parse(Play.Label("speed")), distance = Play.Distance();
-        Engine.Run(1);
+        Engine.Run(2.5f);
         Assert.True(int.Parse(Play.Label("speed")) > speed);
         Assert.True(Play.Distance() > distance);
+        Assert.False(Play.Shown("SaveMeWindow"));
         Play.Drive(6);
         Assert.True(Play.Light() < 2.9f);
         var placed = Play.Placed().ToList();

@@ -114,10 +114,15 @@ public class PlayDirector : MonoBehaviour
 
     /// <summary>
     /// The stretch is cut into as many equal slots as objects, one object in the middle of each,
-    /// so an obstacle on one line never stands level with one on the other line.
+    /// so an obstacle on one line never stands level with one on the other line. Nothing is placed
+    /// while the boosts window waits for the player to start.
     /// </summary>
     void Fill(GameObject field)
     {
+        if (Game.instance.boostsWindow.activeSelf)
+        {
+            return;
+        }
         SpawnContainer container = field.GetComponentInChildren<SpawnContainer>();
         int count = Random.Range(MIN_OBJECTS, MAX_OBJECTS + 1);
         float slot = ground.fieldWidth / count;
