@@ -159,18 +159,33 @@ public class LeaderboardTests
     }
 
     [Fact]
-    public void GoToMeFindsThePlayerFarDownAndGoToTopComesBack()
+    public void GoToMeFindsThePlayerFarDownOnBothTabsAndLaterPagesStayInOrder()
     {
-        var hundred = Enumerable.Range(0, 100).Select(i => ("p" + i, 1000 - i * 10, "de", 0L)).ToArray();
-        StartWith(105, hundred);
+        var players = Enumerable.Range(0, 130).Select(i => ("p" + i, 1300 - i * 10, i % 2 == 0 ? "de" : "us", 0L)).ToArray();
+        StartWith(155, players);
         Open();
-        Assert.Equal("91  105 *", OwnRow());
+        Assert.Equal("116  155 *", OwnRow());
 
         Play.Send("RankingWindow", "GoToMe");
         Play.Until(() => !Window.loading.activeSelf);
-        Assert.Equal(new[] { "90 p89 110", "91  105 *", "92 p90 100", "93 p91 90" }, Rows());
+        Assert.Equal(new[] { "115 p114 160", "116  155 *", "117 p115 150", "118 p116 140" }, Rows());
+        Tap("NextPage");
+        Tap("PreviousPage");
+        Tap("PreviousPage");
+        Tap("PreviousPage");
         Tap("GoToTop");
-        Assert.Equal("1 p0 1000", Rows()[0]);
+        Assert.Equal("1 p0 1300", Rows()[0]);
+        for (int i = 0; i < 19; i++)
+        {
+            Tap("NextPage");
+        }
+        Engine.Run(1);
+        Assert.Equal("77 p76 540", Rows()[0]);
+
+        Tap("OnLocalTabClick");
+        Play.Send("RankingWindow", "GoToMe");
+        Play.Until(() => !Window.loading.activeSelf);
+        Assert.Contains("59  155 *", Rows());
     }
 
     /// <summary>

@@ -786,7 +786,7 @@ public class LeaderBoardManager : MonoBehaviour {
 					firstLocalRank = ranks.First().Rank;
 					lastLocalRank = ranks.Last().Rank;
 
-					if (showMe && index1 >= 0)
+					if (showMe || index1 >= 0)
 					{
 						_myPoseInLocalCache = index1;
 					}

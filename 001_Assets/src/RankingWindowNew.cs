@@ -425,7 +425,7 @@ public class RankingWindowNew : MonoBehaviour
 				selfUserItem.gameObject.SetActive(true);
 				UserRank ur = _leaderBoardManager.RetrieveUserRankData(ParseUser.CurrentUser);
 				ur.Rank = _myPos + 1;
-				StartCoroutine(_leaderBoardManager.DownloadPicture(ur));
+				ur.Image = SaveManager.UserAvatar;
 				ShowUserRankInItem(ur, selfUserItem);
 			}
 		}
