@@ -186,6 +186,20 @@ namespace UnityEngine
             }
         }
 
+        // The nearest (lowest z) collider at the point, or null.
+        public static Collider2D OverlapPoint(Vector2 point)
+        {
+            Collider2D best = null;
+            foreach (Collider2D c in LiveColliders())
+            {
+                if (c.OverlapPoint(point) && (best == null || c.transform.position.z < best.transform.position.z))
+                {
+                    best = c;
+                }
+            }
+            return best;
+        }
+
         // OnMouseDown to the nearest (lowest z) collider under the pointer.
         internal static void MouseDown(Vector3 screenPosition)
         {
@@ -194,15 +208,7 @@ namespace UnityEngine
             {
                 return;
             }
-            Vector2 p = cam.ScreenToWorldPoint(screenPosition);
-            Collider2D best = null;
-            foreach (Collider2D c in LiveColliders())
-            {
-                if (c.OverlapPoint(p) && (best == null || c.transform.position.z < best.transform.position.z))
-                {
-                    best = c;
-                }
-            }
+            Collider2D best = OverlapPoint(cam.ScreenToWorldPoint(screenPosition));
             if (best != null)
             {
                 foreach (Component c in best.go.components.ToArray())
