@@ -152,6 +152,8 @@ public static partial class MainScene
         GameObject locationsObject = Root("LocationsController");
         GameObject directorObject = Root("PlayDirector");
         GameObject cameraObject = Root("Main Camera");
+        // Sends OnPress, OnDrag and OnTap to what the mouse presses.
+        Root("TouchDispatcher").AddComponent<TouchDispatcher>();
         Root("SplashScreen").AddComponent<SplashScreen>();
 
         // Windows the code opens; they start off.

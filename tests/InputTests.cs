@@ -1,5 +1,5 @@
 // Job 21: input components. Buttons get OnPress/OnTap/OnDrag/OnClick as messages, which is how the
-// toolkit's touch dispatcher (missing here) reaches them; the ones that work game objects sit in the
+// toolkit's touch dispatcher reaches them; the ones that work game objects sit in the
 // host's scene, the others in a small scene of their own.
 using System.Collections.Generic;
 using System.Linq;
@@ -227,6 +227,59 @@ public class InputTests
         swipe.SendMessage("OnPress", true);
         swipe.SendMessage("OnDrag", new Vector2(-48, 0));
         Assert.Equal("skinPanel1", ShownSkinPanel().name);
+    }
+
+    // ---- the touch dispatcher, driven by the engine's mouse ----
+
+    // A new object with a box collider under this screen point, in front of the scene's.
+    static GameObject Under(float x, float y)
+    {
+        var go = new GameObject("pressable");
+        Vector3 p = Camera.main.ScreenToWorldPoint(new Vector3(x, y));
+        go.transform.position = new Vector3(p.x, p.y, -100);
+        go.AddComponent<BoxCollider2D>().size = new Vector2(100, 100);
+        return go;
+    }
+
+    static void Mouse(float x, bool down)
+    {
+        Engine.SetMouse(new Vector3(x, 360), down);
+        Engine.Step();
+    }
+
+    [Fact]
+    public void TheMousePressesTapsAndSwipesWhatItIsOver()
+    {
+        Play.Fresh();
+        GameObject go = Under(640, 360);
+        ButtonMessage button = go.AddComponent<ButtonMessage>();
+        button.target = GameObject.Find("UIManager");
+        button.methodName = "ShowShopWindow";
+        var scale = go.AddComponent<ButtonScale>();
+        scale.enableObjects = scale.disableObjects = new GameObject[0];
+        Mouse(640, true);
+        Assert.Equal(new Vector3(0.9f, 0.9f, 1), go.transform.localScale);
+        Mouse(900, false);
+        Assert.Equal(Vector3.one, go.transform.localScale);
+        Assert.False(Play.Shown("ShopWindow"));
+        Mouse(640, true);
+        Mouse(640, false);
+        Assert.True(Play.Shown("ShopWindow"));
+        Assert.Equal(new[] { "click" }, Clips());
+
+        Play.Send("ShopManager", "SetActiveSkins");
+        var swipe = Under(300, 360).AddComponent<Swipe>();
+        swipe.target = GameObject.Find("ShopManager");
+        swipe.OnDragLeft = "NextSkin";
+        swipe.OnDragRight = "PreviousSkin";
+        Mouse(300, true);
+        Mouse(270, true);
+        Assert.Equal("skinPanel0", ShownSkinPanel().name);
+        Mouse(240, true);
+        Assert.Equal("skinPanel1", ShownSkinPanel().name);
+        Mouse(300, true);
+        Mouse(300, false);
+        Assert.Equal("skinPanel0", ShownSkinPanel().name);
     }
 
     // ---- per-frame handlers ----
