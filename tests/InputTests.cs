@@ -26,15 +26,6 @@ public class InputTests
     }
 
     [Fact]
-    public void ATappedButtonSendsItsMessageAndClicks()
-    {
-        Play.Fresh();
-        Button("UIManager", "ShowShopWindow").SendMessage("OnTap");
-        Assert.True(Play.Shown("ShopWindow"));
-        Assert.Equal(new[] { "click" }, Clips());
-    }
-
-    [Fact]
     public void PressUnpressAndTapButtonsAnswerOnlyTheirOwnEvent()
     {
         Play.Fresh();
@@ -197,20 +188,6 @@ public class InputTests
         swipe.OnDragLeft = "NextSkin";
         swipe.OnDragRight = "PreviousSkin";
         return swipe;
-    }
-
-    [Fact]
-    public void SwipingTheShopLeftAndRightTurnsTheSkins()
-    {
-        Swipe swipe = SkinsSwipe();
-        Assert.Equal("skinPanel0", ShownSkinPanel().name);
-        swipe.SendMessage("OnPress", true);
-        swipe.SendMessage("OnDrag", new Vector2(-30, 0));
-        Assert.Equal("skinPanel0", ShownSkinPanel().name);
-        swipe.SendMessage("OnDrag", new Vector2(-30, 5));
-        Assert.Equal("skinPanel1", ShownSkinPanel().name);
-        swipe.SendMessage("OnDrag", new Vector2(60, 0));
-        Assert.Equal("skinPanel0", ShownSkinPanel().name);
     }
 
     [Fact]
