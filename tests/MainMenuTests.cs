@@ -97,7 +97,7 @@ public class MainMenuTests
         Assert.True(Play.Shown("RateUsWindow"));
         Play.Send("MainMenu", "GoToStoreFromRateUs");
         Assert.False(Play.Shown("RateUsWindow"));
-        Assert.Contains("market://details?id=com.quatedor.lamphead&reviewId=0", Engine.OpenedUrls);
+        Assert.Contains("market://details?id=" + ShopManager.ApplicationStoreId + "&reviewId=0", Engine.OpenedUrls);
         Assert.Equal(100, SPlayerPrefs.GetInt("loaded_main_menu_count", 0));
         Assert.Equal(100, SPlayerPrefs.GetInt("restart_count", 0));
     }
