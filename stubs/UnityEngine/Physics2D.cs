@@ -241,7 +241,7 @@ namespace UnityEngine
             if (c.Round)
             {
                 Vector2 m = o - center;
-                float b = Vector2.Dot(m, d), cc = m.sqrMagnitude - h.x * h.x;
+                float b = m.x * d.x + m.y * d.y, cc = m.sqrMagnitude - h.x * h.x;
                 if (cc <= 0f)
                 {
                     return 0f;

@@ -138,7 +138,6 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color color) { }
-        public Color GetPixel(int x, int y) { return Color.clear; }
         public void Apply() { }
     }
 
@@ -279,7 +278,7 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Texture2D background;
-        public Color textColor = Color.black;
+        public Color textColor;
     }
 
     public class GUIStyle

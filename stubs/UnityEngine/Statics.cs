@@ -133,7 +133,7 @@ namespace UnityEngine
         public static bool fullScreen = true;
 
         public static ScreenOrientation orientation { get { return orient; } set { orient = value; } }
-        public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = w, height = h }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

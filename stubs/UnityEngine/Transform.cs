@@ -56,8 +56,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale { get { return parentTr == null ? localScl : Vector3.Scale(parentTr.lossyScale, localScl); } }
         public Quaternion rotation { get { return parentTr == null ? localRot : parentTr.rotation * localRot; } set { localRot = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; } }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
+        public Vector3 localEulerAngles { set { localRot = Quaternion.Euler(value); } }
 
         public Transform root
         {
