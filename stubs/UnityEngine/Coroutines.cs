@@ -116,7 +116,7 @@ namespace UnityEngine
                 return;
             }
             object y = co.routine.Current;
-            co.frame = Time.frameCount;
+            co.frame = Time.frames;
             co.tick = tick;
             co.wait = Wait.Frame;
             if (y is WaitForSeconds)
@@ -173,7 +173,7 @@ namespace UnityEngine
         internal static void RunPhase(Wait phase)
         {
             long now = ++tick;
-            int frame = Time.frameCount;
+            int frame = Time.frames;
             foreach (Coroutine co in running.ToArray())
             {
                 if (co.done)
@@ -229,7 +229,7 @@ namespace UnityEngine
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat, frame = Time.frameCount });
+            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat, frame = Time.frames });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -247,14 +247,14 @@ namespace UnityEngine
         {
             foreach (Invocation inv in invokes.ToArray())
             {
-                if (!invokes.Contains(inv) || inv.frame >= Time.frameCount || Time.time < inv.at)
+                if (!invokes.Contains(inv) || inv.frame >= Time.frames || Time.time < inv.at)
                 {
                     continue;
                 }
                 if (inv.repeat > 0f)
                 {
                     inv.at += inv.repeat;
-                    inv.frame = Time.frameCount;
+                    inv.frame = Time.frames;
                 }
                 else
                 {

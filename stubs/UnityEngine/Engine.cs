@@ -19,13 +19,10 @@ namespace UnityEngine
         public static float FrameTime = DefaultFrameTime;
         // Where PlayerPrefs are read from and written to on Save().
         public static string PrefsFile = "PlayerPrefs.prefs";
-        // Application.version.
-        public static string Version = "1.0";
         // Records for tests.
         public static List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
         public static List<Exception> Errors = new List<Exception>();
-        public static List<string> Log = new List<string>();
         // Every clip handed to AudioSource.Play/PlayOneShot, in order.
         public static List<AudioClip> PlayedClips = new List<AudioClip>();
 
@@ -102,8 +99,6 @@ namespace UnityEngine
             return scenes.FindIndex(s => s.Key == name);
         }
 
-        internal static int SceneCount { get { return scenes.Count; } }
-
         internal static void RequestLoad(int index, AsyncOperation op)
         {
             if (index < 0 || index >= scenes.Count)
@@ -127,7 +122,6 @@ namespace UnityEngine
             destroyQueue.RemoveAll(e => e.Key.destroyed);
             Application.level = index;
             Application.levelName = scenes[index].Key;
-            Time.sinceLevelLoad = 0f;
             scenes[index].Value();
             foreach (MonoBehaviour mb in LiveBehaviours())
             {
@@ -599,11 +593,9 @@ namespace UnityEngine
             pendingOp = null;
             fixedAccum = 0f;
             FrameTime = DefaultFrameTime;
-            Version = "1.0";
             OpenedUrls = new List<string>();
             QuitRequested = false;
             Errors = new List<Exception>();
-            Log = new List<string>();
             PlayedClips = new List<AudioClip>();
         }
     }

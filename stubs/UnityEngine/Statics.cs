@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float now, delta, unscaledDelta, unscaledNow, sinceLevelLoad;
+        internal static float now, delta;
         internal static float fixedDelta = 0.02f;
         internal static float scale = 1f;
         internal static int frames;
@@ -16,19 +16,12 @@ namespace UnityEngine
         internal static void BeginFrame(float frameTime)
         {
             frames++;
-            unscaledDelta = frameTime;
-            unscaledNow += frameTime;
             delta = frameTime * scale;
             now += delta;
-            sinceLevelLoad += delta;
         }
 
         public static float time { get { return now; } }
         public static float deltaTime { get { return inFixed ? fixedDelta : delta; } }
-        public static float unscaledDeltaTime { get { return unscaledDelta; } }
-        public static float realtimeSinceStartup { get { return unscaledNow; } }
-        public static float timeSinceLevelLoad { get { return sinceLevelLoad; } }
-        public static int frameCount { get { return frames; } }
         public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
         public static float timeScale { get { return scale; } set { scale = value; } }
     }
@@ -71,33 +64,18 @@ namespace UnityEngine
         Landscape = 3
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
-    }
-
     // Keys and the left mouse button, set by the host through Engine; edges last one frame.
     public static class Input
     {
         internal static List<KeyCode> queued = new List<KeyCode>();
         internal static List<KeyCode> down = new List<KeyCode>();
-        internal static List<KeyCode> held = new List<KeyCode>();
-        internal static List<KeyCode> up = new List<KeyCode>();
         internal static Vector3 mousePos;
         internal static bool mouseWanted, mouseHeld, mouseDown, mouseUp;
         internal static DeviceOrientation orientation = DeviceOrientation.LandscapeLeft;
 
         internal static void BeginFrame()
         {
-            up = held;
             down = queued;
-            held = new List<KeyCode>(queued);
             queued = new List<KeyCode>();
             mouseDown = mouseWanted && !mouseHeld;
             mouseUp = !mouseWanted && mouseHeld;
@@ -107,16 +85,12 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             down = new List<KeyCode>();
-            up = new List<KeyCode>();
             mouseDown = false;
             mouseUp = false;
         }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return held.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
         public static Vector3 mousePosition { get { return mousePos; } }
         public static DeviceOrientation deviceOrientation { get { return orientation; } }
@@ -130,7 +104,6 @@ namespace UnityEngine
         public static int width { get { return w; } }
         public static int height { get { return h; } }
         public static float dpi { get { return 160f; } }
-        public static bool fullScreen = true;
 
         public static ScreenOrientation orientation { get { return orient; } set { orient = value; } }
         public static Resolution currentResolution { get { return new Resolution { width = w, height = h }; } }
@@ -139,7 +112,6 @@ namespace UnityEngine
         {
             w = width;
             h = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -152,19 +124,6 @@ namespace UnityEngine
 
         public static int loadedLevel { get { return level; } }
         public static string loadedLevelName { get { return levelName; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static bool isEditor { get { return false; } }
-        public static string version { get { return Engine.Version; } }
-
-        public static string persistentDataPath
-        {
-            get
-            {
-                string path = Path.Combine(Directory.GetCurrentDirectory(), "persistent");
-                Directory.CreateDirectory(path);
-                return path;
-            }
-        }
 
         public static void LoadLevel(string name) { Engine.RequestLoad(Engine.SceneIndex(name), null); }
         public static void LoadLevel(int index) { Engine.RequestLoad(index, null); }
@@ -178,7 +137,6 @@ namespace UnityEngine
         }
 
         public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.SceneIndex(levelName) >= 0; }
-        public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < Engine.SceneCount; }
         public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); }
         public static void Quit() { Engine.QuitRequested = true; }
     }
@@ -191,8 +149,6 @@ namespace UnityEngine
     public static class Resources
     {
         internal static Dictionary<string, Object> registered = new Dictionary<string, Object>();
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object
         {
@@ -225,23 +181,11 @@ namespace UnityEngine
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true, prog = 1f }; }
     }
 
+    // The console: the game has its own silent Debug, and nothing here reads the engine's messages.
     public static class Debug
     {
-        internal static void Add(string kind, object message)
-        {
-            if (Engine.Log.Count < 10000)
-            {
-                Engine.Log.Add(kind + message);
-            }
-        }
-
-        public static void Log(object message) { Add("", message); }
-        public static void Log(object message, Object context) { Add("", message); }
-        public static void LogWarning(object message) { Add("Warning: ", message); }
-        public static void LogWarning(object message, Object context) { Add("Warning: ", message); }
-        public static void LogError(object message) { Add("Error: ", message); }
-        public static void LogError(object message, Object context) { Add("Error: ", message); }
-        public static void LogException(Exception exception) { Add("Exception: ", exception); }
+        public static void Log(object message) { }
+        public static void LogError(object message) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -263,16 +207,8 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
 
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
     }
 
     // Android interop: nothing to call here; calls do nothing and return default values.
