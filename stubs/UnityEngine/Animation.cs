@@ -3,18 +3,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public struct AnimatorStateInfo
-    {
-        internal string state;
-
-        public bool IsName(string name) { return state == name; }
-    }
-
     public class Animator : Behaviour
     {
         public float speed = 1f;
         Dictionary<string, object> parameters = new Dictionary<string, object>();
-        string state = "";
 
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
@@ -27,38 +19,17 @@ namespace UnityEngine
             return parameters.TryGetValue(name, out v) && v is bool && (bool)v;
         }
 
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-
-        public int GetInteger(string name)
-        {
-            object v;
-            return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0;
-        }
-
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-
-        public float GetFloat(string name)
-        {
-            object v;
-            return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f;
-        }
-
-        public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
+        public void Play(string stateName) { }
     }
 
     public class AnimationState
     {
         public string name;
-        public float speed = 1f;
-        public float time;
     }
 
     public class Animation : Behaviour
     {
         Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-        string playing;
 
         public AnimationState this[string name]
         {
@@ -73,38 +44,18 @@ namespace UnityEngine
             }
         }
 
-        public bool Play() { return playing != null; }
-
-        public bool Play(string animation)
-        {
-            playing = animation;
-            return true;
-        }
-
-        public bool isPlaying { get { return playing != null; } }
+        public bool Play(string animation) { return true; }
     }
 
     public struct Keyframe
     {
         public float time;
         public float value;
-        public float inTangent;
-        public float outTangent;
 
         public Keyframe(float time, float value)
         {
             this.time = time;
             this.value = value;
-            inTangent = 0f;
-            outTangent = 0f;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
         }
     }
 
@@ -114,7 +65,6 @@ namespace UnityEngine
         public Keyframe[] keys;
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-        public int length { get { return keys.Length; } }
 
         // Linear between keys, held before the first and after the last.
         public float Evaluate(float time)

@@ -28,8 +28,6 @@ namespace UnityEngine
     {
         internal bool done;
         internal float prog;
-        public bool allowSceneActivation = true;
-        public int priority;
 
         public bool isDone { get { return done; } }
         public float progress { get { return prog; } }
@@ -66,7 +64,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal string method;
         internal float at;
-        internal float repeat;
         internal int frame;
     }
 
@@ -205,11 +202,11 @@ namespace UnityEngine
             running.RemoveAll(c => c.done);
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine, string method, Coroutine one)
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine, string method)
         {
             foreach (Coroutine co in running)
             {
-                if (ReferenceEquals(co.owner, owner) && (co == one || (routine != null && co.routine == routine) || (method != null && co.method == method)))
+                if (ReferenceEquals(co.owner, owner) && ((routine != null && co.routine == routine) || (method != null && co.method == method)))
                 {
                     co.done = true;
                 }
@@ -227,19 +224,14 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat, frame = Time.frames });
+            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, frame = Time.frames });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => ReferenceEquals(i.owner, owner) && i.method == method);
         }
 
         // Invokes fire on scaled time, not before the frame after they were set, also when the owner is inactive.
@@ -251,15 +243,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (inv.repeat > 0f)
-                {
-                    inv.at += inv.repeat;
-                    inv.frame = Time.frames;
-                }
-                else
-                {
-                    invokes.Remove(inv);
-                }
+                invokes.Remove(inv);
                 if (!Object.IsNull(inv.owner))
                 {
                     Messages.CallByName(inv.owner, inv.method);

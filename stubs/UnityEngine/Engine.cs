@@ -23,7 +23,7 @@ namespace UnityEngine
         public static List<string> OpenedUrls = new List<string>();
         public static bool QuitRequested;
         public static List<Exception> Errors = new List<Exception>();
-        // Every clip handed to AudioSource.Play/PlayOneShot, in order.
+        // Every clip handed to AudioSource.Play, in order.
         public static List<AudioClip> PlayedClips = new List<AudioClip>();
 
         static List<GameObject> objects = new List<GameObject>();

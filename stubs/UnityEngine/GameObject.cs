@@ -33,7 +33,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return tr; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeFlag; } }
 
         // Active itself and up the parents, and part of the scene (not a prefab asset, not being destroyed).
@@ -102,21 +101,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                {
-                    if (t.Name == type && !c.destroyed)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
-        }
 
         public Component[] GetComponents(Type type)
         {

@@ -24,15 +24,10 @@ namespace UnityEngine
             return routine == null ? null : Coroutines.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine, null, null); }
-        public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, methodName, null); }
-        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, null, null, routine); }
+        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine, null); }
+        public void StopCoroutine(string methodName) { Coroutines.Stop(this, null, methodName); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }
-        public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time, 0f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Coroutines.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Coroutines.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { Coroutines.AddInvoke(this, methodName, time); }
         public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -9,9 +9,6 @@ namespace UnityEngine
         public bool isTrigger;
         public Vector2 offset;
 
-        public Vector2 center { get { return offset; } set { offset = value; } }
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
-
         internal Vector2 WorldCenter
         {
             get
@@ -71,7 +68,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float gravityScale = 1f;
-        public bool isKinematic;
     }
 
     public struct RaycastHit2D
@@ -79,9 +75,6 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector2 point;
         public float distance;
-
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
     public static class Physics2D
@@ -124,13 +117,10 @@ namespace UnityEngine
             foreach (Object o in Engine.LiveObjects(typeof(Rigidbody2D)))
             {
                 var body = (Rigidbody2D)o;
-                if (!body.isKinematic)
-                {
-                    body.velocity += gravity * body.gravityScale * dt;
-                    Transform t = body.transform;
-                    Vector3 p = t.position;
-                    t.position = new Vector3(p.x + body.velocity.x * dt, p.y + body.velocity.y * dt, p.z);
-                }
+                body.velocity += gravity * body.gravityScale * dt;
+                Transform t = body.transform;
+                Vector3 p = t.position;
+                t.position = new Vector3(p.x + body.velocity.x * dt, p.y + body.velocity.y * dt, p.z);
             }
             List<Collider2D> cols = LiveColliders();
             int n = cols.Count;
@@ -139,7 +129,7 @@ namespace UnityEngine
             var halves = new Vector2[n];
             for (int i = 0; i < n; i++)
             {
-                bodies[i] = cols[i].attachedRigidbody;
+                bodies[i] = cols[i].GetComponentInParent<Rigidbody2D>();
                 centers[i] = cols[i].WorldCenter;
                 halves[i] = cols[i].Half;
             }

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         static Dictionary<string, object> values;
 
-        // File lines: kind (i, f or s), tab, escaped key, tab, escaped value.
+        // File lines: kind (i or s), tab, escaped key, tab, escaped value.
         static Dictionary<string, object> Values
         {
             get
@@ -33,10 +33,6 @@ namespace UnityEngine
                             {
                                 values[key] = int.Parse(text, CultureInfo.InvariantCulture);
                             }
-                            else if (p[0] == "f")
-                            {
-                                values[key] = float.Parse(text, CultureInfo.InvariantCulture);
-                            }
                             else
                             {
                                 values[key] = text;
@@ -55,16 +51,9 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static int GetInt(string key) { return Get(key, 0); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value ?? ""; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void Save()
@@ -72,8 +61,8 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var pair in Values)
             {
-                string kind = pair.Value is int ? "i" : (pair.Value is float ? "f" : "s");
-                string text = pair.Value is float ? ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+                string kind = pair.Value is int ? "i" : "s";
+                string text = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
                 sb.Append(kind).Append('\t').Append(Uri.EscapeDataString(pair.Key)).Append('\t').Append(Uri.EscapeDataString(text)).Append('\n');
             }
             File.WriteAllText(Engine.PrefsFile, sb.ToString());

@@ -46,8 +46,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         internal bool seen;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
         Material mat;
         bool ownMat;
 
@@ -121,21 +119,13 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public TextureFormat format;
-
         public Texture2D(int width, int height)
         {
             w = width;
             h = height;
-            format = TextureFormat.ARGB32;
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
-        {
-            w = width;
-            h = height;
-            this.format = format;
-        }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
         public void SetPixel(int x, int y, Color color) { }
         public void Apply() { }
@@ -172,12 +162,10 @@ namespace UnityEngine
         public TextAsset(string text) { data = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
-        public byte[] bytes { get { return data; } }
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
@@ -204,8 +192,6 @@ namespace UnityEngine
         }
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         // Orthographic: the screen's height spans 2 * orthographicSize world units around the camera.
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -213,13 +199,6 @@ namespace UnityEngine
             Vector3 p = transform.position;
             float unit = orthographicSize * 2f / Screen.height;
             return new Vector3(p.x + (position.x - Screen.width / 2f) * unit, p.y + (position.y - Screen.height / 2f) * unit, p.z + position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 p = transform.position;
-            float unit = orthographicSize * 2f / Screen.height;
-            return new Vector3((position.x - p.x) / unit + Screen.width / 2f, (position.y - p.y) / unit + Screen.height / 2f, position.z - p.z);
         }
     }
 
@@ -229,9 +208,7 @@ namespace UnityEngine
         public string text = "";
         public int fontSize;
         public float characterSize = 1f;
-        public TextAnchor anchor;
         public Color color = Color.white;
-        public bool richText = true;
 
         // Text size from its length: a line is characterSize * fontSize / 10 units high, a character half as wide.
         internal Bounds Bounds
@@ -264,15 +241,10 @@ namespace UnityEngine
     [RequireComponent(typeof(ParticleSystemRenderer))]
     public class ParticleSystem : Component
     {
-        bool playing;
         public Color startColor = Color.white;
-        public float emissionRate = 10f;
 
-        public bool isPlaying { get { return playing; } }
-        public void Play() { Play(true); }
-        public void Play(bool withChildren) { playing = true; }
-        public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class GUIStyleState
@@ -287,23 +259,17 @@ namespace UnityEngine
         public int fontSize;
         public TextAnchor alignment;
         public bool wordWrap;
-        public bool richText;
     }
 
     // Immediate-mode GUI: OnGUI is never called here; these draw nothing.
     public static class GUI
     {
-        public static Color color = Color.white;
-
-        public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) { return false; }
     }
 
     public static class Gizmos
     {
-        public static Color color = Color.white;
-
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }

@@ -212,14 +212,11 @@ namespace UnityEngine
     }
 
     // Android interop: nothing to call here; calls do nothing and return default values.
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public void Call(string methodName, params object[] args) { }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
         public void CallStatic(string methodName, params object[] args) { }
         public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -72,7 +72,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {

@@ -1,29 +1,5 @@
-// Headless stand-in for the Unity engine (4.6 API shape): uGUI components (UnityEngine.UI) as state holders, and UnityEvent.
-using System.Collections.Generic;
-using UnityEngine.Events;
+// Headless stand-in for the Unity engine (4.6 API shape): uGUI components (UnityEngine.UI) as state holders.
 using UnityEngine.EventSystems;
-
-namespace UnityEngine.Events
-{
-    public delegate void UnityAction();
-
-    public class UnityEvent
-    {
-        List<UnityAction> listeners = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
-
-        public void Invoke()
-        {
-            foreach (UnityAction call in listeners.ToArray())
-            {
-                call();
-            }
-        }
-    }
-}
 
 namespace UnityEngine.UI
 {
@@ -41,8 +17,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         string value = "";
-        public int fontSize = 14;
-        public TextAnchor alignment;
 
         public virtual string text { get { return value; } set { this.value = value ?? ""; } }
     }
@@ -50,7 +24,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Mask : UIBehaviour
@@ -62,21 +35,8 @@ namespace UnityEngine.UI
         public bool interactable = true;
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (interactable && enabled)
-            {
-                onClick.Invoke();
-            }
-        }
     }
 
     public class InputField : Selectable
