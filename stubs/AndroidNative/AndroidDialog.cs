@@ -13,10 +13,7 @@ public class AndroidDialog : MonoBehaviour
 {
 	static List<AndroidDialog> shown = new List<AndroidDialog>();
 
-	public string title;
 	public string message;
-	public string yes;
-	public string no;
 
 	public Action<AndroidDialogResult> OnComplete = delegate { };
 
@@ -34,10 +31,7 @@ public class AndroidDialog : MonoBehaviour
 		GameObject holder = new GameObject("AndroidDialog");
 		DontDestroyOnLoad(holder);
 		AndroidDialog dialog = holder.AddComponent<AndroidDialog>();
-		dialog.title = title;
 		dialog.message = message;
-		dialog.yes = yes;
-		dialog.no = no;
 		shown.Add(dialog);
 		return dialog;
 	}

@@ -21,9 +21,6 @@ public static class FB
 	// Ids of the signed-in user's friends who play the game.
 	public static List<string> Friends = new List<string>();
 
-	// Messages of the app requests sent, in order.
-	public static List<string> AppRequests = new List<string>();
-
 	// For tests: signs this Facebook user in on the device, with their friends who play.
 	public static void LogInForTest(string userId, string name = "", params string[] friendIds)
 	{
@@ -40,7 +37,6 @@ public static class FB
 		{
 			return;
 		}
-		AppRequests.Add(message);
 		sent(Friends.Count);
 	}
 }
