@@ -1,4 +1,4 @@
-// Job 20 and issue 4: screen fitting. FlexibleCamera and Anchor in the host's scene; the other
+// Job 20 and issue 4: screen fitting. FlexibleCamera in the host's scene; the other
 // fitting components in a small scene around a FlexibleCamera of their own.
 using System;
 using Assets.ZenraNo;
@@ -51,36 +51,6 @@ public class ScreenFittingTests
         Engine.Step();
         Assert.Equal(1024, flexible.width);
         Assert.Equal(1365, flexible.height);
-    }
-
-    static Anchor Anchored(Anchor.Horizontal horizontal, Anchor.Vertical vertical)
-    {
-        var go = new GameObject("badge");
-        go.SetActive(false);
-        var anchor = go.AddComponent<Anchor>();
-        anchor.horizontal = horizontal;
-        anchor.vertical = vertical;
-        go.SetActive(true);
-        return anchor;
-    }
-
-    [Fact]
-    public void AnAnchorSitsAtTheCameraEdgePlusItsIndentAndFollowsANewIndentAtOnce()
-    {
-        Play.Fresh();
-        SceneCamera().transform.position = new Vector3(10, 20, -10);
-        Anchor anchor = Anchored(Anchor.Horizontal.Left, Anchor.Vertical.Top);
-        Anchor corner = Anchored(Anchor.Horizontal.Right, Anchor.Vertical.Bottom);
-        Engine.Step();
-        Assert.Equal(new Vector3(10 - 1365 / 2f, 20 + 384, 0), anchor.transform.position);
-        Assert.Equal(new Vector3(10 + 1365 / 2f, 20 - 384, 0), corner.transform.position);
-
-        anchor.indent = new Vector2(35, -50);
-        Assert.Equal(new Vector3(10 - 1365 / 2f + 35, 20 + 384 - 50, 0), anchor.transform.position);
-
-        Screen.SetResolution(1024, 768, true);
-        Engine.Step();
-        Assert.Equal(new Vector3(10 - 512 + 35, 20 + 384 - 50, 0), anchor.transform.position);
     }
 
     // ---- the others, in a scene of their own: a FlexibleCamera fixed to 768 units high ----

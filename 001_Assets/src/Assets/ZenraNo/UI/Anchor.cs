@@ -3,29 +3,13 @@ using UnityEngine;
 namespace Assets.ZenraNo.UI
 {
     /// <summary>
-    /// Places its object at an edge (or the centre) of the FlexibleCamera's view, plus indent in
-    /// app units (y up). A new indent takes effect at once, since windows slide by changing it
+    /// Places its object at the centre of the FlexibleCamera's view, plus indent in app units
+    /// (y up). A new indent takes effect at once, since windows slide by changing it
     /// every frame; the place is applied again when the camera's size changes.
     /// </summary>
     public class Anchor : MonoBehaviour
     {
-        public enum Horizontal
-        {
-            Center,
-            Left,
-            Right
-        }
-
-        public enum Vertical
-        {
-            Center,
-            Top,
-            Bottom
-        }
-
         public FlexibleCamera flexibleCamera;
-        public Horizontal horizontal;
-        public Vertical vertical;
 
         [SerializeField]
         private Vector2 _indent;
@@ -70,29 +54,8 @@ namespace Assets.ZenraNo.UI
         private void UpdatePosition()
         {
             this.FindAndSetInNotNull(ref flexibleCamera);
-
-            float x = 0;
-            if (horizontal == Horizontal.Left)
-            {
-                x = -flexibleCamera.width / 2f;
-            }
-            else if (horizontal == Horizontal.Right)
-            {
-                x = flexibleCamera.width / 2f;
-            }
-
-            float y = 0;
-            if (vertical == Vertical.Top)
-            {
-                y = flexibleCamera.height / 2f;
-            }
-            else if (vertical == Vertical.Bottom)
-            {
-                y = -flexibleCamera.height / 2f;
-            }
-
             Vector3 cameraPosition = flexibleCamera.transform.position;
-            transform.position = new Vector3(cameraPosition.x + x + _indent.x, cameraPosition.y + y + _indent.y, transform.position.z);
+            transform.position = new Vector3(cameraPosition.x + _indent.x, cameraPosition.y + _indent.y, transform.position.z);
         }
     }
 }
