@@ -1,6 +1,6 @@
 // Stand-in for the ad service (rewarded video, banner, interstitial); the ad network is not part
 // of this project. No video ad is ever available and the reward callback is never called; banner
-// and interstitial calls are only recorded.
+// and interstitial calls do nothing.
 using System;
 using UnityEngine;
 
@@ -16,9 +16,6 @@ public class AdsManager : MonoBehaviour
         get { return false; }
     }
 
-    public bool bannerShown = false;
-    public int interstitialsShown = 0;
-
     void Awake()
     {
         Instance = this;
@@ -29,21 +26,17 @@ public class AdsManager : MonoBehaviour
     /// </summary>
     public void ShowVideoAd(Action onCompleted)
     {
-        Debug.Log("AdsManager: no video ad available");
     }
 
     public void ShowBanner()
     {
-        bannerShown = true;
     }
 
     public void HideBanner()
     {
-        bannerShown = false;
     }
 
     public void ShowInterstitialAd()
     {
-        interstitialsShown++;
     }
 }

@@ -30,11 +30,6 @@ public class AnalyticsManager : AbstractSingleton<AnalyticsManager, AnalyticsMan
 
 	public void TrackEvent(AnalyticsAgent.EventInfo eventInfo)
 	{
-		if (DebugSettings.ShowOnlyAnalytics)
-		{
-			Debug.Log("Analytics event: " + eventInfo.Name + " { " + eventInfo.PropertiesString + "}");
-		}
-
 		foreach (AnalyticsAgent agent in agents)
 		{
 			agent.TrackEvent(eventInfo);

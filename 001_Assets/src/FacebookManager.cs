@@ -43,7 +43,6 @@ public class FacebookManager : MonoBehaviour
         }
         else
         {
-            Debug.Log("Facebook login refused");
             InLoginProgress = false;
             if (onFail != null)
                 onFail();

@@ -1,15 +1,12 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The bridge to the platform plugins: the small banner ad goes to AdsManager, and shared texts
-/// are kept in sharedTexts, since no sharing plugin is part of this build.
+/// The bridge to the platform plugins: the small banner ad goes to AdsManager, and sharing does
+/// nothing, since no sharing plugin is part of this build.
 /// </summary>
 public class PluginsManager : MonoBehaviour
 {
     public static PluginsManager instant;
-
-    public List<string> sharedTexts = new List<string>();
 
     void Awake()
     {
@@ -26,7 +23,5 @@ public class PluginsManager : MonoBehaviour
 
     public void ShareWP8(string text)
     {
-        sharedTexts.Add(text);
-        Debug.Log("Share: " + text);
     }
 }

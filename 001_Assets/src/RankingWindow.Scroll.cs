@@ -107,7 +107,6 @@ public partial class RankingWindow
 				{
 					if(t.IsFaulted || t.IsCanceled)
 					{
-						Debug.LogError("CreateScrollList error: country ranks not loaded");
 						localsCache = new List<UserRank>();
 					}
 					else
@@ -175,7 +174,6 @@ public partial class RankingWindow
 			}
 			else
 			{
-				Debug.LogWarning("Picture not loaded: " + www.error + " url: " + url);
 				onDone(null);
 			}
 		}
