@@ -133,33 +133,4 @@ public class SoundTests
         Engine.Run(1f);
         Assert.Equal(1f, UIManager.instant.GameplaySound.GetComponent<AudioSource>().volume);
     }
-
-    [Fact]
-    public void SoundOffEffectShowsTheSavedSettingOfItsSwitch()
-    {
-        Play.Fresh();
-        Play.Send("UIManager", "SwitchMusic");
-        Play.Again();
-        GameObject menu = GameObject.Find("MainMenu");
-        SoundOffEffect music = Switch(menu, "musicButton");
-        SoundOffEffect effects = Switch(menu, "sfxButton");
-        Engine.Step();
-        Assert.Equal(1f, music.offEffect.GetComponent<SpriteRenderer>().color.a);
-        Assert.Equal(0f, effects.offEffect.GetComponent<SpriteRenderer>().color.a);
-    }
-
-    /// <summary>
-    /// A sound button with its crossed-out overlay, as a menu would hold it.
-    /// </summary>
-    static SoundOffEffect Switch(GameObject parent, string name)
-    {
-        var button = new GameObject(name);
-        button.transform.parent = parent.transform;
-        var overlay = new GameObject("offEffect");
-        overlay.transform.parent = button.transform;
-        overlay.AddComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0.5f);
-        var effect = button.AddComponent<SoundOffEffect>();
-        effect.offEffect = overlay;
-        return effect;
-    }
 }

@@ -4,7 +4,7 @@ public class SoundOffEffect : MonoBehaviour {
 	public GameObject offEffect;
 	
 	// Use this for initialization
-	void Start () {
+	public void Start () {
 		// Objects whose name contains "music" follow the music setting; all others follow the
 		// effects setting. Alpha 1 shows the off overlay.
 		if ( name.Contains( "music" ) && SPlayerPrefs.GetInt( "SoundEnabled", 1 ) == 0 )

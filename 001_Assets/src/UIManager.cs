@@ -116,12 +116,7 @@ public class UIManager : MonoBehaviour
     {
         foreach (SoundOffEffect soundSwitch in soundSwitches)
         {
-            bool off;
-            if (soundSwitch.name.Contains("music"))
-                off = SPlayerPrefs.GetInt("SoundEnabled", 1) == 0;
-            else
-                off = !sfxEnabled;
-            soundSwitch.offEffect.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, off ? 1f : 0f);
+            soundSwitch.Start();
         }
     }
     #endregion
