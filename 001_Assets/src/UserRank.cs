@@ -10,10 +10,16 @@ public class UserRank
     public int Score { get; set; }
     public string Country { get; set; }
 
+    private string _picture = string.Empty;
+
     /// <summary>
     /// Avatar URL.
     /// </summary>
-    public string Picture { get; set; } = string.Empty;
+    public string Picture
+    {
+        get { return _picture; }
+        set { _picture = value; }
+    }
 
     /// <summary>
     /// -1 for the local player without Facebook.
