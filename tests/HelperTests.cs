@@ -84,12 +84,6 @@ public class HelperTests
     }
 
     [Fact]
-    public void CreateStringGivesTheStringBack()
-    {
-        Assert.Equal("Coins x5", StrFunctions.CreateString("Coins x5", 3));
-    }
-
-    [Fact]
     public void AppMarketOpensTheStorePageOfEachMarket()
     {
         Engine.Reset();

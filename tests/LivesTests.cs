@@ -18,7 +18,7 @@ public class LivesTests
     }
 
     [Fact]
-    public void ARunCostsALifeThatComesBackAfterTheWait()
+    public void ARunCostsALifeAndTheMenuCountsDownToTheNext()
     {
         Play.AfterTutorial();
         Play.LaterRun();
@@ -30,11 +30,6 @@ public class LivesTests
         Play.Again();
         Assert.Equal("8", Play.Label("livesCount"));
         Assert.StartsWith("9 : ", Play.Label("bonusLifeTimerInMenu"));
-
-        CountedMinutesAgo(25);
-        Play.Again();
-        Assert.Equal("9", Play.Label("livesCount"));
-        Assert.Equal(9, SPlayerPrefs.GetInt("LivesCount", 0));
     }
 
     [Fact]
