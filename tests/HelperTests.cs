@@ -43,7 +43,7 @@ public class HelperTests
         Vector2 a = new Vector2(0, 0), b = new Vector2(2, 1);
         Assert.Equal(1, BGeom.Side(a, b, new Vector2(0, 5)));
         Assert.Equal(-1, BGeom.Side(a, b, new Vector2(12, 1)));
-        Assert.Equal(Mathf.Sqrt(20), BGeom.DistanceToPoint(a, b, new Vector2(12, 1)), 4);
+        Assert.Equal(System.Math.Sqrt(20), BGeom.DistanceToPoint(a, b, new Vector2(12, 1)), 4);
     }
 
     [Fact]
@@ -56,9 +56,9 @@ public class HelperTests
             Assert.Equal(1f, curve.apply(1), 5);
         }
         Assert.Equal(0.25f, Interpolations.linear.apply(0.25f), 5);
-        Assert.Equal((1 - Mathf.Sqrt(0.5f)) / 2, Interpolations.sine.apply(0.25f), 5);
-        Assert.Equal(1 - Mathf.Sqrt(0.5f), Interpolations.sineIn.apply(0.5f), 5);
-        Assert.Equal(Mathf.Sqrt(0.5f), Interpolations.sineOut.apply(0.5f), 5);
+        Assert.Equal((1 - System.Math.Sqrt(0.5)) / 2, Interpolations.sine.apply(0.25f), 5);
+        Assert.Equal(1 - System.Math.Sqrt(0.5), Interpolations.sineIn.apply(0.5f), 5);
+        Assert.Equal(System.Math.Sqrt(0.5), Interpolations.sineOut.apply(0.5f), 5);
         Assert.Equal(1.125f, swing.apply(0.5f), 5);
     }
 
@@ -67,7 +67,7 @@ public class HelperTests
     {
         var mix = new Mix(Interpolations.linear, Interpolations.sineOut, 0.25f);
         Assert.Equal(0.5f, mix.apply(0.125f), 5);
-        Assert.Equal(Mathf.Sqrt(0.5f), mix.apply(0.625f), 5);
+        Assert.Equal(System.Math.Sqrt(0.5), mix.apply(0.625f), 5);
         var parabola = new Parabola(0.5f);
         Assert.Equal(1f, parabola.apply(0), 5);
         Assert.Equal(1.5f, parabola.apply(0.5f), 5);
