@@ -28,8 +28,6 @@ namespace UnityEngine
     {
         internal bool done;
         internal float prog;
-        public bool allowSceneActivation = true;
-        public int priority;
 
         public bool isDone { get { return done; } }
         public float progress { get { return prog; } }
@@ -66,7 +64,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal string method;
         internal float at;
-        internal float repeat;
         internal int frame;
     }
 
@@ -116,7 +113,7 @@ namespace UnityEngine
                 return;
             }
             object y = co.routine.Current;
-            co.frame = Time.frameCount;
+            co.frame = Time.frames;
             co.tick = tick;
             co.wait = Wait.Frame;
             if (y is WaitForSeconds)
@@ -173,7 +170,7 @@ namespace UnityEngine
         internal static void RunPhase(Wait phase)
         {
             long now = ++tick;
-            int frame = Time.frameCount;
+            int frame = Time.frames;
             foreach (Coroutine co in running.ToArray())
             {
                 if (co.done)
@@ -205,11 +202,11 @@ namespace UnityEngine
             running.RemoveAll(c => c.done);
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine, string method, Coroutine one)
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine, string method)
         {
             foreach (Coroutine co in running)
             {
-                if (ReferenceEquals(co.owner, owner) && (co == one || (routine != null && co.routine == routine) || (method != null && co.method == method)))
+                if (ReferenceEquals(co.owner, owner) && ((routine != null && co.routine == routine) || (method != null && co.method == method)))
                 {
                     co.done = true;
                 }
@@ -227,9 +224,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, repeat = repeat, frame = Time.frameCount });
+            invokes.Add(new Invocation { owner = owner, method = method, at = Time.time + time, frame = Time.frames });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -237,29 +234,16 @@ namespace UnityEngine
             invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Exists(i => ReferenceEquals(i.owner, owner) && i.method == method);
-        }
-
         // Invokes fire on scaled time, not before the frame after they were set, also when the owner is inactive.
         internal static void RunInvokes()
         {
             foreach (Invocation inv in invokes.ToArray())
             {
-                if (!invokes.Contains(inv) || inv.frame >= Time.frameCount || Time.time < inv.at)
+                if (!invokes.Contains(inv) || inv.frame >= Time.frames || Time.time < inv.at)
                 {
                     continue;
                 }
-                if (inv.repeat > 0f)
-                {
-                    inv.at += inv.repeat;
-                    inv.frame = Time.frameCount;
-                }
-                else
-                {
-                    invokes.Remove(inv);
-                }
+                invokes.Remove(inv);
                 if (!Object.IsNull(inv.owner))
                 {
                     Messages.CallByName(inv.owner, inv.method);

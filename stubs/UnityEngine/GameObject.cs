@@ -33,7 +33,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return tr; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeFlag; } }
 
         // Active itself and up the parents, and part of the scene (not a prefab asset, not being destroyed).
@@ -73,12 +72,9 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                if (GetComponent(req.m_Type0) == null)
                 {
-                    if (t != null && GetComponent(t) == null)
-                    {
-                        AddComponent(t);
-                    }
+                    AddComponent(req.m_Type0);
                 }
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
@@ -105,21 +101,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                for (Type t = c.GetType(); t != null; t = t.BaseType)
-                {
-                    if (t.Name == type && !c.destroyed)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
-        }
 
         public Component[] GetComponents(Type type)
         {
