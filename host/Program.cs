@@ -126,7 +126,7 @@ static class Program
         Console.WriteLine("windows: " + string.Join(", ", active.Where(go => IsWindow(go.name)).Select(go => go.name)));
         foreach (AndroidDialog dialog in AndroidDialog.Open)
         {
-            Console.WriteLine("dialog: " + dialog.title + ": " + dialog.message + " (answer yes: " + dialog.yes + ", no: " + dialog.no + ")");
+            Console.WriteLine("dialog: " + dialog.title + ": " + dialog.message);
         }
         foreach (GameObject go in active)
         {

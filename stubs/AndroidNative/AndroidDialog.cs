@@ -13,6 +13,7 @@ public class AndroidDialog : MonoBehaviour
 {
 	static List<AndroidDialog> shown = new List<AndroidDialog>();
 
+	public string title;
 	public string message;
 
 	public Action<AndroidDialogResult> OnComplete = delegate { };
@@ -31,6 +32,7 @@ public class AndroidDialog : MonoBehaviour
 		GameObject holder = new GameObject("AndroidDialog");
 		DontDestroyOnLoad(holder);
 		AndroidDialog dialog = holder.AddComponent<AndroidDialog>();
+		dialog.title = title;
 		dialog.message = message;
 		shown.Add(dialog);
 		return dialog;

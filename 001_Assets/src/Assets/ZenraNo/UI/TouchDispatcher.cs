@@ -36,7 +36,7 @@ namespace Assets.ZenraNo.UI
                 mouse.pointer = position;
                 Send("OnDrag", delta);
             }
-            if (mouse != null && !Input.GetMouseButton(0))
+            if (mouse != null && Input.GetMouseButtonUp(0))
             {
                 Send("OnPress", false);
                 if (ObjectAt(position) == mouse.captured)
