@@ -1,4 +1,5 @@
-// Headless stand-in for the Unity engine (4.6 API shape): WWW as a real GET in the background (file:// reads a file), AssetBundle and Caching records.
+// Headless stand-in for the Unity engine (4.6 API shape): WWW as a real GET in the background (file:// reads a file) to this
+// machine only, any other host failing at once as with no network; AssetBundle and Caching records.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,9 +33,14 @@ namespace UnityEngine
         {
             try
             {
-                if (address.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+                Uri uri = new Uri(address);
+                if (uri.IsFile)
                 {
-                    data = File.ReadAllBytes(new Uri(address).LocalPath);
+                    data = File.ReadAllBytes(uri.LocalPath);
+                }
+                else if (uri.Host != "localhost" && uri.Host != "127.0.0.1")
+                {
+                    err = "Could not resolve host: " + uri.Host;
                 }
                 else
                 {
