@@ -322,14 +322,14 @@ public class LeaderBoardManager : MonoBehaviour {
 	public void InternalGetFriendsUsers(int start, bool showMe = false, List<long> friendsID = null, Action<List<UserRank>, int> action = null)
 	{
 
-		var users = ParseUser.Query;
+		ParseQuery<ParseUser> users = null;
 		Debug.Log("friendsId count: " + friendsID.Count);
 		if (friendsID.Count > 0)
 		{
 		    
 		    foreach (long l in friendsID) {
 		        var query = ParseUser.Query.OrderByDescending("score").WhereEqualTo("facebookId", l);
-		        users = users.Or (new[] { query });
+		        users = users == null ? query : users.Or (new[] { query });
 		    }
 		    
 			users
@@ -470,11 +470,16 @@ public class LeaderBoardManager : MonoBehaviour {
 	
 	private void InternalGetUserRanks(IEnumerable<long> userFBIndexes, Action<List<UserRank>, ResponseCode> getItemsCallback)
 	{
-		var users = new ParseQuery<ParseUser> ();
+		ParseQuery<ParseUser> users = null;
 		var response = new List<UserRank> ();
 		foreach (long uId in userFBIndexes) {
 			var query = ParseUser.Query.WhereEqualTo("facebookId", uId);
-			users = users.Or (new[] { query });
+			users = users == null ? query : users.Or (new[] { query });
+		}
+		if (users == null)
+		{
+			getItemsCallback(response, ResponseCode.Success);
+			return;
 		}
 		users.FindAsync().ContinueWith(t =>
 		{

@@ -491,14 +491,14 @@ public class RankingWindowNew : MonoBehaviour
 	private void GetMyFriendsPosition()
 	{
 		Debug.Log("get my friends position START");
-		if (FBManager.IsLoggedIn)
+		if (FBManager.IsLoggedIn && friendsIdList.Count > 0)
 		{						
-			var query = ParseUser.Query;
+			ParseQuery<ParseUser> query = null;
 			foreach (var friendId in friendsIdList)
 			{
 				// Needs ParseUser.CurrentUser to be non-null whenever Facebook reports a login.
 				var innerQuery = ParseUser.Query.WhereEqualTo("facebookId", friendId).WhereGreaterThanOrEqualTo("score", SaveManager.Instance.Score).WhereNotEqualTo("username", ParseUser.CurrentUser.Username); ;
-				query = query.Or(new ParseQuery<ParseUser>[] { innerQuery });
+				query = query == null ? innerQuery : query.Or(new ParseQuery<ParseUser>[] { innerQuery });
 			}
 			query.CountAsync().ContinueWith(t =>
 			                                {
@@ -515,8 +515,8 @@ public class RankingWindowNew : MonoBehaviour
 		}
 		else
 		{
-			// Without a Facebook login, position and count are both 0, so the wait finishes at
-			// once.
+			// Without a Facebook login or friends, position and count are both 0, so the wait
+			// finishes at once.
 			_myPos = 0;
 		}
 		Debug.Log("get my friends position END");
@@ -525,13 +525,13 @@ public class RankingWindowNew : MonoBehaviour
 	private void GetFriendsUsersCount()
 	{
 		Debug.Log("get friends users count START");
-		if (FBManager.IsLoggedIn)
+		if (FBManager.IsLoggedIn && friendsIdList.Count > 0)
 		{
-			var query = ParseUser.Query;
+			ParseQuery<ParseUser> query = null;
 			foreach (var friendId in friendsIdList)
 			{
 				var innerQuery = ParseUser.Query.WhereEqualTo("facebookId", friendId);
-				query = query.Or(new ParseQuery<ParseUser>[] { innerQuery });
+				query = query == null ? innerQuery : query.Or(new ParseQuery<ParseUser>[] { innerQuery });
 			}
 			query.CountAsync().ContinueWith(t =>
 			                                {

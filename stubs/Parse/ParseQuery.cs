@@ -46,12 +46,11 @@ namespace Parse
 		}
 
 		// Every part of the given queries but their where-clauses is dropped, as with Parse's $or; a query
-		// without where-clauses adds no alternative, so an or built up from a bare Query matches only the given ones.
+		// without where-clauses matches every row.
 		internal ParseQuery<T> OrWith(ParseQuery<T>[] queries)
 		{
 			List<ParseQuery<T>> all = new List<ParseQuery<T>>(queries);
 			all.Add(this);
-			all.RemoveAll(query => query.wheres.Count == 0);
 			return new ParseQuery<T>(ClassName).Where(row => all.Any(query => query.Matches(row)));
 		}
 
