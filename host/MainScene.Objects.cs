@@ -137,7 +137,8 @@ public static partial class MainScene
         Root("FacebookManager").AddComponent<FacebookManager>();
         Root("AdsManager").AddComponent<AdsManager>();
         Root("PluginsManager").AddComponent<PluginsManager>();
-        Root("TestNetworckConnetion").AddComponent<TestNetworckConnetion>();
+        // This machine is the device's network.
+        Root("TestNetworckConnetion").AddComponent<TestNetworckConnetion>().hostName = "localhost";
         Root("GoogleServices").AddComponent<GoogleServices>();
         // The push message's button stays hidden until a push with an alert arrives.
         var push = Root("PushBehaviour").AddComponent<PushBehaviour>();

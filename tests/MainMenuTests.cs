@@ -51,13 +51,7 @@ public class MainMenuTests
     {
         Engine.Reset();
         ParseObject.StoreForTest("AppInfo", "ni4sBGHsAy", new Dictionary<string, object> { { "VersionAndroid", storeVersion } });
-        MainScene.Register();
-        Engine.LoadScene(MainScene.Name);
-        Engine.Step();
-        // The device is online: the connection test's lookup cannot succeed here, so its answer is
-        // given before the menu asks for it.
-        typeof(TestNetworckConnetion).GetProperty("isConnected").SetValue(null, true);
-        Play.Until(() => MainScene.MenuShown);
+        MainScene.Start();
         Engine.Run(1);
         Assert.Equal(forced, Play.Shown("_MainMenuUpdateWindow"));
 

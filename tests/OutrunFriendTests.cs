@@ -16,10 +16,11 @@ public class OutrunFriendTests
         Assert.StartsWith("+ ", Play.Label("textMesh"));
         Assert.Equal("1", Play.Label("money"));
 
-        // The run ends on a new best; the next run of the session is to beat that.
+        // The run ends on a new best; the next run of the session is to beat that, once the
+        // query for a friend to outrun has found none.
         Play.EndOnSpike();
         int best = SPlayerPrefs.GetInt("BestDistance", 0);
-        Play.Until(() => Play.Shown("BoostsWindow"));
+        Play.Until(() => Play.Shown("BoostsWindow") && Play.Label("textMesh") != "...");
         Assert.Equal("- " + best + " m", Play.Label("textMesh"));
     }
 }

@@ -6,6 +6,8 @@ public class TestNetworckConnetion : MonoBehaviour {
 
 	public static bool isConnected { get; private set; }
 	public static bool isChecked;
+	// The name looked up to tell whether the device is online.
+	public string hostName = "www.google.com";
 
 	// Use this for initialization
 	void Awake () 
@@ -27,7 +29,7 @@ public class TestNetworckConnetion : MonoBehaviour {
 			isChecked = true;
 
 			// Any failure of this lookup counts as offline; its result is unused.
-			Dns.GetHostEntry("www.google.com");
+			Dns.GetHostEntry(hostName);
 			isConnected = true;
 		}
 		catch
