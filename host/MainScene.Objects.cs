@@ -60,6 +60,7 @@ public static partial class MainScene
 
         teleport = Prefab("Teleport");
         var portal = teleport.AddComponent<Teleport>();
+        teleport.AddComponent<GameplaySoundVolumeController>();
         Trigger(teleport, 100);
         // One entry per UIManager.teleportType.
         portal.sprites1 = Blanks<Sprite>("sprites1_", 3);
@@ -226,8 +227,8 @@ public static partial class MainScene
         ui.missionWindowOnStartScript = missionWindow.GetComponent<UIWindow>();
         ui.livesCounter = Child<Anchor>(uiObject, "livesCounter", false).gameObject;
         ui.teleportFade = Child<SpriteRenderer>(uiObject, "teleportFade", false).gameObject;
-        ui.GameplaySound = Child<AudioSource>(uiObject, "BGSound_Gameplay").gameObject;
-        ui.GameplaySound2 = Child<AudioSource>(uiObject, "BGSound_Gameplay2", false).gameObject;
+        ui.GameplaySound = Music(uiObject, "BGSound_Gameplay", true);
+        ui.GameplaySound2 = Music(uiObject, "BGSound_Gameplay2", false);
         // 0 red boots, 1 blue boots, 2 shield.
         ui.boostsLabels = Children(boostsWindow, "boostLabel", 3);
         ui.boostsCounts = Children<TextMesh>(boostsWindow, "boostCount", 3);
@@ -359,6 +360,17 @@ public static partial class MainScene
         settings.parallax2 = settings.windows[7];
         settings.lightMask = settings.windows[8];
         settings.misc = settings.windows[9];
+    }
+
+    /// <summary>
+    /// A looping music object that follows the music setting.
+    /// </summary>
+    static GameObject Music(GameObject parent, string name, bool active)
+    {
+        var music = Child<PlayAudioClip>(parent, name, active);
+        music.sound = true;
+        music.loop = true;
+        return music.gameObject;
     }
 
     static SoundOffEffect SoundSwitch(GameObject parent, string name)

@@ -19,10 +19,12 @@ public class InputTests
         return button;
     }
 
+    // The clips played but the music's.
     static string[] Clips()
     {
         Engine.Step();
-        return Engine.PlayedClips.Select(c => c.name).ToArray();
+        AudioClip music = UIManager.instant.GameplaySound.GetComponent<PlayAudioClip>().clip;
+        return Engine.PlayedClips.Where(c => c != music).Select(c => c.name).ToArray();
     }
 
     [Fact]

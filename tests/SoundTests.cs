@@ -4,14 +4,9 @@ using Xunit;
 
 public class SoundTests
 {
-    /// <summary>
-    /// A portal's sound controller as a level's portal prefab would hold it.
-    /// </summary>
     static GameObject Portal()
     {
-        var portal = new GameObject("portal");
-        portal.AddComponent<GameplaySoundVolumeController>();
-        return Engine.Prefab(portal);
+        return TeleportLabel.instance.teleportPrefab;
     }
 
     static string[] Played()
@@ -20,16 +15,11 @@ public class SoundTests
     }
 
     /// <summary>
-    /// A music object as a scene would have it: its clip follows the music setting.
+    /// The music the scene plays from the start.
     /// </summary>
     static AudioSource Music()
     {
-        var music = new GameObject("music").AddComponent<PlayAudioClip>();
-        music.sound = true;
-        music.loop = true;
-        music.clip = new AudioClip { name = "theme" };
-        Engine.Step();
-        return music.source;
+        return UIManager.instant.GameplaySound.GetComponent<AudioSource>();
     }
 
     static float OffAlpha(int switchIndex)
@@ -112,10 +102,10 @@ public class SoundTests
         Engine.PressKey(KeyCode.Alpha2);
         Engine.Step();
         GameObject portal = Play.Put(Portal(), 1750);
-        AudioSource wind = UIManager.instant.GameplaySound.GetComponent<AudioSource>();
+        AudioSource wind = Music();
         Engine.Step();
         Assert.InRange(wind.volume, 0.45f, 0.5f);
-        Engine.Run(1.5f);
+        Engine.Run(0.5f);
         Assert.InRange(wind.volume, 0.1f, 0.35f);
 
         Transform hero = Game.instance.character.transform;
@@ -131,7 +121,7 @@ public class SoundTests
         Play.LaterRun();
         Play.Put(Portal(), 1750);
         Engine.Run(1f);
-        Assert.Equal(1f, UIManager.instant.GameplaySound.GetComponent<AudioSource>().volume);
+        Assert.Equal(1f, Music().volume);
     }
 
     [Fact]
