@@ -1,4 +1,4 @@
-// Stands in for the Parse SDK's ParseObject: a row of the in-memory back end (ParseServer), edited locally and saved.
+// Stands in for the Parse SDK's ParseObject: a row of the back end (ParseServer), edited locally and saved.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

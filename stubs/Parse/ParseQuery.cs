@@ -1,4 +1,4 @@
-// Stands in for the Parse SDK's ParseQuery<T>: an immutable query over one class of the in-memory back end (ParseServer).
+// Stands in for the Parse SDK's ParseQuery<T>: an immutable query over one class of the back end (ParseServer).
 using System;
 using System.Collections.Generic;
 using System.Linq;

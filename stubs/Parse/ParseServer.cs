@@ -1,8 +1,12 @@
-// Stands in for the Parse back end itself: users and objects per class, kept in memory in the process.
+// Stands in for the Parse back end itself: users and objects per class, kept in the file Engine.ParseFile as a server keeps
+// its data: read when first used, written after each change.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Threading.Tasks;
+using UnityEngine;
 
 namespace Parse
 {
@@ -18,7 +22,8 @@ namespace Parse
 		}
 
 		static object gate = new object();
-		static Dictionary<string, List<Row>> classes = new Dictionary<string, List<Row>>();
+		static JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true };
+		static Dictionary<string, List<Row>> classes;
 
 		// Parse tasks complete at once: faulted on an error, never cancelled.
 		internal static Task<T> Run<T>(Func<T> work)
@@ -33,8 +38,28 @@ namespace Parse
 			}
 		}
 
+		// The file is read again on its next use, as after a restart of the game.
+		internal static void Unload()
+		{
+			lock (gate)
+			{
+				classes = null;
+			}
+		}
+
 		static List<Row> Rows(string className)
 		{
+			if (classes == null)
+			{
+				classes = File.Exists(Engine.ParseFile) ? JsonSerializer.Deserialize<Dictionary<string, List<Row>>>(File.ReadAllText(Engine.ParseFile), json) : new Dictionary<string, List<Row>>();
+				foreach (Row row in classes.Values.SelectMany(rows => rows))
+				{
+					foreach (string key in row.Data.Keys.ToList())
+					{
+						row.Data[key] = Read(row.Data[key]);
+					}
+				}
+			}
 			List<Row> rows;
 			if (!classes.TryGetValue(className, out rows))
 			{
@@ -42,6 +67,32 @@ namespace Parse
 				classes[className] = rows;
 			}
 			return rows;
+		}
+
+		// A value of the file as the game stored it: integers as long, other numbers as double.
+		static object Read(object value)
+		{
+			JsonElement element = (JsonElement)value;
+			long integer;
+			switch (element.ValueKind)
+			{
+				case JsonValueKind.String:
+					return element.GetString();
+				case JsonValueKind.Number:
+					return element.TryGetInt64(out integer) ? (object)integer : element.GetDouble();
+				case JsonValueKind.True:
+				case JsonValueKind.False:
+					return element.GetBoolean();
+				case JsonValueKind.Null:
+					return null;
+				default:
+					return value;
+			}
+		}
+
+		static void Keep()
+		{
+			File.WriteAllText(Engine.ParseFile, JsonSerializer.Serialize(classes, json));
 		}
 
 		static Row NewRow(string className)
@@ -85,6 +136,7 @@ namespace Parse
 				Row created = NewRow(ParseUser.UserClassName);
 				created.Password = user.password;
 				Write(user, created, user.data.Keys);
+				Keep();
 			}
 		}
 
@@ -95,6 +147,7 @@ namespace Parse
 				if (obj.ObjectId == null)
 				{
 					Write(obj, NewRow(obj.ClassName), obj.data.Keys);
+					Keep();
 					return;
 				}
 				Row row = Rows(obj.ClassName).FirstOrDefault(r => r.ObjectId == obj.ObjectId);
@@ -104,6 +157,7 @@ namespace Parse
 				}
 				// Only the keys changed on this copy are sent, as the real SDK does.
 				Write(obj, row, obj.dirtyKeys);
+				Keep();
 			}
 		}
 
@@ -115,6 +169,7 @@ namespace Parse
 				{
 					throw new ParseException(ParseException.ErrorCode.ObjectNotFound, "Object not found.");
 				}
+				Keep();
 			}
 		}
 
@@ -128,6 +183,7 @@ namespace Parse
 				{
 					row.Data[field.Key] = Stored(field.Value);
 				}
+				Keep();
 			}
 		}
 
@@ -155,6 +211,7 @@ namespace Parse
 					row = NewRow(ParseUser.UserClassName);
 					row.FacebookId = facebookUserId;
 					row.Data["username"] = Guid.NewGuid().ToString("N").Substring(0, 25);
+					Keep();
 				}
 				return Fetched<ParseUser>(ParseUser.UserClassName, row);
 			}

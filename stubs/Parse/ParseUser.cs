@@ -1,4 +1,4 @@
-// Stands in for the Parse SDK's ParseUser: accounts of the in-memory back end (ParseServer) and the device's current user.
+// Stands in for the Parse SDK's ParseUser: accounts of the back end (ParseServer) and the device's current user.
 using System.Threading.Tasks;
 
 namespace Parse

@@ -19,6 +19,8 @@ namespace UnityEngine
         public static float FrameTime = DefaultFrameTime;
         // Where PlayerPrefs are read from and written to on Save().
         public static string PrefsFile = "PlayerPrefs.prefs";
+        // Where the Parse stand-in keeps its users and objects: read on first use, written after each change.
+        public static string ParseFile = "Parse.json";
         // Application.version.
         public static string Version = "1.0";
         // Records for tests.
@@ -562,7 +564,7 @@ namespace UnityEngine
         // ---- fresh program ----
 
         // A new machine: all objects and scenes gone, engine, game, host, test and SDK statics back to their start,
-        // PlayerPrefs emptied and their file deleted.
+        // PlayerPrefs and the Parse store emptied and their files deleted.
         public static void Reset()
         {
             Clear();
@@ -570,15 +572,17 @@ namespace UnityEngine
             {
                 File.Delete(PrefsFile);
             }
+            File.Delete(ParseFile);
             Runtime.ResetStatics(true);
         }
 
-        // A restart of the program on the same machine: as Reset, but PlayerPrefs are read again from their file
-        // and the SDK stand-ins (the stubs' non-UnityEngine namespaces) keep their statics.
+        // A restart of the program on the same machine: as Reset, but PlayerPrefs and the Parse store are read again
+        // from their files and the SDK stand-ins (the stubs' non-UnityEngine namespaces) keep their other statics.
         public static void Restart()
         {
             Clear();
             Runtime.ResetStatics(false);
+            Parse.ParseServer.Unload();
         }
 
         static void Clear()
