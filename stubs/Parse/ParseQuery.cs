@@ -1,4 +1,4 @@
-// Stands in for the Parse SDK's ParseQuery<T>: an immutable query over one class of the in-memory back end (ParseServer).
+// Stands in for the Parse SDK's ParseQuery<T>: an immutable query over one class of the back end (ParseServer).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,12 +46,11 @@ namespace Parse
 		}
 
 		// Every part of the given queries but their where-clauses is dropped, as with Parse's $or; a query
-		// without where-clauses adds no alternative, so an or built up from a bare Query matches only the given ones.
+		// without where-clauses matches every row.
 		internal ParseQuery<T> OrWith(ParseQuery<T>[] queries)
 		{
 			List<ParseQuery<T>> all = new List<ParseQuery<T>>(queries);
 			all.Add(this);
-			all.RemoveAll(query => query.wheres.Count == 0);
 			return new ParseQuery<T>(ClassName).Where(row => all.Any(query => query.Matches(row)));
 		}
 
