@@ -1,5 +1,5 @@
 // Headless stand-in for the Unity engine (4.6 API shape): WWW as a real GET in the background (file:// reads a file) to this
-// machine only, any other host failing at once as with no network; AssetBundle and Caching records.
+// machine only, any other host failing at once (no network beyond it); AssetBundle and Caching records.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,7 +13,10 @@ namespace UnityEngine
     {
         static HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(5) };
         readonly string address;
-        volatile bool done;
+        // Set by the fetch; isDone passes it on to the main thread's reads, so progress, error and
+        // bytes agree with the isDone that the game read before them.
+        volatile bool fetched;
+        bool done;
         byte[] data;
         string err;
         readonly int cacheVersion;
@@ -25,6 +28,13 @@ namespace UnityEngine
         {
             address = url;
             cacheVersion = version;
+            Uri uri;
+            if (Uri.TryCreate(url, UriKind.Absolute, out uri) && !uri.IsFile && uri.Host != "localhost" && uri.Host != "127.0.0.1")
+            {
+                err = "Could not resolve host: " + uri.Host;
+                fetched = true;
+                return;
+            }
             HttpClient client = http;
             Task.Run(() => Fetch(client));
         }
@@ -37,10 +47,6 @@ namespace UnityEngine
                 if (uri.IsFile)
                 {
                     data = File.ReadAllBytes(uri.LocalPath);
-                }
-                else if (uri.Host != "localhost" && uri.Host != "127.0.0.1")
-                {
-                    err = "Could not resolve host: " + uri.Host;
                 }
                 else
                 {
@@ -65,13 +71,13 @@ namespace UnityEngine
             }
             finally
             {
-                done = true;
+                fetched = true;
             }
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url, version); }
         public string url { get { return address; } }
-        public bool isDone { get { return done; } }
+        public bool isDone { get { return done = done || fetched; } }
         public float progress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? err : null; } }
         public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
