@@ -180,12 +180,11 @@ public class InputTests
         return Engine.SceneObjects.Single(o => o.name.StartsWith("skinPanel") && o.activeInHierarchy);
     }
 
-    static Swipe SkinsSwipe()
+    // A swipe on that object that turns the open shop's skins.
+    static Swipe SkinsSwipe(GameObject on)
     {
-        Play.Fresh();
-        Play.Send("UIManager", "ShowShopWindow");
         Play.Send("ShopManager", "SetActiveSkins");
-        var swipe = new GameObject("skins").AddComponent<Swipe>();
+        var swipe = on.AddComponent<Swipe>();
         swipe.target = GameObject.Find("ShopManager");
         swipe.OnDragLeft = "NextSkin";
         swipe.OnDragRight = "PreviousSkin";
@@ -195,7 +194,9 @@ public class InputTests
     [Fact]
     public void OnlyADragWhilePressedCountsAndInAppUnits()
     {
-        Swipe swipe = SkinsSwipe();
+        Play.Fresh();
+        Play.Send("UIManager", "ShowShopWindow");
+        Swipe swipe = SkinsSwipe(new GameObject("skins"));
         swipe.SendMessage("OnDrag", new Vector2(-100, 0));
         swipe.SendMessage("OnPress", true);
         swipe.SendMessage("OnPress", false);
@@ -246,11 +247,7 @@ public class InputTests
         Assert.True(Play.Shown("ShopWindow"));
         Assert.Equal(new[] { "click" }, Clips());
 
-        Play.Send("ShopManager", "SetActiveSkins");
-        var swipe = Under(300, 360).AddComponent<Swipe>();
-        swipe.target = GameObject.Find("ShopManager");
-        swipe.OnDragLeft = "NextSkin";
-        swipe.OnDragRight = "PreviousSkin";
+        SkinsSwipe(Under(300, 360));
         Mouse(300, true);
         Mouse(270, true);
         Assert.Equal("skinPanel0", ShownSkinPanel().name);
