@@ -67,10 +67,10 @@ static class Program
     // (a SettingsElement) also takes onPlus and onMinus.
     static readonly Dictionary<string, string[]> Buttons = new Dictionary<string, string[]>
     {
-        { "Game", new[] { "playGame", "onTap", "onPauseTap", "onSettingsTap", "DropAfterStart", "RestartAll", "onUnPause", "onRestart" } },
+        { "Game", new[] { "playGame", "onTap", "onPauseTap", "onSettingsTap", "DropAfterStart", "RestartAll", "onUnPause", "onRestart", "OnMission", "OnReviveWindow", "OnRankingWindow" } },
         { "UIManager", new[] { "ShowPauseWindow", "HidePauseWindow", "ShowShopWindow", "HideShopWindow", "SwitchMusic", "SwitchSfx", "CloseMoreHeart", "OpenSkipTask", "CloseSkipTask", "CloseEnoutMoneyWindow", "CloseBuyFulleVersion", "HideScoreList", "LoadMainMenu" } },
-        { "MainMenu", new[] { "MainMenuMissionWindow", "HideMissionWindow", "MainMenuRankingWindow", "MainMenuExitWindow", "HideExitWindow", "ExitApplication", "MainMenuResetWindow", "HideResetWindow", "CloseComingSoon", "GoToStore", "GoToStoreFromRateUs", "HideRateUsWindow", "BackButton" } },
-        { "ShopManager", new[] { "SetActiveCoins", "SetActiveHearts", "SetActiveFree", "SetActiveSkins", "SetActiveUpgrades", "BuyUpgrade", "BuyHearts", "BuySkipTask", "BuyProduct", "BuyFullVersion", "NextSkin", "PreviousSkin", "BuySkin", "ChooseSkin" } },
+        { "MainMenu", new[] { "MainMenuMissionWindow", "HideMissionWindow", "MainMenuRankingWindow", "MainMenuExitWindow", "HideExitWindow", "ExitApplication", "MainMenuResetWindow", "HideResetWindow", "CloseComingSoon", "GoToStore", "GoToStoreFromRateUs", "HideRateUsWindow", "BackButton", "showAdvancedSettings" } },
+        { "ShopManager", new[] { "SetActiveCoins", "SetActiveHearts", "SetActiveFree", "SetActiveSkins", "SetActiveUpgrades", "BuyUpgrade", "BuyHearts", "BuySkipTask", "BuyProduct", "BuyFullVersion", "NextSkin", "PreviousSkin", "BuySkin", "ChooseSkin", "BuyStarterPackForCoins", "BuyCoinPackClicked", "BuyUpgradeClicked", "BuyLifesClicked", "ShowSkinTab" } },
         { "BoostsController", new[] { "BuyItem", "FreeBoost" } },
         { "SaveMeWindow", new[] { "onBtnPay", "SkipSavaMe", "CloseButton" } },
         { "CutSceneWindow", new[] { "Skip" } },
@@ -78,6 +78,7 @@ static class Program
         { "RankingWindow", new[] { "OnGlobalTabClick", "OnLocalTabClick", "OnFriendsTabClick", "NextPage", "PreviousPage", "GoToMe", "GoToTop", "Login", "Logout" } },
         { "Settings", new[] { "onLeft", "onRight", "onApply" } },
         { "SaveManager", new[] { "DeleteSaves" } },
+        { "PushBehaviour", new[] { "CloseButton" } },
     };
 
     /// <summary>
