@@ -159,6 +159,15 @@ public class LeaderboardTests
     }
 
     [Fact]
+    public void GoToMeForTheTopPlayerShowsTheFirstPage()
+    {
+        StartWith(800, Eight);
+        Open();
+        Tap("GoToMe");
+        Assert.Equal(new[] { "1  800 *", "2 p0 700", "3 p1 600", "4 p2 500" }, Rows());
+    }
+
+    [Fact]
     public void GoToMeFindsThePlayerFarDownOnBothTabsAndLaterPagesStayInOrder()
     {
         var players = Enumerable.Range(0, 130).Select(i => ("p" + i, 1300 - i * 10, i % 2 == 0 ? "de" : "us", 0L)).ToArray();
@@ -167,6 +176,7 @@ public class LeaderboardTests
         Assert.Equal("116  155 *", OwnRow());
 
         Play.Send("RankingWindow", "GoToMe");
+        Play.Send("RankingWindow", "NextPage");
         Play.Until(() => !Window.loading.activeSelf);
         Assert.Equal(new[] { "115 p114 160", "116  155 *", "117 p115 150", "118 p116 140" }, Rows());
         Tap("NextPage");
@@ -243,5 +253,21 @@ public class LeaderboardTests
         Play.Until(() => window.createdUsers.Count > 0);
         Assert.Equal(new[] { "1 p0 700 m", "2 p2 500 m", "3 p4 300 m", "4  200 m", "5 p6 100 m" }, OldRows(window));
         Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void OlderWindowsCountryListFetchesMoreRanksAsItScrolls()
+    {
+        StartWith(2000, Enumerable.Range(0, 130).Select(i => ("p" + i, 1300 - i * 10, "de", 0L)).ToArray());
+        RankingWindow window = OldWindow();
+        Engine.Run(0.5f);
+        Play.Send("OldRankingWindow", "SetActiveLocal");
+        Play.Until(() => window.createdUsers.Count > 0);
+        foreach (int place in new[] { 60, 100 })
+        {
+            window.localScrollListContent.transform.localPosition = new Vector3(0, place * 80, 0);
+            Engine.Run(0.5f);
+        }
+        Assert.Equal("120 p118 120 m", OldRows(window).Last());
     }
 }

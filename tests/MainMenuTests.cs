@@ -46,6 +46,7 @@ public class MainMenuTests
 
     [Theory]
     [InlineData("1.7.0", true)]
+    [InlineData("1.6.0.1", true)]
     [InlineData("1.6.0", false)]
     [InlineData("1.5.9", false)]
     public void ANewerVersionInTheStoreForcesTheUpdateWindow(string storeVersion, bool forced)

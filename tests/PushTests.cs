@@ -1,3 +1,4 @@
+using System.Reflection;
 using Parse;
 using UnityEngine;
 using Xunit;
@@ -8,6 +9,10 @@ public class PushTests
     public void PushAlertShowsItsTextAndTheButtonUntilClosed()
     {
         Play.Fresh();
+        Play.Send("UIManager", "LoadMainMenu");
+        Engine.Run(1);
+        var handlers = (System.Delegate)typeof(ParsePush).GetField("ParsePushNotificationReceived", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        Assert.Single(handlers.GetInvocationList());
         var push = Object.FindObjectOfType<PushBehaviour>();
         Assert.False(push.button.gameObject.activeSelf);
 

@@ -58,6 +58,10 @@ public class SaveMeTests
         Assert.True(Play.Shown("ShopWindow"));
         Play.Send("UIManager", "HideShopWindow");
         Assert.True(Play.Shown("loseWindow"));
+        Play.Send("Game", "OnMission");
+        Play.Send("Game", "OnReviveWindow");
+        Assert.True(Play.Shown("ReviveWindow"));
+        Assert.False(Play.Shown("MissionWindow"));
     }
 
     [Fact]

@@ -23,14 +23,16 @@ public class AnimationController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Speeds are saved before zeroing so StartAll can bring back each animator's own speed.
+	/// Speeds are saved before zeroing so StartAll can bring back each animator's own speed; an
+	/// animator already stopped keeps the speed saved before.
 	/// </summary>
 	public void StopAll()
 	{
 		removeDeleted();
 		foreach (Animator a in animators)
 		{
-			values[a] = a.speed;
+			if (a.speed != 0)
+				values[a] = a.speed;
 			a.speed = 0;
 		}
 		foreach (FieldMover fm in fieldMovers)

@@ -13,7 +13,7 @@ public class BonusesUI : MonoBehaviour
 	public Sprite blueBoots;
 	public bool[] showBonuse;
     private float timer;
-    private float shieldLastTime;
+    private float shieldLastTime = -2;
 
 	private void Awake()
 	{

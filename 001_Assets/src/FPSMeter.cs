@@ -23,7 +23,7 @@ public class FPSMeter : MonoBehaviour
         timeleft -= Time.deltaTime;
         // Averages per-frame rates scaled by timeScale. Thirty frames of 1/60 s read 60; timeScale
         // 0 reads 0.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0;
         ++frames;
 
         if (0.0 < timeleft)

@@ -7,7 +7,8 @@ public class GameplaySoundVolumeController : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		character = Game.instance.character.transform;
+		if (Game.instance.character != null)
+			character = Game.instance.character.transform;
 	}
 	
 	// Update is called once per frame

@@ -159,7 +159,7 @@ public class GuiController : MonoBehaviour
     public void showReviveWindow()
     {
         SaveMeWindow.SetActive(false);
-        ReviveWindow.SetActive(false);
+        ReviveWindow.SetActive(true);
         MissionWindow.SetActive(false);
         RankingWindow.SetActive(false);
     }

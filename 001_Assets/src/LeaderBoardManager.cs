@@ -130,9 +130,12 @@ public class LeaderBoardManager : MonoBehaviour {
 
 	void Update()
 	{
-		if (queue.Count > 0)
+		lock (queue)
 		{
-			queue.Dequeue()();
+			if (queue.Count > 0)
+			{
+				queue.Dequeue()();
+			}
 		}
 		ProcessGetResults();
 		if (downloadPic)
@@ -344,6 +347,11 @@ public class LeaderBoardManager : MonoBehaviour {
 							Debug.LogError("Error: " + e.Message);
 						}
 					}
+					else if (!t.Result.Any())
+					{
+						// No friend has a score yet: the player is listed alone, as with no friends.
+						InternalGetFriendsUsers(start, showMe, new List<long>(), action);
+					}
 					else
 					{
 						var query = ParseUser.Query;
@@ -416,6 +424,8 @@ public class LeaderBoardManager : MonoBehaviour {
 						ranks.Last().isLast = true;
 						_friendsUsersCache = ranks;
 						tabState = TabState.FRIENDS;
+						if (start == 0)
+							start++;
 						lastAction = () => { GetFriendsUsers(start, friendsID, nextPage, showMe, action); };
 						downloadPic = true;
 					}
@@ -459,7 +469,7 @@ public class LeaderBoardManager : MonoBehaviour {
 			{
 				UpdateRanksCacheWithLocalMe(ref list);
 			}
-			AddToGetResults(list, ResponseCode.Success, getItemsCallback);
+			AddToGetResults(list, code, getItemsCallback);
 		});
 	}
 
@@ -662,12 +672,15 @@ public class LeaderBoardManager : MonoBehaviour {
 				else
 				{
 					var query = ParseUser.Query;
-					var time1 = (DateTime.Now - time).Milliseconds;
-					queue.Enqueue(() =>
-					              {
-						loadingProgress.text = "1";
-						loadingTimer.text = time1.ToString();
-					});
+					var time1 = (int)(DateTime.Now - time).TotalMilliseconds;
+					lock (queue)
+					{
+						queue.Enqueue(() =>
+						              {
+							loadingProgress.text = "1";
+							loadingTimer.text = time1.ToString();
+						});
+					}
 					Debug.Log("first query count: " + t.Result.ToList().Count);
 					var infos = t.Result.ToList();
 					var ranks = new List<UserRank>();
@@ -707,6 +720,8 @@ public class LeaderBoardManager : MonoBehaviour {
 					ranks.Last().isLast = true;
 					_globalUsersCache = ranks;
 					tabState = TabState.GLOBAL;
+					if (start == 0)
+						start++;
 					lastAction = () => { GetGlobalUsers(start, count, nextPage, showMe, action); };
 					downloadPic = true;
 				}
@@ -993,7 +1008,7 @@ public class LeaderBoardManager : MonoBehaviour {
 		if (imgDone == maxPics)
 		{
 			timePicProgress.text = "1";
-			timePicInterval.text = (DateTime.Now - timePic).Milliseconds.ToString();
+			timePicInterval.text = ((int)(DateTime.Now - timePic).TotalMilliseconds).ToString();
 			print("calling lastAction");
 			lastAction();
 		}
@@ -1014,7 +1029,7 @@ public class LeaderBoardManager : MonoBehaviour {
 		query.CountAsync().ContinueWith(t =>
 		{
 			int start = t.Result + 1;
-			GetGlobalUserRanks(start - 100, start + 100, getItemsCallback);
+			GetGlobalUserRanks(Math.Max(0, start - 100), start + 100, getItemsCallback);
 		});
 	}
 	
@@ -1026,7 +1041,7 @@ public class LeaderBoardManager : MonoBehaviour {
 			{
 				UpdateRanksCacheWithLocalMe(ref list);
 			}
-			AddToGetResults(list.ToList(), ResponseCode.Success, getItemsCallback);
+			AddToGetResults(list.ToList(), code, getItemsCallback);
 		});
 	}
 
@@ -1386,7 +1401,8 @@ public class LeaderBoardManager : MonoBehaviour {
 				_globalUsersCache.Clear();
 				_localUsersCache.Clear();
 				var tmpUserRank = _friendsUsersCache.Find(ur => ur.isMe);
-				tmpUserRank.Name = user.Name;
+				if (tmpUserRank != null)
+					tmpUserRank.Name = user.Name;
 				_friendsUsersCache.Remove(_friendsUsersCache.Find(ur => user.FacebookId == ur.FacebookId ));
 	    	});
 		} else

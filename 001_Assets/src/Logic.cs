@@ -203,11 +203,11 @@ Debug.Log("SignUpAsync DONE");
     			foreach (var error in loginTask.Exception.InnerExceptions)
     			{
                     var pError = error as ParseException;
-					Debug.Log(error.Message + " Code: " + pError.Code);
-					if (pError.Code == ParseException.ErrorCode.ObjectNotFound)
+					Debug.Log(error.Message + " Code: " + (pError != null ? pError.Code.ToString() : ""));
+					if (pError != null && pError.Code == ParseException.ErrorCode.ObjectNotFound)
 					{
 						SaveManager.Instance.TempUsername = null;
-						StartCoroutine("FirstParseLogin");
+						GlobalCoroutiner.Instance.StartCoroutine(FirstParseLogin());
 					}
 				}
 			} else

@@ -235,13 +235,13 @@ public class MainMenuController : MonoBehaviour
             {
                 int tempVersionAndroid = 0;
                 int tempGameV = 0;
-                while (versionAndroidCurrentPoz != versionAndroid.Length && versionAndroid[versionAndroidCurrentPoz] != '.')
+                while (versionAndroidCurrentPoz < versionAndroid.Length && versionAndroid[versionAndroidCurrentPoz] != '.')
                 {
                     tempVersionAndroid *= 10;
                     tempVersionAndroid += versionAndroid[versionAndroidCurrentPoz] - '0';
                     versionAndroidCurrentPoz++;
                 }
-                while (gameVCurrentPoz != gameV.Length && gameV[gameVCurrentPoz] != '.')
+                while (gameVCurrentPoz < gameV.Length && gameV[gameVCurrentPoz] != '.')
                 {
                     tempGameV *= 10;
                     tempGameV += gameV[gameVCurrentPoz] - '0';
@@ -257,8 +257,8 @@ public class MainMenuController : MonoBehaviour
                 {
                     needUpdate = true;
                 }
-                // Steps past the dot. At the end of the string this moves past Length, the while
-                // test (!=) no longer stops at the end, and indexing then throws.
+                // Steps past the dot. At the end of the string this moves past Length, and the
+                // while test (<) then reads no more, so the missing parts count as 0.
                 versionAndroidCurrentPoz++;
                 gameVCurrentPoz++;
             }

@@ -8,12 +8,14 @@ using System;
 
 public class PushBehaviour : MonoBehaviour
 {
+		// The handler added in Awake, taken off the static event again in OnDestroy.
+		EventHandler<ParsePushNotificationEventArgs> pushReceived;
 
 		void Awake ()
 		{
 				// Shows the payload's "alert" on the label and reveals the button, then hands the
 				// payload to the Android plugin.
-				ParsePush.ParsePushNotificationReceived += (sender, args) => {
+				ParsePush.ParsePushNotificationReceived += pushReceived = (sender, args) => {
 			
 						AndroidJavaClass parsePlugin = new AndroidJavaClass ("com.parse.ParsePushUnityHelper");
 						AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
@@ -79,6 +81,11 @@ public class PushBehaviour : MonoBehaviour
     {
 		button.active = false;
     }
+
+	void OnDestroy()
+	{
+		ParsePush.ParsePushNotificationReceived -= pushReceived;
+	}
 
 	public UnityEngine.Transform button;
 	public UnityEngine.UI.Text label;

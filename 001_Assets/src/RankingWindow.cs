@@ -206,9 +206,29 @@ public partial class RankingWindow : MonoBehaviour
 			if(topLocalCache != 0 && centralUserPlace - topLocalCache < 50 ||
 			   bottomLocalCache != usersCount && bottomLocalCache - centralUserPlace < 50)
 			{
-				// Only the flag is set here, with no request started, so CheckNewUsers stays
-				// blocked until something else clears creatingScrollList.
+				// As for the global tab: the flag holds CheckNewUsers until the callback stores the
+				// new window of the country's ranks and clears it.
 				creatingScrollList = true;
+
+				int top = Mathf.Max(centralUserPlace - 100, 0);
+				int bottom = Mathf.Min(centralUserPlace + 100, usersCount);
+				ParseUser.Query.WhereExists("score").WhereEqualTo("country", SaveManager.Instance.Country)
+				         .OrderByDescending("score").Skip(top).Limit(bottom - top)
+				         .FindAsync().ContinueWith(t =>
+				{
+					if(t.IsFaulted || t.IsCanceled)
+					{
+						localsCache = new List<UserRank>();
+					}
+					else
+					{
+						localsCache = t.Result.Select(user => leaderBoardManager.RetrieveUserRankData(user)).ToList();
+					}
+
+					topLocalCache = top;
+					bottomLocalCache = bottom;
+					creatingScrollList = false;
+				});
 			}
 		}
 	}
@@ -776,7 +796,7 @@ public partial class RankingWindow : MonoBehaviour
 			// friends count includes them.
 			friendsIdList.Add(long.Parse(FacebookManager.Instance.UserId));
 			gettingFriends = false;
-		}, null);
+		}, () => gettingFriends = false);
 	}
 
 	void GetUserCount()
@@ -796,9 +816,9 @@ public partial class RankingWindow : MonoBehaviour
 				innerQuery.CountAsync().ContinueWith(t1 =>
 				{
 					// The total counts registered users with a score plus guest entries that are
-					// not linked to a Facebook account. The result is written from a task
-					// continuation, possibly off the main thread.
-					usersCount = t.Result + t1.Result;
+					// not linked to a Facebook account; a failed count adds 0. The result is
+					// written from a task continuation, possibly off the main thread.
+					usersCount = (t.IsFaulted || t.IsCanceled ? 0 : t.Result) + (t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result);
 				});
 			});
 		}
@@ -812,7 +832,7 @@ public partial class RankingWindow : MonoBehaviour
 				                                                .WhereEqualTo("country", SaveManager.Instance.Country);
 				innerQuery.CountAsync().ContinueWith(t1 =>
 				{
-					usersCount = t.Result + t1.Result;
+					usersCount = (t.IsFaulted || t.IsCanceled ? 0 : t.Result) + (t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result);
 				});
 			});
 		}
@@ -861,10 +881,9 @@ public partial class RankingWindow : MonoBehaviour
 						}
 					}
 
-					// Reading Result on a faulted task throws, so after the logged errors this
-					// line throws and userPlace stays unchanged.
-					int p1 = t.Result;
-					int p2 = t1.Result;
+					// A failed count, logged above, adds 0.
+					int p1 = t.IsFaulted || t.IsCanceled ? 0 : t.Result;
+					int p2 = t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result;
 					userPlace = p1 + p2;
 					Debug.Log("p1: " + p1 + "  p2: " + p2 + "  userPlace: " + userPlace);
 				});
@@ -877,7 +896,7 @@ public partial class RankingWindow : MonoBehaviour
 			{
 				ParseQuery<ParseObject> innerQuery = ParseObject.GetQuery("TempUserInfo").WhereGreaterThan("score", Logic._bestDistance).WhereEqualTo("fbLogged", false)
 				                                                .WhereEqualTo("country", SaveManager.Instance.Country);
-				innerQuery.CountAsync().ContinueWith(t1 => { userPlace = t.Result + t1.Result; });
+				innerQuery.CountAsync().ContinueWith(t1 => { userPlace = (t.IsFaulted || t.IsCanceled ? 0 : t.Result) + (t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result); });
 			});
 		}
 	}

@@ -70,6 +70,12 @@ public class RankingWindowNew : MonoBehaviour
 			GoToTop();
 		}
 	}
+
+	void OnDisable()
+	{
+		// Closing the window stops a running LoadUsers, which would have cleared isLoad.
+		isLoad = false;
+	}
 	
 	public void GoToTop()
 	{
@@ -114,11 +120,12 @@ public class RankingWindowNew : MonoBehaviour
 	{		
 		if (!isLoad)
 		{
+			isLoad = true;
 			HideUsers();
 			loading.SetActive(true);
-			StopCoroutine(LoadUsers(false));
+			StopCoroutine("LoadUsers");
 			// Passing true asks the manager for the page that holds the player's own rank.
-			StartCoroutine(LoadUsers(true));
+			StartCoroutine("LoadUsers", true);
 		}				
 	}
 	
@@ -243,8 +250,8 @@ public class RankingWindowNew : MonoBehaviour
 			HideUsers();
 			loading.SetActive(true);
 			SetFriendsActive();
-			StopCoroutine(LoadUsers(false));
-			StartCoroutine(LoadUsers(true));
+			StopCoroutine("LoadUsers");
+			StartCoroutine("LoadUsers", true);
 		}
 		Debug.Log("on friends END");
 	}		
@@ -268,8 +275,8 @@ public class RankingWindowNew : MonoBehaviour
 			}
 			loading.SetActive(true);
 			SetGlobalActive();
-			StopCoroutine(LoadUsers(false));
-			StartCoroutine(LoadUsers(false));
+			StopCoroutine("LoadUsers");
+			StartCoroutine("LoadUsers", false);
 		}
 	}		
 	
@@ -292,8 +299,8 @@ public class RankingWindowNew : MonoBehaviour
 			}
 			loading.SetActive(true);
 			SetLocalActive();
-			StopCoroutine(LoadUsers(false));
-			StartCoroutine(LoadUsers(false));
+			StopCoroutine("LoadUsers");
+			StartCoroutine("LoadUsers", false);
 		}
 	}		
 	
@@ -370,10 +377,13 @@ public class RankingWindowNew : MonoBehaviour
 			UpdateWindow();				
 		}
 		
-		if (queue.Count > 0)
+		lock (queue)
 		{
-			queue.Dequeue().Invoke();
-		}		
+			if (queue.Count > 0)
+			{
+				queue.Dequeue().Invoke();
+			}
+		}
 	}
 	
 	private void ShowUserRankInItem(UserRank userRank, UserObject item)
@@ -657,11 +667,14 @@ public class RankingWindowNew : MonoBehaviour
 	{
 		// The state is set to FRIENDS first, so OnGlobalTabClick does not return early on the
 		// global tab and reloads it.
-		queue.Enqueue(() =>
-		{				
-			tabState = TabState.FRIENDS;
-			OnGlobalTabClick();
-		});
+		lock (queue)
+		{
+			queue.Enqueue(() =>
+			{				
+				tabState = TabState.FRIENDS;
+				OnGlobalTabClick();
+			});
+		}
 	}
 	
 	private void GetFriendsId()
@@ -678,8 +691,11 @@ public class RankingWindowNew : MonoBehaviour
 			// The state is set to GLOBAL so the queued OnFriendsTabClick does not return early on
 			// its same-tab check.
 			tabState = TabState.GLOBAL;
-			queue.Enqueue(() => OnFriendsTabClick());
+			lock (queue)
+			{
+				queue.Enqueue(() => OnFriendsTabClick());
+			}
 			
-		}, null);
+		}, () => gettingFriends = false);
 	}
 }

@@ -53,7 +53,7 @@ public class SaveManager : MonoBehaviour
     {
         try
         {
-            _score = SPlayerPrefs.GetInt("storage_score", 0);
+            return SPlayerPrefs.GetInt("storage_score", 0);
         }
         catch (Exception ex)
         {

@@ -768,6 +768,7 @@ public class ShopManager : MonoBehaviour {
             skinsState[index].sprite = choosenSkinSprite;
             useButtons[choosenSkin].SetActive(false);
             usedButtons[choosenSkin].SetActive(true);
+            UpdateUpgradesUI();
         }
     }
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using Parse;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class TestParse : MonoBehaviour {
     bool received;
@@ -35,10 +36,10 @@ public class TestParse : MonoBehaviour {
         {
             Debug.Log("Done: " + t.IsCompleted + t.IsFaulted + t.IsCanceled);
 
-            // IsCompleted is also true for faulted tasks, so t.Result can throw here.
-            if (t.IsCompleted)
+            if (!t.IsFaulted && !t.IsCanceled)
             {
                 users = t.Result;
+                usersCount = users.Count();
                 received = true;
             }
 
@@ -55,8 +56,7 @@ public class TestParse : MonoBehaviour {
             {
                 Debug.Log("Delete done: " + user.Username);
                 usersCount--;
-                // usersCount is never set from the results, so this reaches zero on the first
-                // callback and recounts then.
+                // usersCount is set from the find, so this recounts once every delete has answered.
                 if (usersCount <= 0)
                 {
                     Debug.Log("All done");
@@ -73,7 +73,7 @@ public class TestParse : MonoBehaviour {
         {
             Debug.Log("Result = " + t.IsCanceled + t.IsCompleted + t.IsFaulted + t.Exception);
 
-            if (t.IsCompleted)
+            if (!t.IsFaulted && !t.IsCanceled)
             {
                 Debug.Log("Count = " + t.Result);
                 // Repeats the find-and-process cycle while any zero-score users remain.

@@ -19,6 +19,10 @@ namespace Assets.ZenraNo
 
         static AssetBundle lastLoadedAssetBundle;
 
+        // The "scene~url~version" entry of the bundle scene opened last. While that scene is open
+        // it is the return point, since the loader unloads its bundle before the next scene.
+        static string lastBundleScene;
+
         private static Stack<string> stack = new Stack<string>();
 
         public static string returnValue;
@@ -77,6 +81,7 @@ namespace Assets.ZenraNo
 
             if (IsBundleUrl(sceneName))
             {
+                lastBundleScene = sceneName;
                 string bundleUrl = ExtractBundleUrl(sceneName);
                 string actualSceneName = ExtractSceneName(sceneName);
                 int bundleVersionCode = ExtractBundleVersionCode(sceneName);
@@ -386,7 +391,8 @@ namespace Assets.ZenraNo
 
         public static void AddCurrentSceneToStack()
         {
-            stack.Push(Application.loadedLevelName);
+            stack.Push(lastBundleScene != null && ExtractSceneName(lastBundleScene) == Application.loadedLevelName
+                ? lastBundleScene : Application.loadedLevelName);
         }
 
         public static void LoadSceneFromBundle(string sceneName,
@@ -423,7 +429,7 @@ namespace Assets.ZenraNo
                             "addCurrentSceneInStack + sceneName = {0}",
                             sceneName));
 
-                stack.Push(Application.loadedLevelName);
+                AddCurrentSceneToStack();
             }
 
             string unionSceneName = UnionSceneNameAndBundleUrl(sceneName,

@@ -24,6 +24,14 @@ namespace Assets.ZenraNo.UI
             }
         }
 
+        void OnDestroy()
+        {
+            if (flexibleCamera)
+            {
+                flexibleCamera.OnChangeSize -= UpdateScale;
+            }
+        }
+
         public void UpdateScale()
         {
             _fixedBy = fixedBy;
