@@ -156,6 +156,35 @@ public class LeaderboardTests
         Tap("OnFriendsTabClick");
         Assert.Equal(new[] { "1 p1 600", "2 p3 400" }, Rows());
         Assert.Equal("3 Me 250 *", OwnRow());
+        Tap("GoToTop");
+        Assert.Equal(new[] { "1 p1 600", "2 p3 400" }, Rows());
+    }
+
+    [Fact]
+    public void FriendsTabOpensOnTheOwnPlaceFarDownAndPagesBackPastTheLoadedFriends()
+    {
+        var friends = Enumerable.Range(0, 50).Select(i => ("f" + i, 1000 - i * 10, "de", 100L + i)).ToArray();
+        StartWith(100, friends);
+        Open();
+        FB.LogInForTest("99", "Me", friends.Select(f => f.Item4.ToString()).ToArray());
+        Play.Send("RankingWindow", "Login");
+        Play.Until(() => ParseUser.CurrentUser.ContainsKey("facebookId"));
+        Engine.Run(0.1f);
+        Play.Until(() => !Window.loading.activeSelf);
+
+        Tap("OnFriendsTabClick");
+        Assert.Equal(new[] { "50 f49 510" }, Rows());
+        Assert.Equal("51 Me 100 *", OwnRow());
+        for (int i = 0; i < 10; i++)
+        {
+            Tap("PreviousPage");
+        }
+        Assert.Equal("10 f9 910", Rows()[0]);
+        Tap("PreviousPage");
+        int back = int.Parse(Window._items[0].Place);
+        Assert.True(back < 10);
+        Tap("NextPage");
+        Assert.True(int.Parse(Window._items[0].Place) > back);
     }
 
     [Fact]

@@ -26,4 +26,17 @@ public class ObstacleTests
         });
         Assert.True(after.Average() > before.Average() + 1);
     }
+
+    [Fact]
+    public void NoMoreCoinsAreWeighedInWhileTheDirectorsCoinsAreOut()
+    {
+        Play.AfterTutorial();
+        Play.LaterRun();
+        Play.Drive(() => ObstaclesController.main.coinsCount > 0);
+        for (int i = 0; i < 3; i++)
+        {
+            Engine.Step();
+            Assert.True(ObstaclesController.main.coinsCount == 0 || PlayDirector.W_COIN == 0);
+        }
+    }
 }
