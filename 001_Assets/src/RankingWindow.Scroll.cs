@@ -101,23 +101,7 @@ public partial class RankingWindow
 			}
 			else
 			{
-				ParseUser.Query.WhereExists("score").WhereEqualTo("country", SaveManager.Instance.Country)
-				         .OrderByDescending("score").Skip(top).Limit(bottom - top)
-				         .FindAsync().ContinueWith(t =>
-				{
-					if(t.IsFaulted || t.IsCanceled)
-					{
-						localsCache = new List<UserRank>();
-					}
-					else
-					{
-						localsCache = t.Result.Select(user => leaderBoardManager.RetrieveUserRankData(user)).ToList();
-					}
-
-					topLocalCache = top;
-					bottomLocalCache = bottom;
-					received = true;
-				});
+				GetLocalRanks(top, bottom, () => received = true);
 			}
 
 			while(!received)
@@ -157,6 +141,31 @@ public partial class RankingWindow
 		}
 
 		creatingScrollList = false;
+	}
+
+	/// <summary>
+	/// Fetches the country's places top to bottom - 1 into localsCache (empty when the query fails),
+	/// then calls done.
+	/// </summary>
+	private void GetLocalRanks(int top, int bottom, Action done)
+	{
+		ParseUser.Query.WhereExists("score").WhereEqualTo("country", SaveManager.Instance.Country)
+		         .OrderByDescending("score").Skip(top).Limit(bottom - top)
+		         .FindAsync().ContinueWith(t =>
+		{
+			if(t.IsFaulted || t.IsCanceled)
+			{
+				localsCache = new List<UserRank>();
+			}
+			else
+			{
+				localsCache = t.Result.Select(user => leaderBoardManager.RetrieveUserRankData(user)).ToList();
+			}
+
+			topLocalCache = top;
+			bottomLocalCache = bottom;
+			done();
+		});
 	}
 
 	/// <summary>

@@ -2,6 +2,7 @@ using Parse;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -210,25 +211,8 @@ public partial class RankingWindow : MonoBehaviour
 				// new window of the country's ranks and clears it.
 				creatingScrollList = true;
 
-				int top = Mathf.Max(centralUserPlace - 100, 0);
-				int bottom = Mathf.Min(centralUserPlace + 100, usersCount);
-				ParseUser.Query.WhereExists("score").WhereEqualTo("country", SaveManager.Instance.Country)
-				         .OrderByDescending("score").Skip(top).Limit(bottom - top)
-				         .FindAsync().ContinueWith(t =>
-				{
-					if(t.IsFaulted || t.IsCanceled)
-					{
-						localsCache = new List<UserRank>();
-					}
-					else
-					{
-						localsCache = t.Result.Select(user => leaderBoardManager.RetrieveUserRankData(user)).ToList();
-					}
-
-					topLocalCache = top;
-					bottomLocalCache = bottom;
-					creatingScrollList = false;
-				});
+				GetLocalRanks(Mathf.Max(centralUserPlace - 100, 0), Mathf.Min(centralUserPlace + 100, usersCount),
+				              () => creatingScrollList = false);
 			}
 		}
 	}
@@ -799,6 +783,12 @@ public partial class RankingWindow : MonoBehaviour
 		}, () => gettingFriends = false);
 	}
 
+	// A failed count adds 0.
+	static int CountOf(Task<int> count)
+	{
+		return count.IsFaulted || count.IsCanceled ? 0 : count.Result;
+	}
+
 	void GetUserCount()
 	{
 		if(rankingType == RankingType.FRIENDS)
@@ -816,9 +806,9 @@ public partial class RankingWindow : MonoBehaviour
 				innerQuery.CountAsync().ContinueWith(t1 =>
 				{
 					// The total counts registered users with a score plus guest entries that are
-					// not linked to a Facebook account; a failed count adds 0. The result is
-					// written from a task continuation, possibly off the main thread.
-					usersCount = (t.IsFaulted || t.IsCanceled ? 0 : t.Result) + (t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result);
+					// not linked to a Facebook account. The result is written from a task
+					// continuation, possibly off the main thread.
+					usersCount = CountOf(t) + CountOf(t1);
 				});
 			});
 		}
@@ -832,7 +822,7 @@ public partial class RankingWindow : MonoBehaviour
 				                                                .WhereEqualTo("country", SaveManager.Instance.Country);
 				innerQuery.CountAsync().ContinueWith(t1 =>
 				{
-					usersCount = (t.IsFaulted || t.IsCanceled ? 0 : t.Result) + (t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result);
+					usersCount = CountOf(t) + CountOf(t1);
 				});
 			});
 		}
@@ -881,9 +871,8 @@ public partial class RankingWindow : MonoBehaviour
 						}
 					}
 
-					// A failed count, logged above, adds 0.
-					int p1 = t.IsFaulted || t.IsCanceled ? 0 : t.Result;
-					int p2 = t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result;
+					int p1 = CountOf(t);
+					int p2 = CountOf(t1);
 					userPlace = p1 + p2;
 					Debug.Log("p1: " + p1 + "  p2: " + p2 + "  userPlace: " + userPlace);
 				});
@@ -896,7 +885,7 @@ public partial class RankingWindow : MonoBehaviour
 			{
 				ParseQuery<ParseObject> innerQuery = ParseObject.GetQuery("TempUserInfo").WhereGreaterThan("score", Logic._bestDistance).WhereEqualTo("fbLogged", false)
 				                                                .WhereEqualTo("country", SaveManager.Instance.Country);
-				innerQuery.CountAsync().ContinueWith(t1 => { userPlace = (t.IsFaulted || t.IsCanceled ? 0 : t.Result) + (t1.IsFaulted || t1.IsCanceled ? 0 : t1.Result); });
+				innerQuery.CountAsync().ContinueWith(t1 => { userPlace = CountOf(t) + CountOf(t1); });
 			});
 		}
 	}
