@@ -21,7 +21,7 @@ public class PushBehaviour : MonoBehaviour
 						AndroidJavaClass unityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
 						AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject> ("currentActivity");
 
-			IDictionary dataDict  =  Json.Deserialize( (string) args.StringPayload) as IDictionary; 
+			IDictionary dataDict  =  Json.Deserialize( args.StringPayload) as IDictionary; 
 
 			if (dataDict.Contains("alert"))
 			{
