@@ -30,8 +30,7 @@ namespace Assets.ZenraNo.UI
 
         private void Handle()
         {
-            float orthographicSize = mainCamera.orthographicSize;
-            _orthographicSize = orthographicSize;
+            _orthographicSize = mainCamera.orthographicSize;
             var width = desiredCamera.width;
             var height = desiredCamera.height;
 
