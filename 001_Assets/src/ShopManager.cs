@@ -857,7 +857,7 @@ public class ShopManager : MonoBehaviour {
         {
             // Level 5 is the maximum; the price arrays are indexed by the current level, so they
             // need at least 5 entries (levels 0 to 4).
-            if (UpgradesManager.instance.blueBootsCurrent == 5)
+            if (UpgradesManager.instance.blueBootsCurrent == UpgradesManager.MAX_LEVEL)
             {
                 return;
             }
@@ -869,7 +869,7 @@ public class ShopManager : MonoBehaviour {
 
         if (upgradeType == "red_boots")
         {
-            if (UpgradesManager.instance.redBootsCurrent == 5)
+            if (UpgradesManager.instance.redBootsCurrent == UpgradesManager.MAX_LEVEL)
             {
                 return;
             }
@@ -881,7 +881,7 @@ public class ShopManager : MonoBehaviour {
 
         if (upgradeType == "coins")
         {
-            if (UpgradesManager.instance.coinsCurrent == 5)
+            if (UpgradesManager.instance.coinsCurrent == UpgradesManager.MAX_LEVEL)
             {
                 return;
             }
@@ -893,7 +893,7 @@ public class ShopManager : MonoBehaviour {
 
         if (upgradeType == "shield")
         {
-            if (UpgradesManager.instance.shieldCurrent == 5)
+            if (UpgradesManager.instance.shieldCurrent == UpgradesManager.MAX_LEVEL)
             {
                 return;
             }
@@ -966,7 +966,7 @@ public class ShopManager : MonoBehaviour {
         }
         // At level 5 there is no next bar, so redBootsCurrent would index past the end of a 5-bar
         // array.
-        if (UpgradesManager.instance.redBootsCurrent != 5)
+        if (UpgradesManager.instance.redBootsCurrent != UpgradesManager.MAX_LEVEL)
         {
             // Skins 4 and 7 get an extra bar on red boots, and skins 4 and 1 get one on blue
             // boots, shown at the next level's slot.
@@ -980,7 +980,7 @@ public class ShopManager : MonoBehaviour {
         {
             blueBootsProgress[i].SetActive(true);
         }
-        if (UpgradesManager.instance.blueBootsCurrent != 5)
+        if (UpgradesManager.instance.blueBootsCurrent != UpgradesManager.MAX_LEVEL)
         {
             if (main.choosenSkin == 4 || main.choosenSkin == 1)
             {
@@ -998,7 +998,7 @@ public class ShopManager : MonoBehaviour {
             shieldProgress[i].SetActive(true);
         }
 
-        if (UpgradesManager.instance.redBootsCurrent == 5)
+        if (UpgradesManager.instance.redBootsCurrent == UpgradesManager.MAX_LEVEL)
         {
             redBootsPricesText.text = "max";
         }
@@ -1006,7 +1006,7 @@ public class ShopManager : MonoBehaviour {
         {
             redBootsPricesText.text = redBootsPrices[UpgradesManager.instance.redBootsCurrent].ToString();
         }
-        if (UpgradesManager.instance.blueBootsCurrent == 5)
+        if (UpgradesManager.instance.blueBootsCurrent == UpgradesManager.MAX_LEVEL)
         {
             blueBootsPricesText.text = "max";
         }
@@ -1014,7 +1014,7 @@ public class ShopManager : MonoBehaviour {
         {
             blueBootsPricesText.text = blueBootsPrices[UpgradesManager.instance.blueBootsCurrent].ToString();
         }
-        if (UpgradesManager.instance.coinsCurrent == 5)
+        if (UpgradesManager.instance.coinsCurrent == UpgradesManager.MAX_LEVEL)
         {
             coinsPricesText.text = "max";
         }
@@ -1022,7 +1022,7 @@ public class ShopManager : MonoBehaviour {
         {
             coinsPricesText.text = coinsPrices[UpgradesManager.instance.coinsCurrent].ToString();
         }
-        if (UpgradesManager.instance.shieldCurrent == 5)
+        if (UpgradesManager.instance.shieldCurrent == UpgradesManager.MAX_LEVEL)
         {
             shieldPricesText.text = "max";
         }
