@@ -51,15 +51,15 @@ namespace Assets.ZenraNo.UI
                 {
                     case ByCoord.X:
                         
-                        var assumed = flexibleCamera.width/width;
-                        scale = new Vector2(assumed, assumed);
+                        var scaleByWidth = flexibleCamera.width/width;
+                        scale = new Vector2(scaleByWidth, scaleByWidth);
 
                         break;
 
                     case ByCoord.Y:
                         
-                        var assumed2 = flexibleCamera.height / height;
-                        scale = new Vector2(assumed2, assumed2);
+                        var scaleByHeight = flexibleCamera.height / height;
+                        scale = new Vector2(scaleByHeight, scaleByHeight);
                         
                         break;
 
