@@ -41,8 +41,7 @@ namespace Assets.ZenraNo.UI
             {
                 // Ratios compare camera size with the sprite's own bounds, so the result depends
                 // on the sprite's units.
-                var bounds = sprite.bounds;
-                var size = bounds.size;
+                var size = sprite.bounds.size;
                 var width = size.x;
                 var height = size.y;
                 Vector2 scale;
