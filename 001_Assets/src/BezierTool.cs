@@ -14,8 +14,6 @@ public static class BezierTool
 		var d = Vector3.Lerp(a, b, t);
 		var e = Vector3.Lerp(b, c, t);
 		
-		var final_pos = Vector3.Lerp(d, e, t);
-		
-		return final_pos;
+		return Vector3.Lerp(d, e, t);
 	}
 }
