@@ -39,8 +39,7 @@ namespace Assets.ZenraNo.UI
             // min(2, 1.5) = 1.5.
             var availScale = Mathf.Min(scaleX, scaleY);
 
-            var sc = availScale * Vector3.one;
-            gameObject.transform.localScale = sc;
+            gameObject.transform.localScale = availScale * Vector3.one;
         }
     }
 }
