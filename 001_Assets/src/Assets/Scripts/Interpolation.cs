@@ -50,8 +50,7 @@ namespace Assets.Scripts
 
         public float apply(float a)
         {
-            float res = (float)Math.Sin(a * Math.PI / 2);
-            return res;
+            return (float)Math.Sin(a * Math.PI / 2);
         }
     }
     public class Sine : Interpolation
