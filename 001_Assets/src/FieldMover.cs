@@ -75,8 +75,7 @@ public class FieldMover : MonoBehaviour
     {
         while (true)
         {
-            float deltaTime = Time.deltaTime;
-            Move(deltaTime);
+            Move(Time.deltaTime);
             yield return null;
         }
     }
