@@ -316,9 +316,9 @@ public partial class RankingWindow : MonoBehaviour
 	{
 		bool redColor = false;
 		// Turns "User12" back into the 0-based place 11.
-		int val = int.Parse(createdUser.name.Substring(4)) - 1;
+		int place = int.Parse(createdUser.name.Substring(4)) - 1;
 
-		Debug.Log("i = " + val);
+		Debug.Log("i = " + place);
 		Debug.Log("rankedType = " + rankingType);
 
 		if(rankingType == RankingType.GLOBAL)
@@ -332,7 +332,7 @@ public partial class RankingWindow : MonoBehaviour
 
 			// Cache indexes are offset by the start of the cached window, so place 250 with
 			// topGlobalCache 200 reads index 50. A place outside the window is out of range.
-			var userRank = globalCache.Count > 0 ? globalCache[val - topGlobalCache] : null;
+			var userRank = globalCache.Count > 0 ? globalCache[place - topGlobalCache] : null;
 
 			// A FacebookId of -1 is also treated as the player's own entry and highlighted.
 			if(userRank != null && (userRank.FacebookId.ToString() == FacebookManager.Instance.UserId || userRank.FacebookId.ToString() == "-1"))
@@ -342,7 +342,7 @@ public partial class RankingWindow : MonoBehaviour
 
 			// Rows are placed by absolute place, 80 units apart going down, so built rows keep
 			// their spots while others are added or removed.
-			createdUser.transform.localPosition = new Vector3(0, -(val) * userHeight, 0);
+			createdUser.transform.localPosition = new Vector3(0, -(place) * userHeight, 0);
 
 			if(redColor)
 			{
@@ -353,17 +353,17 @@ public partial class RankingWindow : MonoBehaviour
 				createdUser.transform.GetChild(0).gameObject.SetActive(false);
 			}
 
-			var userPlace = createdUser.transform.GetChild(2).GetComponent<Text>();
+			var placeText = createdUser.transform.GetChild(2).GetComponent<Text>();
 
-			userPlace.text = (val + 1).ToString();
+			placeText.text = (place + 1).ToString();
 
 			if(!redColor)
 			{
-				userPlace.color = passiveColor;
+				placeText.color = passiveColor;
 			}
 			else
 			{
-				userPlace.color = activeColor;
+				placeText.color = activeColor;
 			}
 			
 			if(userRank != null && userRank.Picture != null && userRank.Picture != string.Empty)
@@ -436,15 +436,15 @@ public partial class RankingWindow : MonoBehaviour
 				localsCache.Reverse();
 			}
 
-			Debug.Log("i-topLocalCache = " + (val - topLocalCache) + " localsCache count = " + localsCache.Count);
-			var userRank = localsCache.Count > 0 ? localsCache[val - topLocalCache] : null;
+			Debug.Log("i-topLocalCache = " + (place - topLocalCache) + " localsCache count = " + localsCache.Count);
+			var userRank = localsCache.Count > 0 ? localsCache[place - topLocalCache] : null;
 
 			if(userRank != null && (userRank.FacebookId.ToString() == FacebookManager.Instance.UserId || userRank.FacebookId.ToString() == "-1"))
 			{
 				redColor = true;
 			}
 
-			createdUser.transform.localPosition = new Vector3(0, -val * userHeight, 0);
+			createdUser.transform.localPosition = new Vector3(0, -place * userHeight, 0);
 
 			if(redColor)
 			{
@@ -455,16 +455,16 @@ public partial class RankingWindow : MonoBehaviour
 				createdUser.transform.GetChild(0).gameObject.SetActive(false);
 			}
 
-			var userPlace = createdUser.transform.GetChild(2).GetComponent<Text>();
-			userPlace.text = (val + 1).ToString();
+			var placeText = createdUser.transform.GetChild(2).GetComponent<Text>();
+			placeText.text = (place + 1).ToString();
 
 			if(!redColor)
 			{
-				userPlace.color = passiveColor;
+				placeText.color = passiveColor;
 			}
 			else
 			{
-				userPlace.color = activeColor;
+				placeText.color = activeColor;
 			}
 			
 			if(userRank != null)
@@ -537,12 +537,12 @@ public partial class RankingWindow : MonoBehaviour
 				friendsCache.Reverse();
 			}
 
-			if(friendsCache[val].FacebookId.ToString() == FacebookManager.Instance.UserId || friendsCache[val].FacebookId.ToString() == "-1")
+			if(friendsCache[place].FacebookId.ToString() == FacebookManager.Instance.UserId || friendsCache[place].FacebookId.ToString() == "-1")
 			{
 				redColor = true;
 			}
 
-			createdUser.transform.localPosition = new Vector3(0, -val * userHeight, 0);
+			createdUser.transform.localPosition = new Vector3(0, -place * userHeight, 0);
 
 			if(redColor)
 			{
@@ -553,21 +553,21 @@ public partial class RankingWindow : MonoBehaviour
 				createdUser.transform.GetChild(0).gameObject.SetActive(false);
 			}
 
-			var userPlace = createdUser.transform.GetChild(2).GetComponent<Text>();
-			userPlace.text = (val + 1).ToString();
+			var placeText = createdUser.transform.GetChild(2).GetComponent<Text>();
+			placeText.text = (place + 1).ToString();
 
 			if(!redColor)
 			{
-				userPlace.color = passiveColor;
+				placeText.color = passiveColor;
 			}
 			else
 			{
-				userPlace.color = activeColor;
+				placeText.color = activeColor;
 			}
 			
-			if(friendsCache[val].Picture != null && friendsCache[val].Picture != string.Empty)
+			if(friendsCache[place].Picture != null && friendsCache[place].Picture != string.Empty)
 			{
-				StartCoroutine(DownloadPicture(friendsCache[val].Picture, tex =>
+				StartCoroutine(DownloadPicture(friendsCache[place].Picture, tex =>
 				{
 					if(createdUser != null && tex != null)
 					{
@@ -587,8 +587,8 @@ public partial class RankingWindow : MonoBehaviour
 				userNameTextComp.color = activeColor;
 			}
 
-			userNameTextComp.text = friendsCache[val].Name;
-			createdUser.transform.FindChild("InputField").GetComponent<InputField>().text = friendsCache[val].Name;
+			userNameTextComp.text = friendsCache[place].Name;
+			createdUser.transform.FindChild("InputField").GetComponent<InputField>().text = friendsCache[place].Name;
 			
 			var scoreComponent = createdUser.transform.GetChild(4).GetComponent<Text>();
 
@@ -601,16 +601,16 @@ public partial class RankingWindow : MonoBehaviour
 				scoreComponent.color = activeColor;
 			}
 
-			scoreComponent.text = friendsCache[val].Score + " m";
+			scoreComponent.text = friendsCache[place].Score + " m";
 
 
 			Image countryFlag = createdUser.transform.FindChild("Flag").GetComponent<Image>();			
-			if(friendsCache[val] != null)
+			if(friendsCache[place] != null)
 			{
-				countryFlag.sprite = Resources.Load<Sprite>("Flags/" + friendsCache[val].Country);
+				countryFlag.sprite = Resources.Load<Sprite>("Flags/" + friendsCache[place].Country);
 			}
 
-			if(friendsCache[val].isMe)
+			if(friendsCache[place].isMe)
 			{
 				createdUser.transform.FindChild("Button").active = true;
 				createdUser.transform.FindChild("InputField").active = true;
