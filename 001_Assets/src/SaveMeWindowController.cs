@@ -17,7 +17,7 @@ public class SaveMeWindowController : MonoBehaviour
 
     public Transform progressBar;
 
-    private float Jw;
+    private float progressScaleX;
     private Vector3 progressScale; 
 
     public string[] urls;
@@ -36,7 +36,7 @@ public class SaveMeWindowController : MonoBehaviour
         }
     }
 
-    private float stdJw;
+    private float stdProgressScaleX;
     private Vector3 stdProgressScale;
 
     public GameObject inviteFriendsLabel;
@@ -72,7 +72,7 @@ public class SaveMeWindowController : MonoBehaviour
     void OnDisable()
     {
         progressScale = progressBar.localScale;
-        Jw = progressBar.localScale.x;
+        progressScaleX = progressBar.localScale.x;
         if (skipLabel!=null)
             skipLabel.SetActive(false);
     }
@@ -84,7 +84,7 @@ public class SaveMeWindowController : MonoBehaviour
     private void InitStartData()
     {
         progressScale = stdProgressScale;
-        Jw = stdJw;
+        progressScaleX = stdProgressScaleX;
     }
 
     private FacebookManager FBManager;
@@ -154,7 +154,7 @@ public class SaveMeWindowController : MonoBehaviour
             win.Deactive(false, -555f);
 
 			// The second assignment overwrites this one, so the bar ends at its full Awake scale.
-			progressBar.localScale = new Vector3(stdJw, progressBar.localScale.y, progressBar.localScale.z);
+			progressBar.localScale = new Vector3(stdProgressScaleX, progressBar.localScale.y, progressBar.localScale.z);
 			progressBar.localScale = stdProgressScale;
 			Game.instance.animationController.StartAll();
         }
@@ -222,7 +222,7 @@ public class SaveMeWindowController : MonoBehaviour
     void Awake()
     {
         main = this;
-        stdJw = progressBar.localScale.x;
+        stdProgressScaleX = progressBar.localScale.x;
         stdProgressScale = progressBar.localScale;
         canInviteFriends = false;
         if (AdsManager.IsVideoAdsAvailable) {
@@ -404,14 +404,14 @@ public class SaveMeWindowController : MonoBehaviour
     /// </summary>
     IEnumerator WaitForTime()
     {
-        float Q = waitTime;
-        while (Q > 0)
+        float timeLeft = waitTime;
+        while (timeLeft > 0)
         {
             if (Input.GetKeyDown(KeyCode.Escape) || windowClosed || saveMeSkipped)
             {
                 if (!timerFreezed)
                 {
-                    Q = 0;
+                    timeLeft = 0;
                 }
             }
 
@@ -419,10 +419,10 @@ public class SaveMeWindowController : MonoBehaviour
             windowClosed = false;
             saveMeSkipped = false;
 
-            _progress = Q / waitTime;
+            _progress = timeLeft / waitTime;
             if (!timerFreezed)
             {
-                Q -= Time.deltaTime;
+                timeLeft -= Time.deltaTime;
             }
             yield return null;
         }
