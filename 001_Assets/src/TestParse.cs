@@ -26,7 +26,7 @@ public class TestParse : MonoBehaviour {
         {
             received = false;
             
-            StartCoroutine(ShowValues());
+            StartCoroutine(DeleteFoundUsers());
         }
     }
 
@@ -46,7 +46,7 @@ public class TestParse : MonoBehaviour {
         });
     }
 
-    IEnumerator ShowValues()
+    IEnumerator DeleteFoundUsers()
     {
         foreach (ParseUser user in users)
         {
