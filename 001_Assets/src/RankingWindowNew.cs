@@ -21,7 +21,7 @@ public class RankingWindowNew : MonoBehaviour
 	public Transform arrowRight;		
 	public Transform itemsHolder;
 	public Text[] whenNotLoggedFriends;
-	public UserObject[] _items = new UserObject[4];
+	public UserObject[] _items = new UserObject[NUMBER_OF_ITEMS];
 	public FacebookManager FBManager;
 	public GameObject loading;	
 	private LeaderBoardManager _leaderBoardManager;	
