@@ -267,8 +267,7 @@ public class MainMenuController : MonoBehaviour
 
     public static void ShowGamePageInStore()
     {
-        string appId = ShopManager.ApplicationStoreId;
-        Application.OpenURL(string.Format("market://details?id={0}&reviewId=0", appId));
+        Application.OpenURL(string.Format("market://details?id={0}&reviewId=0", ShopManager.ApplicationStoreId));
     }
 
     public void GoToStore()
