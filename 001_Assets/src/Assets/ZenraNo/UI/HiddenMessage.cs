@@ -46,7 +46,7 @@ namespace Assets.ZenraNo.UI
                 // Right, down, left, up repeated three times gives snap indices 0, 3, 2, 1 ×3:
                 // twelve segments in all.
                 var secretTemp = new List<Vector2>();
-                var exchangeAngles = new List<Vector2>()
+                var strokeDirections = new List<Vector2>()
                 {
                     new Vector2(1, 0),
                     new Vector2(0, -1),
@@ -58,7 +58,7 @@ namespace Assets.ZenraNo.UI
 
                 for (int i = 0; i < COUNT; i++)
                 {
-                    secretTemp.AddRange(exchangeAngles);
+                    secretTemp.AddRange(strokeDirections);
                 }
 
                 secret.AddRange(secretTemp.Select(p => VectorToSnap(p)));
@@ -90,12 +90,12 @@ namespace Assets.ZenraNo.UI
 
             finalMessage = sb.ToString();
 
-            var h = finalMessage.Split('\n');
-            var maxString = h.UnityMax(str => str.Length);
-            var lines = h.Length;
+            var lines = finalMessage.Split('\n');
+            var maxLineLength = lines.UnityMax(str => str.Length);
+            var lineCount = lines.Length;
             // Rough box of 7 px per character and 15 px per line; 20 characters on 3 lines give
             // 140×45.
-            textSize = new Vector2(maxString * 7, lines * 15);
+            textSize = new Vector2(maxLineLength * 7, lineCount * 15);
         }
 
         void OnGUI()
