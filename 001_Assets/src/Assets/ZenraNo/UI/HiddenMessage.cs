@@ -183,8 +183,7 @@ namespace Assets.ZenraNo.UI
             {
                 angle = Mathf.PI * 2 + angle;
             }
-            int splitIndex = (Mathf.RoundToInt(angle / (Mathf.PI * 2) * ANGLES_COUNT) % ANGLES_COUNT);
-            return splitIndex;
+            return Mathf.RoundToInt(angle / (Mathf.PI * 2) * ANGLES_COUNT) % ANGLES_COUNT;
         }
 
         void ProcessResult()
@@ -195,16 +194,14 @@ namespace Assets.ZenraNo.UI
             {
                 var a = capturedPoints[i];
                 var b = capturedPoints[i + 1];
-                var snap = VectorToSnap(b - a);
-                res.Add(snap);
+                res.Add(VectorToSnap(b - a));
             }
 
             // Strokes with a different number of segments can never match, so they are rejected
             // before comparing.
             if (res.Count == secret.Count)
             {
-                bool match = res.SequenceEqual(secret);
-                if (match)
+                if (res.SequenceEqual(secret))
                 {
                     // The same gesture hides the overlay again.
                     show = !show;
