@@ -60,8 +60,7 @@ namespace Assets.ZenraNo.UI
             // the copy directly.
             if (currentListInIteration)
             {
-                var _list = new List<KeyValuePair<MonoBehaviour, UpdateHandler>>(list);
-                list = _list;
+                list = new List<KeyValuePair<MonoBehaviour, UpdateHandler>>(list);
                 currentListInIteration = false;
             }
         }
